@@ -969,7 +969,7 @@ namespace IXMENEX
             _basicSettings.Add("TestLeadResistance", (Double) 0);
             _basicSettings.Add("DisplayFahrenheit", true);
             _basicSettings.Add("DisplayLbs", true);
-            _basicSettings.Add("PowerAmpType", (int)PowerAmpType.NONE );
+            _basicSettings.Add("PowerAmpType", (int)PowerAmpType.NA );
             _basicSettings.Add("DockConfig", "");
             _basicSettings.Add("SaveWindowPos", true);
             _basicSettings.Add("OpenLastFiles", true);
@@ -984,8 +984,8 @@ namespace IXMENEX
             _basicSettings.Add("LastFile", "");
             _basicSettings.Add("HideTestDescription", false);
             _basicSettings.Add("LastBatteryType", (int)BatteryType.NiCd);
-            _basicSettings.Add("LastTestType", (int)TestType.DISCHARGE);
-            _basicSettings.Add("LastPowerAmpType", (int)PowerAmpType.NONE);
+            _basicSettings.Add("LastTestType", (int)TestType.Discharge);
+            _basicSettings.Add("LastPowerAmpType", (int)PowerAmpType.NA);
             _basicSettings.Add("AntiAliasText", false);
             _basicSettings.Add("AntiAliasGraphics", false);
             _basicSettings.Add("ToneWhenDone", true);

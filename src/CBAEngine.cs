@@ -163,7 +163,7 @@ namespace IXMENEX
         
         protected object BaseFeedbackSyncObj = new object();
 
-        protected OpMode m_OperatingMode = OpMode.Undefined;
+        protected OpMode m_OperatingMode = OpMode.Standard;
         public ulong TotalSamples = 0uL;
 
         protected bool TestHasBeenUnpaused = false;
@@ -216,6 +216,29 @@ namespace IXMENEX
         #endregion
 
         #region Test Control
+        public abstract void Connect(ConnectInfo deviceConnectInfo);
+        public abstract void Disconnect();
+        // Only queues the start: _TestStart runs on the polling thread.
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        public virtual void TestStart(TestInfo newTestInfo)
+        {
+            TestStartFlag = true;
+            BaseTestInfo = newTestInfo;
+        }
+        protected abstract void _TestStart(TestInfo testInfo);
+        public abstract void SetDischargeCurrent(double current);
+        protected virtual short CalculatePulseWidthForCurrent(double Amps) { throw new NotSupportedException(); }
+
+        // Device readings: Update takes in a packet, the Calc* convert the raw values.
+        protected abstract void Update(CBAPacket rptData);
+        protected abstract double CalcVoltage();
+        protected abstract double CalcCurrent();
+        protected virtual double CalcTempInt() { throw new NotSupportedException(); }
+        protected virtual double CalcTempExt() { throw new NotSupportedException(); }
+        public virtual bool Fan { get { return false; } }
+        public abstract bool Led0 { get; }
+        public abstract bool Led1 { get; }
+
         // Recover paused test
         [MethodImpl(MethodImplOptions.Synchronized)]
         public virtual void TestRecovery() { TestRecoveryFlag = true; }
@@ -272,7 +295,7 @@ namespace IXMENEX
             return MaxDeviceWattage0Amp;
         }
         public virtual float MaxCurrent { get {
-                if (BaseDevice is DeviceMPUSB) { return this.MaxCurrent; }
+                if (BaseDevice is DeviceMPUSB) { return ((EngineMPUSB)this).MaxCurrent; }
                 if (BaseDevice is Device_Cygnal) { return m_MaxDeviceCurrentStd; }
                 if (BaseDevice is Device_USBxpress)
                 {
@@ -285,7 +308,7 @@ namespace IXMENEX
         } }
         public virtual double MinCurrent { get {
             if (Program.g_NoMinCurrent) { return 0.0; }
-            if (BaseDevice is DeviceMPUSB) { return this.MinCurrent; }
+            if (BaseDevice is DeviceMPUSB) { return ((EngineMPUSB)this).MinCurrent; }
             if (!SupportsDACurrentMode) { return m_MinDeviceCurrentNotDA; }
             if (BaseCalIGain >= m_BaseCalIGainCoinThresh) { return m_MinDeviceCurrentDA; }
             return m_MinDeviceCurrentCBA3Coin;
@@ -546,6 +569,8 @@ namespace IXMENEX
         {
         }
         #region Log File Methods
+        protected abstract void OpenLog(string filename);
+        protected abstract void WriteLog(object[] logData);
         protected virtual void CloseLog()
         {
             if (BaseLogWriter != null)

@@ -260,8 +260,8 @@ namespace IXMENEX {
             byte[] Read = new byte[size];
             int ReadSize = size;
             uint[] ReadCount = new uint[1];
-            
-            
+            try { MPFunctions._MPUSBRead(m_MPFunctions.EP1INHandle, Read, ReadSize, ReadCount, m_ReadTimeout); }
+            catch (Exception) { return null; }
 
             // if nothing was read, then return null.
             if (ReadCount[0] == 0)

@@ -31,4 +31,17 @@ namespace IXMENEX
         [MarshalAs ( UnmanagedType.LPWStr )]
         public string lpData;
     }
+
+    /// <summary>Window messages and wParam codes the main window handles.</summary>
+    internal static class WM
+    {
+        public const int WM_DEVICECHANGE = 0x219;
+        public const int DBT_DEVNODES_CHANGED = 7;
+    }
+
+    /// <summary>WM_COPYDATA codes sent between instances (dwData).</summary>
+    internal enum CodesFromApplication
+    {
+        CBA_ARG_LIST = 47
+    }
 }

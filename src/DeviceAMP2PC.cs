@@ -104,19 +104,9 @@ namespace IXMENEX {
         public bool UnitHasFastDac { get { return unitHasFastDac; } }
         public bool TestNeedsFastDac { set { testNeedsFastDac = value; } }
         /// <summary>
-        /// Load is held in bytes 4 to 7 of the pending set-status buffer, in machine byte order,
-        /// and follows whichever buffer SendSetStatus last built.
+        /// The commanded load in mA, kept apart from the set-status buffer (which holds it times 1000).
         /// </summary>
-        public uint Load {
-            get { return BitConverter.ToUInt32(_nextSetStatus, 4); }
-            set {
-                byte[] load = BitConverter.GetBytes(value);
-                _nextSetStatus[4] = load[0];
-                _nextSetStatus[5] = load[1];
-                _nextSetStatus[6] = load[2];
-                _nextSetStatus[7] = load[3];
-            }
-        }
+        public uint Load { get; set; }
         private readonly MPFunctions _mpFunctions = new MPFunctions();
         public byte[] FwVer = new byte[3];
         public bool LED1On { get; set; }
@@ -615,8 +605,6 @@ namespace IXMENEX {
                                                                                      LED1On,                                                            // flag led 1 on
                                                                                      LED2On);                                                           // flag led 2 on
 
-                // Replacing this buffer also changes what Load returns, because Load is read from
-                // its bytes 4 to 7.
                 _nextSetStatus = testModePacket.ToByteArray();
                 // send current
                 byte[] dummy = new AMP2PCPacketCurrent().ToByteArray();

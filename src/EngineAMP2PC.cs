@@ -712,7 +712,7 @@ namespace IXMENEX
                         && this.TestState == TestState.Started)
                     {
                         this.BaseParent._StopTest(StopReasons.AIUInternal);
-                        Program.g_Logger.WriteLine(ErrorLevel.Exception, "AIU: Internal Error Status Code " + packet.Status + ": " + errorMessages[packet.Status]);
+                        Program.g_Logger.WriteLine(ErrorLevel.ERROR, "AIU: Internal Error Status Code " + packet.Status + ": " + errorMessages[packet.Status]);
                     }
                 }
                 catch (Exception ex)

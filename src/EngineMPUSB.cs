@@ -6,7 +6,7 @@ using System.Diagnostics;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
-using PowerAmpType = IXMENEX.TestInfo.PowerAmpType;
+using PowerAmpType = IXMENEX.PowerAmpType;
 
 namespace IXMENEX
 {
@@ -1518,7 +1518,7 @@ namespace IXMENEX
                 //no holdoff
                 return;
             }
-            if (BaseTestInfo.PowerAmpType == PowerAmpType.TenAmpMasterGain ||
+            if (BaseTestInfo.PowerAmpType == PowerAmpType.NA ||
                 BaseTestInfo.PowerAmpType == PowerAmpType.NoAmp)
             {
                 //10A CBA and no amp = no need for holdoff

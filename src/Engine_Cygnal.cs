@@ -42,9 +42,9 @@ namespace IXMENEX
             // After connecting, the load is zeroed, the autoconnect LED is turned on, and the
             // charger and fan are turned off.
             BaseDevice.SetCurrent(0);
-            BaseDevice.SwitchOn(Device_Cygnal.LED_AUTOCONNECT_MASK);
-			BaseDevice.SwitchOff(Device_Cygnal.INTERNAL_CHARGER_MASK);
-			BaseDevice.SwitchOff(Device_Cygnal.FAN_MASK);
+            BaseDevice.SwitchOn(Device_Cygnal.M_LED0);
+			BaseDevice.SwitchOff(Device_Cygnal.M_LED1);
+			BaseDevice.SwitchOff(Device_Cygnal.M_FAN);
             BasePulseWidthSetting = 0;
             BaseTargetCurrent = 0;
             BaseConnectTime = DateTime.Now;
@@ -66,9 +66,9 @@ namespace IXMENEX
             BaseDevice.SetCurrent(0);
             BasePulseWidthSetting = 0;
             BaseTargetCurrent = 0;
-            BaseDevice.SwitchOff(Device_Cygnal.LED_AUTOCONNECT_MASK);
-            BaseDevice.SwitchOff(Device_Cygnal.INTERNAL_CHARGER_MASK);
-            BaseDevice.SwitchOff(Device_Cygnal.FAN_MASK);
+            BaseDevice.SwitchOff(Device_Cygnal.M_LED0);
+            BaseDevice.SwitchOff(Device_Cygnal.M_LED1);
+            BaseDevice.SwitchOff(Device_Cygnal.M_FAN);
             Thread.Sleep(10);
 
             BaseDevice.Disconnect();
@@ -112,7 +112,7 @@ namespace IXMENEX
                 {
                     // The fan timer is disabled before the fan is forced on for the test.
                     BaseFanTimer.Change(Timeout.Infinite, Timeout.Infinite);
-                    BaseDevice.SwitchOn(Device_Cygnal.FAN_MASK);
+                    BaseDevice.SwitchOn(Device_Cygnal.M_FAN);
                     DateTime tStart = DateTime.Now;
 
                     data = BaseDevice.ReadState();
@@ -134,7 +134,7 @@ namespace IXMENEX
 
 
                     // The internal charger is switched on only after the fan is confirmed running.
-                    BaseDevice.SwitchOn(Device_Cygnal.INTERNAL_CHARGER_MASK);
+                    BaseDevice.SwitchOn(Device_Cygnal.M_LED1);
 
                     double current = 0;
                     double power = 0;
@@ -208,7 +208,7 @@ namespace IXMENEX
 
                                 // Only the charge phase drives a current here, and the relay
                                 // setting is the opposite for the other phase.
-                                if (cdtData.CurrentPhase == TestInfo.ChargeDischargeTestTypeData.Phase.Phase1_Charge)
+                                if (cdtData.CurrentPhase == TestInfo.ChargeDischargeTestTypeData.Phase.Discharge)
                                 {
                                     current = (double)cdtData.Current;
                                     ParentPanel.Charger.SetChargerRelays(false);
@@ -708,21 +708,21 @@ namespace IXMENEX
         {
             get
             {
-                return (BasePort2 & Device_Cygnal.FAN_MASK) > 0;
+                return (BasePort2 & Device_Cygnal.M_FAN) > 0;
             }
         }
         public override bool Led0
         {
             get
             {
-                return (BasePort2 & Device_Cygnal.LED_AUTOCONNECT_MASK) > 0;
+                return (BasePort2 & Device_Cygnal.M_LED0) > 0;
             }
         }
         public override bool Led1
         {
             get
             {
-                return (BasePort2 & Device_Cygnal.INTERNAL_CHARGER_MASK) > 0;
+                return (BasePort2 & Device_Cygnal.M_LED1) > 0;
             }
         }
     }

@@ -634,6 +634,7 @@ namespace IXMENEX
 			{
 
 				var logData = new object[] {
+					DateTime.Now,
 					BaseMajorVersion,
 					BaseMinorVersion,
 					BaseModuleVersion,
@@ -649,6 +650,7 @@ namespace IXMENEX
 					BaseCalIIntercept,
 					BaseCalLoIGain,
 					BaseCalLoIIntercept,
+					0, 0,
 					BaseCalTempVOffset,
 					BaseCalVLoGain,
 					BaseCalVMedGain,

@@ -247,6 +247,9 @@ namespace IXMENEX
             WriteLine(errorLevel, report);
         }
 
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public string GetFuncName() { return GetFuncName(1); }
+
         /// <summary>
         /// The +1 skips this method, so frame_num 0 is its caller. Out of range gives "".
         /// </summary>

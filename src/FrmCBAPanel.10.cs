@@ -21,7 +21,7 @@ namespace IXMENEX
 			double num3 = 0;
 			double num4 = 0;
 			bool flag = false;
-			if (this.NullableEngine != null && this.NullableEngine.TestState != TestInfo.ESTestState.Stopped)
+			if (this.NullableEngine != null && this.NullableEngine.TestState != TestState.Stopped)
 			{
 				flag = true;
 			}

@@ -100,7 +100,7 @@ namespace IXMENEX {
                 pts.Add(_ToDischargeCurvePointF(simHighChart[x], testAmps));
             }
 
-            if (_chartProperties.Graph != ChartOptions.Graph.VOLTS_VS_TIME) {
+            if (_chartProperties.Graph != GraphType.AmpHrs) {
                 for (int i = 0; i < pts.Count; ++i) {
                     PointF pt = pts[i];
                     pts[i] = new PointF((float)_ConvertAmphourX(pt.X, testAmps, batteryVoltage, _chartProperties.Graph), pt.Y);
@@ -420,7 +420,7 @@ namespace IXMENEX {
             if (disposing) {
                 if (NullableEngine != null) {
                     // A running test is stopped before the engine is disconnected and disposed.
-                    if (NullableEngine.TestState != Operator.TestStates.NOT_TESTING) NullableEngine.TestStop();
+                    if (NullableEngine.TestState != TestState.Stopped) NullableEngine.TestStop();
                     if (NullableEngine.Started) {}
                     NullableEngine.Disconnect();
                     NullableEngine.Dispose();

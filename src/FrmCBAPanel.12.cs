@@ -8,11 +8,9 @@ using System.Diagnostics;
 using C1.Win.C1Chart;
 using C1.Win.C1Command;
 using System.Drawing.Drawing2D;
-using VELVATIX.Enums;
 using System.Runtime.ExceptionServices;
 using System.Globalization;
 using System.Security.Cryptography;
-using VELVATIX;
 namespace IXMENEX
 {
     internal partial class FrmCBAPanel : C1.Win.C1Command.C1DockingTabPage
@@ -350,15 +348,6 @@ namespace IXMENEX
             }
         }
         public delegate void BaseUpdateStateInvoker(CBAEngine eng, TestInfo.CBASample sample, SecondaryData temp);
-
-        private enum FileType
-        {
-            /// <summary>
-            /// Values are set explicitly, so reordering the members does not change their numbers.
-            /// </summary>
-            Version1 = 1,
-            Version2 = 2
-        }
 
         private delegate void TestCompletedInvoker(StopReasons stopReson);
 

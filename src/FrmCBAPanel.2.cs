@@ -10,7 +10,6 @@ using C1.Win.C1Chart;
 using System.IO;
 using IXMENEX.Charting;
 using C1.Win.C1Input;
-using IXMENEX.clsCBANet;
 #pragma warning disable 0612  // C1BaseChart.HitTest is obselete , but we are still using it anyway
 
 namespace IXMENEX

@@ -11,22 +11,13 @@ namespace IXMENEX
     using System.IO;
     using System.Windows.Forms;
     using System.Xml;
-    using AdvancedDataGridView;
     using C1.Win.C1Command;
     using C1.Win.C1Input;
     using C1.Win.C1Ribbon;
-    using DALRORIX.Base.Interfaces;
-    using DALRORIX.Base.Services;
-    using DALRORIX.DALRORIXComm.Classes;
     using IXMENEX.Charting;
     using IXMENEX.Charting.Component1;
-    using IXMENEX.Common.Helpers;
-    using IXMENEX.Common.Resources;
-    using IXMENEX.Common.ToolStrip;
-    using IXMENEX.Main.EventArgs;
     using IXMENEX.Properties;
     using C1.Win.C1Chart;
-    using IXMENEX.Common.Services;
     using System.Globalization;
 
     internal partial class FrmCBAPanel : C1DockingTabPage
@@ -1333,7 +1324,7 @@ namespace IXMENEX
 
             try
             {
-                FrmCBAPanel.StoreTestsToFile(filename, this._tests, this._testType, this._chartProperties);
+                this.StoreTestsToFile(filename, this._tests, this._testType, this._chartProperties);
             }
             catch (DirectoryNotFoundException )
             {

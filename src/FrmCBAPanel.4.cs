@@ -254,7 +254,7 @@ namespace IXMENEX
             this.SetTabText();
             if (this.pnlStatus.Visible)
             {
-                IMeasurement currentEngine = this.NullableEngine;
+                CBAEngine currentEngine = this.NullableEngine;
             }
         }
 

@@ -703,7 +703,7 @@ namespace IXMENEX
             if (nullableSelectedEng != null)
             {
                 // disconnect
-                if (nullableSelectedEng.TestState != TestState.Ready)
+                if (nullableSelectedEng.TestState != TestState.Stopped)
                 {
                     // force interlocked unit to stop first
                     nullableSelectedEng.TestStop();
@@ -804,7 +804,7 @@ namespace IXMENEX
         {
             if (engine != null)
             {
-                if (engine.TestState != TestState.Ready)
+                if (engine.TestState != TestState.Stopped)
                 {
                     // force interlocked unit to stop first
                     engine.TestStop();
@@ -1050,7 +1050,7 @@ namespace IXMENEX
                     {
                         // Elapsed time is shown only once the engine reports a nonzero count, with
                         // timeOffset added to it.
-                        if (NullableEngine.TestState != TestState.Ready && NullableEngine.TestElapsedSeconds != 0)
+                        if (NullableEngine.TestState != TestState.Stopped && NullableEngine.TestElapsedSeconds != 0)
                         {
                             this._UpdateStatusTestTime((long)(NullableEngine.TestElapsedSeconds + NullableEngine.timeOffset));
                         }

@@ -63,7 +63,7 @@ namespace IXMENEX
                     // sample; so are reasons set outside this method, such as Disconnected from
                     // SyncUpdateState. Most type checks only record a reason and let this block
                     // stop the test.
-                    if (_stopTestReason != StopReasons.None)
+                    if (_stopTestReason != StopReasons.NotRecorded)
                     {
 						//Reset Cutoff counter in the case the test is stopped by user, charger, maxZeroCounter or Disconnection
 						//so that we don't bleed over into the next test.
@@ -131,7 +131,7 @@ namespace IXMENEX
 								// cutoff.
 								if (dtd.PassFail && dtd.PassFailType != ParamType.Resistance && dtd.Threshold <= _ampHrsAccum / _testInfo.BatteryCapacity * 100 && dtd.stopAfterCapacityThreshold)
 								{
-									_stopTestReason = (sample.Voltage <= ti.TestCutoffVolts) ? StopReasons.PassedCutoff : StopReasons.Passed;
+									_stopTestReason = (sample.Voltage <= ti.TestCutoffVolts) ? StopReasons.PassLowV : StopReasons.PassEnd;
 									// The marker is left without its closing parenthesis. The
 									// block below finds it to decide the verdict, and the figures
 									// it appends close it.
@@ -142,7 +142,7 @@ namespace IXMENEX
 								// in a verdict here. The reason is replaced by Passed or
 								// PassedCutoff when a "(PASSED" marker is in the description,
 								// otherwise by Fail.
-								if (dtd.PassFail && _stopTestReason != StopReasons.None)
+								if (dtd.PassFail && _stopTestReason != StopReasons.NotRecorded)
 								{
 									double val2 = (_ampHrsAccum / _testInfo.BatteryCapacity) * 100.0;
 									// For example, 8.5 Ah on a 10 Ah battery gives ", 8.50 Ah,
@@ -168,7 +168,7 @@ namespace IXMENEX
 											series.Label += "(PASSED";
 										}
 
-										_stopTestReason = (sample.Voltage <= ti.TestCutoffVolts) ? StopReasons.PassedCutoff : StopReasons.Passed;
+										_stopTestReason = (sample.Voltage <= ti.TestCutoffVolts) ? StopReasons.PassLowV : StopReasons.PassEnd;
 									}
 									else
 									{//failed
@@ -184,7 +184,7 @@ namespace IXMENEX
 								// The test is not stopped here. The engine goes into recovery and
 								// keeps the reason, and the Recovery case stops the test with it
 								// once the recovery time has passed.
-								if (dtd.Recovery && _stopTestReason != StopReasons.None)
+								if (dtd.Recovery && _stopTestReason != StopReasons.NotRecorded)
 								{
 									eng.TestRecovery();
 									// Recovery is timed by the wall clock from this moment, not by
@@ -243,7 +243,7 @@ namespace IXMENEX
 								if(testSpecificData.CurrentPhase == TestInfo.ChargeDischargeTestTypeData.Phase.Charge)
 								{
 									//check if charge phase ended
-									ah(
+									CheckMinChargeCurrent(
 										ref _cdUnderAboveThreshSW
 										,ref _cdAboveMinThresh
 										,ref _cdIgnoreTimeCounter
@@ -350,7 +350,7 @@ namespace IXMENEX
 
 							// Every reason in this test type goes through recovery first. After
 							// recovery the test either ends with Done or moves to the next cycle.
-							if (	_stopTestReason != StopReasons.None)
+							if (	_stopTestReason != StopReasons.NotRecorded)
 							{
 								eng.TestRecovery();
 								_recoveryStartTime = DateTime.Now;
@@ -433,7 +433,7 @@ namespace IXMENEX
 									//test cutoff current
 									if(testSpecificData.CutoffCurrentEnabled)
 									{
-										ah(
+										CheckMinChargeCurrent(
 											ref _cmUnderAboveThreshSW
 											,ref _cmAboveMinThresh
 											,ref _cmIgnoreTimeCounter

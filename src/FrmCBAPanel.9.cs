@@ -416,7 +416,7 @@ namespace IXMENEX
 
                         // During the discharge phase the temperature or current trace still gets
                         // its points but stays hidden and out of the legend.
-                        if (testChargeTypeData != null && testChargeTypeData.CurrentPhase == TestInfo.ChargeDischargeTestTypeData.Phase.DisChargePhase)
+                        if (testChargeTypeData != null && testChargeTypeData.CurrentPhase == TestInfo.ChargeDischargeTestTypeData.Phase.Discharge)
                         {
                             tss.InLegend = false;
                             tss.IsVisible = false;

@@ -126,25 +126,6 @@ namespace IXMENEX
         private Tests _tests;
 
         /// <summary>
-        /// Try to start a test with the given parameters.
-        /// </summary>
-        /// <remarks>
-        /// If it throws an exception it is the job of the caller to
-        /// notify the user, etc.
-        /// </remarks>
-        public delegate void NewTestInvoker(bool handsFree, bool midCycle, bool newDocument = false);
-
-        /// <summary>
-        /// When the engine is notified that test has completed, this notification is
-        /// passed to the main thread here.
-        /// </summary>
-        public delegate void TestCompletedInvoker();
-
-        public delegate void TestStateInvoker(FormControl_TestState.PageState state);
-
-        public delegate void TestStopInvoker();
-
-        /// <summary>
         /// global function that calls the instance callback in the main thread
         /// </summary>
         private NewTestInvoker _newTestInvoker = null;
@@ -177,18 +158,16 @@ namespace IXMENEX
 
         private FormControl_DynamicTrackbar _dynamicTrackbar = null;
 
-        public delegate void BaseUpdateStateInvoker(CBAEngine eng, TestState ts, object o);
         private UpdateStateInvoker _updateStateInvoker = null;
         public BaseUpdateStateInvoker _baseUpdateStateInvoker = null;
 
         private IAsyncResult _updateStateAsyncResult = null;
 
-        public delegate void TestTimeStatusInvoker(CBAEngine engine, TestInfo liveTest, TestInfo testInfo, object o);
         private TestTimeStatusInvoker _testTimeStatusInvoker = null;
 
         private bool dynamicSet = false;
 
-        private StopReasons _stopTestReason = StopReasons.None;
+        private StopReasons _stopTestReason = StopReasons.NotRecorded;
         private int _cdAboveMinThresh = 0;
         private int _cdIgnoreTimeCounter = 0;
         private int _cmAboveMinThresh = 0;
@@ -521,7 +500,7 @@ namespace IXMENEX
                 } 
                 // With no unit attached, one must connect first. A failed or cancelled connect
                 // aborts the new test.
-                if (NullableEngine == null && !this.ConnectEngine())
+                if (NullableEngine == null && !this.ConnectEngine((CBAEngine)null))
                 {
                     return;
                 }

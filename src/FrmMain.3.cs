@@ -6,13 +6,11 @@ using System.IO;
 using System.Windows.Forms;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.FileIO;
-using VELVATIX.Properties;
 using Microsoft.Win32;
 using C1.Win.C1Command;
 using C1.Win.C1Chart;
 using C1.Win.C1Ribbon;
 using System.Drawing.Printing;
-using CBusinessAccessoriesDLL;
 
 namespace IXMENEX
 {
@@ -496,7 +494,7 @@ namespace IXMENEX
                     cBAEngine.ParentPanel = new FrmCBAPanel();
                     // The unit test opens only when the engine is in the none test state.
                     // Otherwise the click does nothing further.
-                    if (cBAEngine.TestState == CBAEngine.CBA_TestState.none)
+                    if (cBAEngine.TestState == TestState.Stopped)
                     {
                         frmUnitTest frmUnitTest = new frmUnitTest(this, cBAEngine);
                         frmUnitTest.Show(this);
@@ -504,7 +502,7 @@ namespace IXMENEX
                     cBAEngine.ParentPanel = null;
                     return;
                 }
-                else if (cBAEngine.TestState == CBAEngine.CBA_TestState.none)
+                else if (cBAEngine.TestState == TestState.Stopped)
                 {
                     frmUnitTest frmUnitTest2 = new frmUnitTest(this, cBAEngine);
                     frmUnitTest2.Show(this);

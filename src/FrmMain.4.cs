@@ -18,7 +18,6 @@ using Microsoft.VisualBasic.Devices;
 
 using System.Xml;
 
-using IXMENEX.CommandLineSwitches;
 
 namespace IXMENEX
 {
@@ -153,7 +152,7 @@ namespace IXMENEX
 			if(testConfigured)
 			{
 				//Allow starting the test, loading a session (if running no more changes are permitted
-				if(state == TestState.Ideal || state == TestState.Paused)
+				if(state == TestState.Stopped || state == TestState.Paused)
 				{
 					SetStartEnabled(true);
 					SetStartToolTip("Start");
@@ -192,7 +191,7 @@ namespace IXMENEX
 			// 5) Print Preview
 
 			//Stop allowed whenever test running
-			SetStopEnabled(state != TestState.Ideal);
+			SetStopEnabled(state != TestState.Stopped);
 			
 			//Allow running expansion equations on the data at any time.. meaning loaded files can have values added after the fact!
 			//  and the session can still be saved to capture those changes.
@@ -1069,7 +1068,7 @@ namespace IXMENEX
 							return;
 						}
 
-						cbaPanel.ConnectionsChanged(overlay: false);
+						cbaPanel.ConnectionsChanged(newConnection: false);
 					}
 				}
 

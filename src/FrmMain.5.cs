@@ -2,7 +2,6 @@ using C1.Win.C1Command;
 using Microsoft.Win32;
 using System;
 using System.Drawing.Printing;
-using System.Management;
 using C1.Win.C1Ribbon;
 
 namespace IXMENEX
@@ -283,7 +282,7 @@ namespace IXMENEX
             double MaXwattage, MaXamps;
             // With no amplifier both limits are 0. Since amps >= 0 always holds, the check below
             // always turns this into PowerExceeded.
-            if (Program.g_HandsFreeTestInfo.PowerAmpType == PowerAmpType.None)
+            if (Program.g_HandsFreeTestInfo.PowerAmpType == PowerAmpType.NA)
             {
                 MaXwattage = 0;
                 MaXamps = 0;
@@ -325,7 +324,7 @@ namespace IXMENEX
             // the test has ended. It throws if a message loop is already running on this thread.
             if (intRet == ErrorCodes.Ok)
             {
-                panel.NewTest(true);
+                panel.NewTest(true, false);
                 Application.Run(this);
 
                 var stopReason = panel.WhyStopLast;
@@ -343,8 +342,6 @@ namespace IXMENEX
 
             return intRet;
         }
-
-        private CbaFan _fanStatus;
 
         /// <summary>
         /// Key presses go to the chart of the selected panel, and are ignored when no panel is
@@ -703,8 +700,6 @@ namespace IXMENEX
             FrmCBAPanel.AllowFileDrop_DragDrop(sender, e);
         }
 
-        public delegate void startButtonInvoker(Image newIcon);
-
         public void setPauseButtonImage(Image image)
         {
             // Marshals to the UI thread and waits until the image is set.
@@ -968,9 +963,6 @@ namespace IXMENEX
             // After a tab closes, the state of the newly selected panel is refreshed.
             dpMain.SelectedCBAPanel.SetTestState();
         }
-
-        // An index for new test
-        private int _nextNum = 1;
 
         /// <summary>
         /// Clean up any resources being used.

@@ -1,10 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Nitrox;
-using Nitrox.Data;
-using Nitrox.Command;
-using Nitrox.Controls;
 
 namespace IXMENEX
 {

@@ -13,8 +13,6 @@ using System.Security.Principal;
 using C1.Win.C1Chart.Extended;
 using IOPath = System.IO.Path;
 
-using DALRORIX.Support;
-using VELVATIXEngines;
 
     
 namespace IXMENEX

@@ -1,7 +1,6 @@
 namespace IXMENEX
 {
     using Drawing = System.Drawing;
-    using Charting = IXMENEX.Charting;
 
     public class NoteData
     {

@@ -10,7 +10,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using IXMENEX.Charting;
-using V1Doc;
+using static IXMENEX.V1Doc;
 
 namespace IXMENEX
 {
@@ -3383,7 +3383,7 @@ namespace IXMENEX
 
             if (TypeData.Type == TestType.DutyCycle || TypeData.Type == TestType.MultipleDischarge)
             {
-                if (opMode < OpMode.CBA4_01)
+                if (opMode < OpMode.FastTests)
                 {
                     isvalid = false;
                 }
@@ -3391,7 +3391,7 @@ namespace IXMENEX
             if (TypeData.Type == TestType.ConstantPower || TypeData.Type == TestType.ConstantResistance || TypeData.Type == TestType.QuickTest
                 || (TypeData.Type == TestType.Discharge && ((DischargeTestTypeData)TypeData).GraphType == GraphType.Ragone))
             {
-                if (opMode < OpMode.CBA4_02)
+                if (opMode < OpMode.Extended)
                 {
                     isvalid = false;
                 }

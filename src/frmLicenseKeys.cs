@@ -1044,7 +1044,7 @@ namespace IXMENEX
 									Items[(int) LicenseColumns.Licensetype] = "Charger";
 									if (chgr.MaxWattageIsLinear)
 									{
-										Items[(int) LicenseColumns.Power] = chgr.MaxWattage().ToString();
+										Items[(int) LicenseColumns.Power] = chgr.MaxWattage(0).ToString();
 									}
 									else
 									{
@@ -1059,7 +1059,7 @@ namespace IXMENEX
 
 									Items[(int) LicenseColumns.Voltage] = chgr.MaxVoltage.ToString();
 									Items[(int) LicenseColumns.MinLoad] = chgr.MinCurrent.ToString();
-									Items[(int) LicenseColumns.MaxCurrent] = chgr.MaxCurrent().ToString();
+									Items[(int) LicenseColumns.MaxCurrent] = chgr.MaxCurrent(0).ToString();
 
 									lvItem = new ListViewItem(Items, 1);
 									lvItem.Tag = bb;

@@ -465,7 +465,7 @@ namespace IXMENEX
                             // A null engine passes, so tests can be configured with no analyzer
                             // connected. The >= check relies on the declared order of
                             // EngineOperatingMode.
-                            if (m_NullableEngine == null || m_NullableEngine.OperatingMode >= EngineOperatingMode.MPU || m_bTestProperties) // Programming purposes
+                            if (m_NullableEngine == null || m_NullableEngine.OperatingMode >= OpMode.FastTests || m_bTestProperties) // Programming purposes
                             {
                                 pnlDutyCycle.Visible = true;
                                 pnlDutyCycle.Parent = pnlSettings;
@@ -490,7 +490,7 @@ namespace IXMENEX
 
                         case TestType.MultipleDischarge:
 
-                            if (m_NullableEngine == null || m_NullableEngine.OperatingMode >= EngineOperatingMode.MPU || m_bTestProperties) // Programming purposes
+                            if (m_NullableEngine == null || m_NullableEngine.OperatingMode >= OpMode.FastTests || m_bTestProperties) // Programming purposes
                             {
                                 pnlMultipleDischarge.Visible = true;
                                 pnlMultipleDischarge.Parent = pnlSettings;

@@ -1,4 +1,3 @@
-using DALRORIX;
 using System;
 using System.Windows.Forms;
 using System.Xml;

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using VELVATIX.Implementation;
 using System.Management;
 
 namespace IXMENEX
@@ -63,7 +62,7 @@ namespace IXMENEX
 					// In time mode the threshold is computed from current and minimum time, and
 					// its type is forced to MinimumMinutes.
 					var capacity = (radMissionUsingCapacity.Checked) ? (double)udMissionThreshold.Value : this._CalculateMissionProfileThreshold(udMissionProfileAvgCurrent.Value, udMissionProfileMinTime.Value, gtMission);
-					var missionThreshType = (radMissionUsingCapacity.Checked) ? (ParamType)((ComboItem)(cboMissionThresholdType.SelectedItem)).Value : ParamType.MinimumMinutes;
+					var missionThreshType = (radMissionUsingCapacity.Checked) ? (ParamType)((ComboItem)(cboMissionThresholdType.SelectedItem)).Value : ParamType.MinAh;
 					// MinTime converts minutes to seconds, e.g. 45 → 2700. Mission is set only
 					// when the time-based threshold is used and stop-after-time is checked.
 					return new TestInfo.DischargeTestTypeData((double)udMissionProfileAvgCurrent.Value, gtMission, false, false, 0,
@@ -377,14 +376,6 @@ namespace IXMENEX
 			{
 					return 0;
 			}
-		}
-
-		private enum VoltageCheck
-		{
-			BatteryUnplugged,
-			WaitToUpdate,
-			BatteryPluggedIn,
-			Disabled
 		}
 
 		/// <summary>

@@ -1,25 +1,11 @@
 using System;
 using System.Windows.Forms;
 
-using CBACommonLib;
-using com.microchip.UI;
 
 namespace IXMENEX
 {
     partial class frmNewTest : frmOKCancelApplyBase
     {
-        #region Properties
-        public BatteryType BatteryType { get { return (BatteryType)((ComboItem)cboBatteryType.SelectedItem).Value; } }
-        public float BatteryVoltage { get { return (float)udVoltage.Value; } }
-        public int BatteryCells { get { return (int)udCells.Value; } }
-        public double BatteryWeight { get { return (double)udBatteryWeight.Value; } }
-        public double BatteryAge { get { return (double)udBatteryAge.Value; } }
-        public string BatteryManufacturer { get { return txtBatteryManufacturer.Text; } }
-        public string BatteryNotes { get { return txtBatteryNotes.Text; } }
-        public float BatteryCapacity { get { return (float)udCapacity.Value; } }
-        public PowerAmpType PowerAmpType { get { return TestCard.PowerAmpType; } }
-        #endregion
-
         /// <summary>
         /// Returns true as soon as any entered setting differs from the profile, and false when
         /// every field matches. New profiles always count as changed. The method is not read-only:

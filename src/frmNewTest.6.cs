@@ -83,17 +83,17 @@ namespace IXMENEX
                 }
                 // MissionProfile
                 SetUpDownValue(udMissionProfileAvgCurrent, (decimal)tp.MissionCurrent);
-                this.SelectComboItem(cboMissionProfileGraph, tp.MissionGraphType);
+                SelectComboItem(cboMissionProfileGraph, tp.MissionGraphType);
                 SetUpDownValue(udMissionProfileMinTime, (decimal)tp.MissionDuration);
                 chkMissionStopAfterTime.Checked = tp.MissionStopMinTime;
                 chkStopMissionAfterCapacity.Checked = tp.MissionStopCapacity;
 
                 // OBSOLETE Discharge
                 SetUpDownValue(udDischargeTestAmps, (decimal)tp.DischargeCurrent);
-                this.SelectComboItem(cboDischargeGraph, tp.DischargeGraphType);
+                SelectComboItem(cboDischargeGraph, tp.DischargeGraphType);
                 // This must stay before the threshold switch below, which reads this combo's
                 // SelectedItem. If nothing is selected, the cast there throws.
-                this.SelectComboItem(cboMissionThresholdType, tp.MissionThresholdType);
+                SelectComboItem(cboMissionThresholdType, tp.MissionThresholdType);
 
                 // Version 1.9 Enhancements
                 chkDischargeGraphTemp.Checked = ete && tp.DischargeGraphTemp && chkDischargeGraphTemp.Enabled;
@@ -226,7 +226,7 @@ namespace IXMENEX
                 // If the units are not in the list, IndexOf returns -1 and the selection is
                 // cleared.
                 cboMDUnits.SelectedIndex = cboMDUnits.Items.IndexOf(tp.MultipleDischargeUnits);
-                this.SelectComboItem(cboMDGraphType, tp.MultipleDischargeGraphType);
+                SelectComboItem(cboMDGraphType, tp.MultipleDischargeGraphType);
                 for (int spi = 0; spi < tp.MultipleDischargeAmps.Length; ++spi)
                 {
                     this.MdtGuiSetPower(spi, tp.MultipleDischargeAmps[spi]);
@@ -244,7 +244,7 @@ namespace IXMENEX
                 }
                 this.nUDTDDuration.Value = (decimal)tp.TimedDischargeAmount;
                 this.nUDTDStartingCapacity.Value = (decimal)tp.TimedDischargeStartingPerecent;
-                this.SelectComboItem(this.cboTDGraphType, tp.TimedDischargeGraphType);
+                SelectComboItem(this.cboTDGraphType, tp.TimedDischargeGraphType);
                 cboTDDischargeUnits.SelectedItem = tp.TimedDischargeUnits;
 
                 // Dynamic
@@ -308,7 +308,7 @@ namespace IXMENEX
             }
             // Relies on the eOpMode ordering: Debug and every mode above it enable these two
             // types.
-            if (m_NullableEngine.OperatingMode >= CBAEngine.eOpMode.Debug)
+            if (m_NullableEngine.OperatingMode >= OpMode.FastTests)
             {
                 m_TestTypeSelector.EnableTestType(TestType.DutyCycle);
                 m_TestTypeSelector.EnableTestType(TestType.MultipleDischarge);

@@ -3,7 +3,6 @@ using System.IO;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Windows.Forms;
-using VELVATIX;
 using C1.Win.C1Chart;
 using C1.Win.C1Input;
 using System.Threading;
@@ -369,7 +368,7 @@ namespace IXMENEX
 
                     // This relies on the declared order of OperatingModeEnum: APPS and every mode
                     // declared after it unlock DutyCycle and MultipleDischarge.
-                    if (m_NullableEngine.OperatingMode >= CBAEngine.OperatingModeEnum.APPS)
+                    if (m_NullableEngine.OperatingMode >= OpMode.FastTests)
                     {
                         m_TestTypeSelector.EnableTestType(TestType.DutyCycle);
                         m_TestTypeSelector.EnableTestType(TestType.MultipleDischarge);
@@ -1056,7 +1055,7 @@ namespace IXMENEX
                         break;
                 }
 
-                if (m_TestInfo.PowerAmpType != PowerAmpType.Type_none)
+                if (m_TestInfo.PowerAmpType != PowerAmpType.NA)
                 {
                     grpAmplifier.Enabled = false;
 
@@ -1252,7 +1251,7 @@ namespace IXMENEX
                 // OperatingMode is read on a null engine. The >= test relies on the declared order
                 // of OperatingModeEnum, so every mode declared after EXTENDED also enables the
                 // load type.
-                cboDynLoadType.Enabled = bSetEditState && m_NullableEngine.OperatingMode >= CBAEngine.OperatingModeEnum.EXTENDED;
+                cboDynLoadType.Enabled = bSetEditState && m_NullableEngine.OperatingMode >= OpMode.Extended;
                 lblDynLoadType.Enabled = bSetEditState;
                 nUDDynUnits.Enabled = bSetEditState;
                 lblDynUnit.Enabled = bSetEditState;

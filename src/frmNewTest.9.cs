@@ -8,10 +8,9 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 using System.IO;
-using WELVANIX.DALRORIX.CBA.Test;
 using Resources = IXMENEX.Properties.Resources;
 using IXMENEX;
-using TestInfo;
+using static IXMENEX.TestInfo;
 using System.Text.RegularExpressions;
 
 namespace IXMENEX
@@ -431,7 +430,7 @@ namespace IXMENEX
 		private ComboItem _ToSelectEngineComboItem(CBAEngine nullableEng) {
 			if (nullableEng != null){
 				//distinguish CBA and AMP2PC devices
-			if(nullableEng.GetType() == typeof( WELVANIX.DALRORIX.CBA.Test.EngineAMP2PC))
+			if(nullableEng.GetType() == typeof( IXMENEX.EngineAMP2PC))
 			{
                 // This is an exact type match, so a subclass of EngineAMP2PC would be labeled as a
                 // CBA. These labels also serve as identities for duplicate filtering.
@@ -568,13 +567,13 @@ namespace IXMENEX
 		
 		public bool SelectEngineSupportedFor(TestType testType) {
 			switch (testType) {
-			case WELVANIX.DALRORIX.CBA.Test.TestType.ChargeMonitor:
-			case WELVANIX.DALRORIX.CBA.Test.TestType.DutyCycle:
-			case WELVANIX.DALRORIX.CBA.Test.TestType.ConstantResistance:
-			case WELVANIX.DALRORIX.CBA.Test.TestType.PowerProfile:
-			case WELVANIX.DALRORIX.CBA.Test.TestType.QuickTest:
-			case WELVANIX.DALRORIX.CBA.Test.TestType.Dynamic:
-			case WELVANIX.DALRORIX.CBA.Test.TestType.InternalResistance:
+			case IXMENEX.TestType.ChargeMonitor:
+			case IXMENEX.TestType.DutyCycle:
+			case IXMENEX.TestType.ConstantResistance:
+			case IXMENEX.TestType.PowerProfile:
+			case IXMENEX.TestType.QuickTest:
+			case IXMENEX.TestType.Dynamic:
+			case IXMENEX.TestType.InternalResistance:
 				return false;
 			default:
 				return true;
@@ -745,7 +744,7 @@ namespace IXMENEX
 			// back to DefaultOrLast.
 			TestType prevSelectedTestType = (TestType) ((this.m_TestTypeSelector.SelectedTestType != null) 
 			                                            ? (TestType) this.m_TestTypeSelector.SelectedTestType
-			                                            : TestType.DefaultOrLast
+			                                            : Program.g_AppSettings.LastTestType
 			                                           );
 			
 			// The foreach above only reads the collection. Clearing happens afterwards so the loop

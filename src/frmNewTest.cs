@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System.Management;
-using CBATest;
-using VELVATIXSerial;
 using System.Threading;
 using System.Drawing;
 
@@ -12,12 +10,6 @@ namespace IXMENEX
 {
     partial class frmNewTest : frmOKCancelApplyBase
     {
-        /// <summary>
-        /// newData is passed by ref, so a handler can replace the caller's ImportedData instance
-        /// and not only change its fields.
-        /// </summary>
-        delegate void importChangedHandler(object sender, ref ImportedData newData);
-
         public const string CHARGER_LINK = @"http://www.batteryvendor.example/chargesw";
         public const string AMP_LINK = @"http://www.batteryvendor.example/ampsw";
         public const string EXTENDED_SOFTWARE_LINK = @"http://www.batteryvendor.example/exsw";

@@ -181,7 +181,7 @@ namespace IXMENEX
             // Only the USBxpress engine gets the LED switched on during the load. The same type
             // check guards each switch-off below.
             if (m_nullableEng is Engine_USBxpress)
-                m_nullableEng.Device.SwitchOn((int)CBACommands.LED_ON);
+                m_nullableEng.Device.SwitchOn(Device_USBxpress.M_LED1);
 
             int tries = 15;
             bool ok = false;
@@ -210,7 +210,7 @@ namespace IXMENEX
                 // never left discharging after the test.
                 m_nullableEng.SetDischargeCurrent(0);
                 if (m_nullableEng is Engine_USBxpress)
-                        m_nullableEng.Device.SwitchOff((int)CBACommands.LED_ON);
+                        m_nullableEng.Device.SwitchOff(Device_USBxpress.M_LED1);
 
                 DialogResult prompt = _InvokePromptUser("Could not apply load. Please check the unit fuse. Otherwise, a FET may need to be replaced. \n" +
                                     "Go to the web for repair instructions?");
@@ -222,7 +222,7 @@ namespace IXMENEX
 
             m_nullableEng.SetDischargeCurrent(0);
             if (m_nullableEng is Engine_USBxpress)
-                m_nullableEng.Device.SwitchOff((int)CBACommands.LED_ON);
+                m_nullableEng.Device.SwitchOff(Device_USBxpress.M_LED1);
 
             return true;
         }

@@ -195,7 +195,7 @@ namespace IXMENEX.Charting.Component1 {
                     break;
                 case ChartRegionEnum.ChartContent:
                     Point chartPt = chart.PointToClient(ctrl.PointToScreen(new Point(x, y)));
-                    cbaRegion = chart.ChartRegionFromCoord(chartPt.X, chartPt.Y); 
+                    cbaRegion = (CBAChartRegion)chart.ChartRegionFromCoord(chartPt.X, chartPt.Y); 
                     break;
                 default:
                     break;

@@ -143,7 +143,7 @@ namespace IXMENEX.Charting.Component1
             }
             else
             {
-                this.label.Compass = this.noteData.Compass;
+                this.label.Compass = (C1.Win.C1Chart.LabelCompassEnum)this.noteData.Compass;
                 this.label.Connected = true;
                 this.label.Offset = this.noteData.Offset;
                 this.label.AttachMethod = C1.Win.C1Chart.AttachMethodEnum.DataCoordinate;

@@ -367,8 +367,8 @@ namespace IXMENEX {
         }
 
         /// <summary>
-        /// Asks for the config ('C', answered by 'c') up to 3 times, waiting 500 ms for each reply. The limits
-        /// the config does not carry are the base unit's.
+        /// Asks for the config ('C', answered by 'c') up to 3 times, waiting 500 ms for each reply. A reply
+        /// without voltage and power limits leaves the base unit's.
         /// </summary>
         public bool SendGetConfig() {
             var sw = new Stopwatch();
@@ -391,6 +391,14 @@ namespace IXMENEX {
             MinLoad = config.MinLoad;
             MaxVoltage = (ushort)CBAEngine.m_MaxDeviceVoltageCBA3;
             MaxWattage = (ushort)CBAEngine.MaxDeviceWattage0Amp;
+            // as for the charger and cell reader: a 25-byte reply adds the limits and the firmware date
+            if (recvBytes.Length >= 25) {
+                MaxVoltage = BitConverter.ToUInt16(recvBytes, 16);
+                MaxWattage = BitConverter.ToUInt16(recvBytes, 18);
+                _date = 0;
+                for (int i = 0; i < 5; i++)
+                    _date += (ulong)recvBytes[20 + i] << (8 * i);
+            }
             unitHasFastDac = config.FwVerMaj + config.FwVerMin / 10.0 >= CBAEngine.CBA4_VERSION_CUTOFF;
             return true;
         }

@@ -237,9 +237,11 @@ static void samples(unit_t *u, double t)
 	push(u, p, 43);
 }
 
+/* like a device whose IN endpoint is full, nothing periodic is added while the host lags */
 static void periodic(unit_t *u, double t)
 {
 	double per = u->kind == K_CHARGER ? 0.1 : 0.25;
+	if (u->qn >= 4) return;
 	if (t >= u->next_status) {
 		status(u, t);
 		u->next_status = (t - u->next_status > 1 ? t : u->next_status) + per;

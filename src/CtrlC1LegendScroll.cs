@@ -28,6 +28,7 @@ namespace IXMENEX
             this.lblTitle = new System.Windows.Forms.Label();
             this.vScroll = new VScrollBar();
             this.SuspendLayout();
+            this.Dock = DockStyle.Fill;
             this.lblTitle.Font = new Font(this.Font.FontFamily, 12F, FontStyle.Bold);
             this.lblTitle.TextAlign = ContentAlignment.MiddleCenter;
             this.lblTitle.Visible = false;

@@ -72,6 +72,8 @@ namespace IXMENEX
                 g_OpenFilename = Path.GetFullPath(string.Join(" ", args));
             }
             g_StrFileName = g_OpenFilename ?? "";
+            // Mono lists the process threads as null entries, so thread priorities cannot be set there.
+            g_DisablePriorityChange = Type.GetType("Mono.Runtime") != null;
 
             Application.EnableVisualStyles();
             g_frmMain = new FrmMain();

@@ -482,7 +482,7 @@ namespace IXMENEX
 				DialogResult res = Program.PromptUser(this, "Are you sure you want to delete CBA Serial #" + key.Serial, MessageBoxButtons.YesNo, MessageBoxIcon.Question,
 				                                      MessageBoxDefaultButton.Button1);
 
-				if (res == DialogResult.OK)
+				if (res == DialogResult.Yes)
 				{
 					Boolean multiMode = Program.MultiMode();
 

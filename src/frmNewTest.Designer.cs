@@ -552,11 +552,11 @@ namespace IXMENEX
             this.textTestDesc.Size = new System.Drawing.Size(454, 44);
             this.textTestDesc.TabStop = false;
             // groupBox2
+            this.groupBox2.Controls.Add(this.pnlSettings);
             this.groupBox2.Controls.Add(this.labelSampleRate);
             this.groupBox2.Controls.Add(this.cboSampleRate);
             this.groupBox2.Controls.Add(this.lblTestCutoff);
             this.groupBox2.Controls.Add(this.udTestCutoff);
-            this.groupBox2.Controls.Add(this.pnlSettings);
             this.groupBox2.Controls.Add(this.EstimatedTimeLabel);
             this.groupBox2.Location = new System.Drawing.Point(166, 164);
             this.groupBox2.Name = "groupBox2";

@@ -393,8 +393,6 @@ namespace IXMENEX
 
         protected override void OnCancel()
         {
-            // Like OK, this path writes the form's values through save() before closing.
-            save();
             base.OnCancel();
         }
 

@@ -70,6 +70,8 @@ namespace C1.Win.C1Chart
             {
                 double l = lo[i], h = hi[i++];
                 if (l > h) { l = 0; h = 10; } else if (l == h) { l -= 1; h += 1; }
+                if (!a.AutoMin && h <= a.RawMin) h = a.RawMin + (h - l);
+                if (!a.AutoMax && l >= a.RawMax) l = a.RawMax - (h - l);
                 a.autoMin = l; a.autoMax = h;
             }
         }

@@ -771,9 +771,8 @@ namespace IXMENEX
 			}
 			if (_testInfo != null)
 			{
-				// Takes the test time from the last recorded sample, so at least one sample must
-				// exist here.
-				_testInfo.TestTime = (int)_testInfo.Samples[_testInfo.Samples.Count - 1].Time;
+				// Takes the test time from the last recorded sample, 0 when none was recorded.
+				_testInfo.TestTime = _testInfo.Samples.Count > 0 ? (int)_testInfo.Samples[_testInfo.Samples.Count - 1].Time : 0;
 				// Resets the time base that ExtendTest adds to, so the next test starts from zero.
 				NullableEngine.timeOffset = 0;
 				_testInfo.TestedCapacity = (float)(_ampHrsAccum);

@@ -516,7 +516,7 @@ namespace IXMENEX
             updateState.AvgExternalTempC = temperatureInfo.avgExternalTempC;
 
             _lastVoltage = sample.Voltage;
-            this.AvgInternalTempC = temperatureInfo.avgInternalTempF;
+            this.AvgInternalTempC = temperatureInfo.avgInternalTempC;
             this.AvgExternalTempC = temperatureInfo.avgExternalTempC;
 
             double[] cells = new double[] { };

@@ -311,9 +311,9 @@ namespace IXMENEX
                 if (dr == DialogResult.Cancel)
                     return;
 
-                // This is the text before the last backslash. For example, "C:\Tests\run1.bta"
-                // gives "C:\Tests". Its result is compared with the stored open-file directory.
-                string selectedDirectory = _openFileDialog.FileName.Substring(0, _openFileDialog.FileName.LastIndexOf('\\'));
+                // For example, "C:\Tests\run1.bta" gives "C:\Tests". Its result is compared with
+                // the stored open-file directory.
+                string selectedDirectory = Path.GetDirectoryName(_openFileDialog.FileName);
                 if (!selectedDirectory.Equals(RetrieveOpenFileDirectory()) && Program.g_AppSettings.WarnOnDirectoryChanged)
                 {
                     // Ask user.

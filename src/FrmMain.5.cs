@@ -129,7 +129,8 @@ namespace IXMENEX
             {
                 panel = new FrmCBAPanel();
 
-                panel.Display("Battery" + _nextNum.ToString("0"), true, Program.Engines[0]);
+                panel.Display("Battery" + _nextNum.ToString("0"), true, Program.Engines.Count > 0 ? Program.Engines[0] : null);
+                dpMain.Controls.Add(panel);
             }
 
             //Lock the inport function

@@ -123,7 +123,10 @@ namespace IXMENEX
                 tests.FromXml(node);
                 if (tests.Count == 0)
                     return false;
+                // The file's test is the template: its settings are run again, its results are not kept.
                 g_HandsFreeTestInfo = tests[0];
+                g_HandsFreeTestInfo.Samples.Clear();
+                g_HandsFreeTestInfo.Notes.Clear();
                 return true;
             }
             catch (Exception e)
@@ -143,6 +146,12 @@ namespace IXMENEX
 
         public static void WarnUser(IWin32Window owner, string msg)
         {
+            // Nobody is there to answer in hands-free mode: the warning goes to the log only.
+            if (HandsFreeMode())
+            {
+                g_Logger.WriteLine(msg);
+                return;
+            }
             MessageBox.Show(owner, msg, AppText, MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }
 

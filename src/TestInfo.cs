@@ -4614,13 +4614,16 @@ namespace IXMENEX
             XmlDocument tempDoc = new XmlDocument();
             tempDoc.AppendChild(tempDoc.CreateXmlDeclaration("1.0", "utf-8", "yes"));
             XmlNode matchNode = tempDoc.AppendChild(tempDoc.CreateElement("Root"));
+            XmlNode samplesNode = SamplesNode, cellSamplesNode = CellSamplesNode;
             ToXml(matchNode);
             // ToXml has just repointed this test's SamplesNode and CellSamplesNode at elements
-            // inside tempDoc, so the copy is handed those same nodes. Passing false for isOverlay
-            // keeps the saved line color in the copy.
+            // inside tempDoc: the copy gets those, the original gets its own back. Passing false
+            // for isOverlay keeps the saved line color in the copy.
             TestInfo testCopy = new TestInfo(matchNode, false);
             testCopy.CellSamplesNode = this.CellSamplesNode;
             testCopy.SamplesNode = this.SamplesNode;
+            SamplesNode = samplesNode;
+            CellSamplesNode = cellSamplesNode;
 
             testCopy.BaseName = this.BaseName;
 

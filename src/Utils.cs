@@ -31,9 +31,10 @@ namespace IXMENEX {
                     isValid = System.IO.Path.IsPathRooted(path);
                 } else {
                     // The root must hold something besides slashes: "C:\data" passes, while
-                    // "\data" has root "\" and fails.
+                    // "\data" has root "\" and fails. Where '/' separates, "/" is a full root.
                     string root = System.IO.Path.GetPathRoot(path);
-                    isValid = string.IsNullOrEmpty(root.Trim(new char[] { '\\', '/' })) == false;
+                    isValid = string.IsNullOrEmpty(root.Trim(new char[] { '\\', '/' })) == false
+                              || (root == "/" && System.IO.Path.DirectorySeparatorChar == '/');
                 }
             } catch (Exception ex) {
                 isValid = false;

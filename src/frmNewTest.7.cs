@@ -1048,7 +1048,7 @@ namespace IXMENEX
                             {
                                 SelectComboItem(cboDynLoadType, dit.LoadType);
                                 SetUpDownValue(nUDDynUnits, (decimal)dit.getCurrentLoad());
-                                SelectComboItem(cboDutyCycleGraph, dit.GraphType);
+                                SelectComboItem(cboDynGraphType, dit.GraphType);
                                 cbDynGraphTemp.Checked = dit.GraphTemp;
                             }
                         }

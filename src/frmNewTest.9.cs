@@ -792,7 +792,7 @@ namespace IXMENEX
 
 		void cbocdFirst_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			ComboItem item = (ComboItem) cbocdFirst.SelectedValue;
+			ComboItem item = (ComboItem) cbocdFirst.SelectedItem;
 			if (item == null)
 			{
 				return;

@@ -32,6 +32,7 @@ namespace IXMENEX
         private System.Windows.Forms.Panel panel1;
         private System.Windows.Forms.FlowLayoutPanel flowLayoutPanel1;
         private System.Windows.Forms.Label testConsole;
+        private System.ComponentModel.BackgroundWorker backgroundWorker1;
         
         public frmUnitTest(Form parent, CBAEngine eng) : base()
         {
@@ -62,7 +63,9 @@ namespace IXMENEX
 
         protected override void OnOK()
         {
-            WorkerRunTest();
+            if (backgroundWorker1.IsBusy) return;
+            btnOK.Enabled = false;
+            backgroundWorker1.RunWorkerAsync();
         }
 
         protected override void OnCancel()
@@ -75,6 +78,9 @@ namespace IXMENEX
 
         void OnRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            btnOK.Enabled = true;
+            if (e.Error != null)
+                Program.ErrorHandler(e.Error);
         }
 
         void OnProgressChanged(object sender, ProgressChangedEventArgs e)
@@ -83,6 +89,7 @@ namespace IXMENEX
 
         void DoWork(object sender, DoWorkEventArgs e)
         {
+            WorkerRunTest();
         }
 
         void WorkerRunTest()
@@ -413,25 +420,24 @@ namespace IXMENEX
 
         private DialogResult _InvokeNotifyUser(String msg)
         {
-            m_userResponse = Program.NotifyUser(this, msg, MessageBoxIcon.Asterisk);
+            Invoke(new MethodInvoker(() => m_userResponse = Program.NotifyUser(this, msg, MessageBoxIcon.Asterisk)));
             return m_userResponse;
         }
 
         private DialogResult _InvokePromptUser(String msg)
         {
-            m_userResponse = Program.PromptUser(this, msg, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
+            Invoke(new MethodInvoker(() => m_userResponse = Program.PromptUser(this, msg, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)));
             return m_userResponse;
         }
 
         private void _InvokeClearConsole()
         {
-                testConsole.Text = "";
+            Invoke(new MethodInvoker(() => testConsole.Text = ""));
         }
 
         private void _InvokeUpdateConsole(String text)
         {
-            testConsole.Text += text;
-            this.Refresh();
+            Invoke(new MethodInvoker(() => testConsole.Text += text));
         }
 
         /// <summary>
@@ -501,6 +507,7 @@ namespace IXMENEX
             this.panel1 = new System.Windows.Forms.Panel();
             this.flowLayoutPanel1 = new System.Windows.Forms.FlowLayoutPanel();
             this.testConsole = new System.Windows.Forms.Label();
+            this.backgroundWorker1 = new System.ComponentModel.BackgroundWorker();
             this.panel1.SuspendLayout();
             this.flowLayoutPanel1.SuspendLayout();
             this.SuspendLayout();
@@ -550,6 +557,11 @@ namespace IXMENEX
             this.testConsole.TabIndex = 0;
             this.testConsole.Text = "Select \"Start\" to start the test.";
             this.testConsole.Click += new System.EventHandler(this.testConsole_Click);
+            // 
+            // backgroundWorker1
+            // 
+            this.backgroundWorker1.DoWork += new System.ComponentModel.DoWorkEventHandler(this.DoWork);
+            this.backgroundWorker1.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.OnRunWorkerCompleted);
             // 
             // frmUnitTest
             // 

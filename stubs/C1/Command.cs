@@ -98,6 +98,12 @@ namespace C1.Win.C1Command
     {
         public Color TabBackColor { get; set; } = SystemColors.Control;
         public Color TabBackColorSelected { get; set; } = SystemColors.Window;
+        // Showing a page brings it to the front of its tab control.
+        public new void Show()
+        {
+            base.Show();
+            if (Parent is C1DockingTab t) t.SelectedTab = this;
+        }
         public void Close()
         {
             if (Parent is C1DockingTab t) t.CloseTab(this);

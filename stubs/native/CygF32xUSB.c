@@ -57,6 +57,17 @@ static void init(void)
 	for (int i = 0; i < MAXDEV; i++) devs[i].last = now_s();
 }
 
+/* each scan reads CBA_SIM_DEVICES again: a changed list unplugs every unit and plugs in fresh ones */
+static void replug(void)
+{
+	static char seen[512];
+	const char *e = getenv("CBA_SIM_DEVICES");
+	if (ndev >= 0 && !strcmp(e ? e : "cba4", seen)) return;
+	snprintf(seen, sizeof seen, "%s", e ? e : "cba4");
+	memset(devs, 0, sizeof devs);
+	ndev = -1;
+}
+
 static unit_t *dev_of(int h) { return (h >= HANDLE_BASE && h < HANDLE_BASE + ndev && devs[h - HANDLE_BASE].open) ? &devs[h - HANDLE_BASE] : NULL; }
 
 /* open-circuit voltage falls with the charge taken out, steeply once the capacity is used */
@@ -115,7 +126,7 @@ static void report(unit_t *d, uint8_t *p)
 	p[47] = ck;
 }
 
-int F32x_GetNumDevices(int *num) { pthread_mutex_lock(&mx); init(); *num = ndev; pthread_mutex_unlock(&mx); return 0; }
+int F32x_GetNumDevices(int *num) { pthread_mutex_lock(&mx); replug(); init(); *num = ndev; pthread_mutex_unlock(&mx); return 0; }
 
 int F32x_GetProductString(int i, char *s, int flags)
 {

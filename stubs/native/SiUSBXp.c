@@ -54,6 +54,17 @@ static void init(void)
 	for (int i = 0; i < MAXDEV; i++) devs[i].last = now_s();
 }
 
+/* each scan reads CBA_SIM_DEVICES again: a changed list unplugs every unit and plugs in fresh ones */
+static void replug(void)
+{
+	static char seen[512];
+	const char *e = getenv("CBA_SIM_DEVICES");
+	if (ndev >= 0 && !strcmp(e ? e : "cba4", seen)) return;
+	snprintf(seen, sizeof seen, "%s", e ? e : "cba4");
+	memset(devs, 0, sizeof devs);
+	ndev = -1;
+}
+
 static unit_t *dev_of(uint32_t h) { return (h >= HANDLE_BASE && h < HANDLE_BASE + (uint32_t)ndev && devs[h - HANDLE_BASE].open) ? &devs[h - HANDLE_BASE] : NULL; }
 
 /* open-circuit voltage falls with the charge taken out, steeply once the capacity is used */
@@ -103,7 +114,7 @@ static void packet(unit_t *d, uint8_t *p)
 
 static int ready(unit_t *d) { return d->calib_pending || now_s() >= d->next_due; }
 
-int SI_GetNumDevices(int *num) { pthread_mutex_lock(&mx); init(); *num = ndev; pthread_mutex_unlock(&mx); return 0; }
+int SI_GetNumDevices(int *num) { pthread_mutex_lock(&mx); replug(); init(); *num = ndev; pthread_mutex_unlock(&mx); return 0; }
 
 int SI_GetProductString(int i, char *s, int flags)
 {

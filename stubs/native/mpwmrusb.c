@@ -9,6 +9,7 @@
  *   cellreader vid_2405&pid_0008  cell reader (CellReadIO): 'C'->'c', 'S' LED, 's' cells every 250 ms
  * Each analyzer (cba4, aiu) has a battery of CBA_SIM_VOLTS (12.6) full and CBA_SIM_AH (0.01) Ah,
  * empty at CBA_SIM_CUTOFF_VOLTS (0.75 of full); charger and cell reader n sit on analyzer n's battery.
+ * CBA_SIM_CURRENT_ERROR (fraction, read at each report, e.g. 0.2) makes a CBA IV read its current that much high.
  * Handles are small positive integers; multi-byte fields are little-endian. */
 #include <stdint.h>
 #include <stdlib.h>
@@ -71,9 +72,8 @@ static void init(void)
 	empty_v = 0.75 * full_v;
 	if ((e = getenv("CBA_SIM_CUTOFF_VOLTS")) && atof(e) > 0 && atof(e) < full_v) empty_v = atof(e);
 	r_int = 0.004 * full_v;
+	if (!t0) { pthread_condattr_t ca; pthread_condattr_init(&ca); pthread_condattr_setclock(&ca, CLOCK_MONOTONIC); pthread_cond_init(&cv, &ca); }
 	t0 = now_s();
-	pthread_condattr_t ca; pthread_condattr_init(&ca); pthread_condattr_setclock(&ca, CLOCK_MONOTONIC);
-	pthread_cond_init(&cv, &ca);
 	static const char *names[] = { "cba4", "aiu", "charger", "cellreader" };
 	int per[4] = { 0 }, nbat = 0, nchg = 0, ncell = 0;
 	ndev = 0;
@@ -96,6 +96,17 @@ static void init(void)
 		u->bat = want < nbat ? &bats[want] : &bats[nbat++];
 	}
 	for (int i = 0; i < MAXDEV; i++) bats[i].t = t0;
+}
+
+/* each scan reads CBA_SIM_DEVICES again: a changed list unplugs every unit and plugs in fresh ones */
+static void replug(void)
+{
+	static char seen[512];
+	const char *e = getenv("CBA_SIM_DEVICES");
+	if (ndev >= 0 && !strcmp(e ? e : "cba4", seen)) return;
+	snprintf(seen, sizeof seen, "%s", e ? e : "cba4");
+	memset(devs, 0, sizeof devs); memset(bats, 0, sizeof bats); memset(handles, 0, sizeof handles);
+	ndev = -1;
 }
 
 static double ocv(battery_t *b)
@@ -155,6 +166,7 @@ static void put32(uint8_t *p, uint32_t v) { for (int i = 0; i < 4; i++) p[i] = (
 static void put16(uint8_t *p, unsigned v) { p[0] = (uint8_t)v; p[1] = (uint8_t)(v >> 8); }
 static uint32_t get32(const uint8_t *p) { return p[0] | p[1] << 8 | p[2] << 16 | (uint32_t)p[3] << 24; }
 static uint32_t uv(double v) { return v > 0 ? (uint32_t)(v * 1e6 + 0.5) : 0; }
+static uint32_t ua_read(double a) { const char *e = getenv("CBA_SIM_CURRENT_ERROR"); return uv(a * (1 + (e ? atof(e) : 0))); }
 
 static void push(unit_t *u, const uint8_t *d, int n)
 {
@@ -196,7 +208,7 @@ static void status(unit_t *u, double t)
 		double w = a * v;
 		put16(p + 12, (unsigned)(770 + (w > 800 ? 400 : w / 2)));  /* tenths of a degree F */
 		put16(p + 14, 750);
-		put32(p + 16, uv(a));
+		put32(p + 16, ua_read(a));
 		put32(p + 20, uv(v));
 		put32(p + 28, (uint32_t)((t - t0) * 1000));
 		push(u, p, 32);
@@ -232,7 +244,7 @@ static void samples(unit_t *u, double t)
 	for (int i = 0; i < 5; i++) {
 		double ti = t - 0.05 * (4 - i), a = draw(u, u->bat, ti);
 		put32(p + 3 + 8 * i, uv(ocv(u->bat) - a * r_int));
-		put32(p + 7 + 8 * i, uv(a));
+		put32(p + 7 + 8 * i, ua_read(a));
 	}
 	push(u, p, 43);
 }
@@ -324,7 +336,7 @@ uint32_t _MPUSBGetDLLVersion(void) { return 0x01000000; }
 
 uint32_t _MPUSBGetDeviceCount(const char *pVID_PID)
 {
-	pthread_mutex_lock(&mx); init();
+	pthread_mutex_lock(&mx); replug(); init();
 	uint32_t n = 0;
 	for (int i = 0; i < ndev; i++) n += pVID_PID && !strcasecmp(pVID_PID, vidpid[devs[i].kind]);
 	pthread_mutex_unlock(&mx);

@@ -440,7 +440,7 @@ namespace IXMENEX.Charting.Component1 {
                     }
                     // The point under the cursor changes after zooming, so the highlight is
                     // recalculated.
-                    this.highlightNearDataPoint(e.Location); 
+                    this.highlightNearDataPoint(ctrl.PointToClient(chart.PointToScreen(e.Location))); 
                 }  
             } else if (e.Delta > 0) {
                 if (pointInChartArea(new Point(e.X, e.Y))) { 
@@ -461,7 +461,7 @@ namespace IXMENEX.Charting.Component1 {
                             series.updateSeries2();
                         }
                     }
-                    this.highlightNearDataPoint(e.Location);
+                    this.highlightNearDataPoint(ctrl.PointToClient(chart.PointToScreen(e.Location)));
                 }
             }
 
@@ -1050,6 +1050,8 @@ namespace IXMENEX.Charting.Component1 {
         /// </summary>
         public bool highlightNearDataPoint(Point pnt) { 
             bool highlighted = false;
+            // pnt is in ctrl coordinates, like the other hit tests.
+            pnt = this.chart.PointToClient(ctrl.PointToScreen(pnt));
             if (this.pointInChartArea(pnt)) {
                 bool pointNear = false;
                 bool pointNear2 = false;

@@ -491,9 +491,9 @@ namespace IXMENEX
 
                 NoteData nd = new NoteData(new Font(this.Font, FontStyle.Regular));
 
-                if (_selectedTest != null && point > _selectedTest.Samples.Count)
+                if (_selectedTest != null && point >= _selectedTest.Samples.Count)
                 {
-                    Program.g_Logger.WriteLine(ErrorLevel.WARNING, "could not annotate point: " + point.ToString() + " > " + _selectedTest.Samples.Count.ToString());
+                    Program.g_Logger.WriteLine(ErrorLevel.WARNING, "could not annotate point: " + point.ToString() + " >= " + _selectedTest.Samples.Count.ToString());
 
                     return;
                 }

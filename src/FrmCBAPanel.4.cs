@@ -787,7 +787,7 @@ namespace IXMENEX
 						_chartProperties.Graph = ((TestInfo.TimedDischargeTestTypeData)zTestInfo.TypeData).graphType;
 						break;
 					case TestType.Dynamic:
-						_chartProperties.Graph = ((TestInfo.TimedDischargeTestTypeData)zTestInfo.TypeData).graphType;
+						_chartProperties.Graph = ((TestInfo.DynamicTestTypeData)zTestInfo.TypeData).GraphType;
 						break;
 					default:
 						Program.g_Logger.WriteLine(ErrorLevel.WARNING, "ERROR: Support missing here!!!!");

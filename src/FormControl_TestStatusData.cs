@@ -191,8 +191,7 @@ namespace IXMENEX
         public void PopulateAndHideAllFields()
         {
             // This also removes the two designer template fields. They are kept only as style
-            // sources: _CreateField copies their margin, font, size and alignment. Controls.Clear
-            // does not dispose the removed controls.
+            // sources: _CreateField copies their margin, font, size and alignment.
             _ClearFields();
 
             // add pointers to any new fields here
@@ -309,7 +308,18 @@ namespace IXMENEX
 
         private void _ClearFields()
         {
+            // This runs on every live update with no test selected, so the fields made by
+            // _CreateField are disposed and their tooltips dropped (Mono's ToolTip keeps every
+            // control it was given until RemoveAll). The designer templates stay as style sources.
+            string secondaryTip = toolTip1.GetToolTip(labelSecondaryStatus);
+            Control[] old = new Control[flowFields.Controls.Count];
+            flowFields.Controls.CopyTo(old, 0);
             flowFields.Controls.Clear();
+            toolTip1.RemoveAll();
+            toolTip1.SetToolTip(labelSecondaryStatus, secondaryTip);
+            foreach (Control field in old)
+                if (field != flowTemplateField1 && field != flowTemplateField2)
+                    field.Dispose();
         }
 
         public void HideAllFields()

@@ -1049,9 +1049,10 @@ namespace IXMENEX
         private void btnStart_Click(object sender, EventArgs e)
         {
             // The flag is set before OnOK, so the OK processing can tell Start apart from a plain
-            // OK.
+            // OK, and cleared when OnOK keeps the dialog open, so a later OK does not start.
             StartClicked = true;
             OnOK();
+            if (DialogResult != DialogResult.OK) StartClicked = false;
         }
 
         #endregion

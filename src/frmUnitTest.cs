@@ -79,7 +79,8 @@ namespace IXMENEX
         void OnRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             btnOK.Enabled = true;
-            if (e.Error != null)
+            // A window closed mid-run ends the steps at their next console update; that is not an error.
+            if (e.Error != null && !IsDisposed)
                 Program.ErrorHandler(e.Error);
         }
 

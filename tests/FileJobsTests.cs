@@ -24,6 +24,8 @@ namespace VELVATIX.Tests
         public FileJobsTests()
         {
             Directory.CreateDirectory(_dir);
+            // File dialogs start on the desktop folder, which a fresh account lacks.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
             if (_main != null && !_main.IsDisposed && Program.g_frmMain == _main)
                 return;
             // Started as Program.Main does, with no unit plugged in.
@@ -39,7 +41,7 @@ namespace VELVATIX.Tests
 
         public void Dispose()
         {
-            Answer(() => Click(_main, "FileCloseAll_Click"), null);
+            Answer(() => Ribbon("rbnbtnFile_CloseAll"), null);
             Directory.Delete(_dir, true);
         }
 
@@ -75,14 +77,18 @@ namespace VELVATIX.Tests
 
         static string Samples(TestInfo t) => string.Join(";", t.Samples.Select(s => $"{s.Time:0.###},{s.Voltage:0.###},{s.Current:0.###}"));
 
-        static object Click(object target, string handler, EventArgs e = null)
+        static object Click(object target, string handler, EventArgs e = null, params object[] args)
         {
             var m = target.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            return m.Invoke(target, m.GetParameters().Length == 0 ? null : new object[] { target, e ?? EventArgs.Empty });
+            return m.Invoke(target, args.Length > 0 ? args : new object[] { target, e ?? EventArgs.Empty });
         }
 
+        // Presses a button of the main window's ribbon.
+        static void Ribbon(string name) =>
+            typeof(C1.Win.C1Ribbon.RibbonItem).GetMethod("Clicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Field<object>(_main, name), null);
+
         static T Field<T>(object target, string name) =>
-            (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+            (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
 
         FrmCBAPanel Panel => Field<CBATabControl>(_main, "dpMain").SelectedCBAPanel;
         ICBAChart Chart(FrmCBAPanel p) => p.ChtData;
@@ -90,20 +96,34 @@ namespace VELVATIX.Tests
         static IEnumerable<Control> All(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(All));
 
         // Runs a job; each dialog that opens meanwhile gets the next answer: "button" or "text>button". The text goes
-        // into the file name box of a file dialog, or the first text box of any other dialog.
-        // A null list answers "No" to whatever opens.
-        static void Answer(Action job, params string[] answers)
+        // into the file name box of a file dialog, or the first text box of any other dialog; an Action<Form> does
+        // its own clicks. A dialog beyond the
+        // answers is closed and fails the test; a null list answers "No" to whatever opens.
+        static void Answer(Action job, params object[] answers)
         {
-            var queue = new Queue<string>(answers ?? Enumerable.Repeat("No", 20));
+            var queue = new Queue<object>(answers ?? Enumerable.Repeat<object>("No", 20));
             var seen = new HashSet<Form>();
+            var unexpected = new List<string>();
             var timer = new System.Windows.Forms.Timer { Interval = 150 };
             timer.Tick += (s, e) =>
             {
                 Form dlg = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Modal && !seen.Contains(f));
-                if (dlg == null || queue.Count == 0)
+                if (dlg == null)
                     return;
                 seen.Add(dlg);
-                string[] a = queue.Dequeue().Split('>');
+                if (queue.Count == 0)
+                {
+                    unexpected.Add(string.Join(" ", All(dlg).Select(c => c.Text)));
+                    dlg.Close();
+                    return;
+                }
+                object answer = queue.Dequeue();
+                if (answer is Action<Form>)
+                {
+                    ((Action<Form>)answer)(dlg);
+                    return;
+                }
+                string[] a = ((string)answer).Split('>');
                 string button = a[a.Length - 1];
                 if (a.Length > 1)
                 {
@@ -116,8 +136,10 @@ namespace VELVATIX.Tests
             timer.Start();
             try { job(); }
             finally { timer.Dispose(); }
-            if (answers != null)
-                Assert.Empty(queue);
+            if (answers == null)
+                return;
+            Assert.Empty(unexpected);
+            Assert.Empty(queue);
         }
 
         FrmCBAPanel Open(string path)
@@ -149,6 +171,34 @@ namespace VELVATIX.Tests
 
         static void Menu(FrmCBAPanel p, string item) => Field<ToolStripMenuItem>(p, item).PerformClick();
 
+        static T Find<T>(Form f, string text) where T : Control => All(f).OfType<T>().First(c => c.Text.Replace("&", "") == text);
+
+        // Right-clicks the first note label drawn on the plot.
+        static void RightClickLabel(FrmCBAPanel p)
+        {
+            var cc = (CBAC1Chart)p.ChtData;
+            var chart = Field<C1Chart>(cc, "chart");
+            int index = -1;
+            for (int y = 0; y < chart.Height; y += 3)
+                for (int x = 0; x < chart.Width; x += 3)
+                    if (chart.ChartLabels.LabelFromCoord(x, y, ref index))
+                    {
+                        var m = typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic);
+                        m.Invoke(chart, new object[] { new MouseEventArgs(MouseButtons.Right, 1, x, y, 0) });
+                        Field<ContextMenuStrip>(p, "cmLabel").Close();
+                        return;
+                    }
+            Assert.Fail("no note label on the chart");
+        }
+
+        // Drags on the plot from point i to point j of series 0 with the left button.
+        static void Drag(FrmCBAPanel p, int i, int j)
+        {
+            Mouse(p, "OnMouseDown", MouseButtons.Left, 0, i);
+            Mouse(p, "OnMouseMove", MouseButtons.Left, 0, j);
+            Mouse(p, "OnMouseUp", MouseButtons.Left, 0, j);
+        }
+
         // ---- jobs ----
 
         [Fact]
@@ -158,10 +208,10 @@ namespace VELVATIX.Tests
             string two = MakeFile("two.bt2", a, b), other = MakeFile("other.bt2", c), saved = Path.Combine(_dir, "saved.bt2");
 
             FrmCBAPanel p = Open(two);
-            Answer(() => Click(_main, "mnuFileOverlay_Click"), other + ">Open");
-            Answer(() => Click(_main, "mnuFileSaveAs_Click"), saved + ">Save");
+            Answer(() => Ribbon("rbnbtnTest_Overlay"), other + ">Open");
+            Answer(() => Ribbon("rbnbtnTest_SaveAs"), saved + ">Save");
             Assert.Equal(saved, p.Filename);
-            Click(_main, "mnuFileClose_Click");
+            Ribbon("rbnbtnTest_Close");
 
             p = Open(saved);
             Assert.Equal(new[] { "A", "B", "C" }, p.GetTests().Select(t => t.Name));
@@ -179,7 +229,7 @@ namespace VELVATIX.Tests
                 w.Write(0); w.Write(7.0); w.Write(12.0); w.Write(6); w.Write(10.5); w.Write(1.0); w.Write(0.5);
                 w.Write(3); w.Write(0); w.Write(12.6f); w.Write(1); w.Write(12.5f); w.Write(2); w.Write(12.4f);
             }
-            Answer(() => Click(_main, "mnuFileOpen_Click"), path + ">Open");
+            Answer(() => Ribbon("rbnbtnTest_Open"), path + ">Open");
 
             Assert.Equal("old", Panel.Filename);
             Assert.False(Panel.Saved);
@@ -210,7 +260,7 @@ namespace VELVATIX.Tests
             string extracted = Path.Combine(_dir, "b-only.bt2");
             RightClick(p, 1, 5);
 
-            Answer(() => Click(_main, "rbnbtnChart_Extract_Click"), extracted + ">Save");
+            Answer(() => Ribbon("rbnbtnChart_Extract"), extracted + ">Save");
 
             p = Open(extracted);
             Assert.Equal(Samples(b), Samples(Assert.Single(p.GetTests())));
@@ -224,7 +274,7 @@ namespace VELVATIX.Tests
             string other = MakeFile("c.bt2", c);
             RightClick(p, 0, 3);
 
-            Answer(() => Click(_main, "rbnbtnView_Combine_Click"), other + ">Open");
+            Answer(() => Ribbon("rbnbtnView_Combine"), other + ">Open");
 
             var shifted = c.Samples.Select(x => new TestInfo.CBASample(x.Time + 290, x.Voltage, x.Current, x.Temperature));
             Assert.Equal(Samples(a) + ";" + string.Join(";", shifted.Select(x => $"{x.Time:0.###},{x.Voltage:0.###},{x.Current:0.###}")), Samples(p.GetTests()[0]));
@@ -238,7 +288,7 @@ namespace VELVATIX.Tests
             FrmCBAPanel p = Open(MakeFile("one.bt2", a));
             RightClick(p, 0, 3);
 
-            Click(_main, "rbnbtnChart_SmoothenCurve_Click");
+            Ribbon("rbnbtnChart_SmoothenCurve");
 
             var v = a.Samples.Select(x => x.Voltage).ToArray();
             var expected = v.Select((x, i) => i < 5 ? x : v.Skip(i - 4).Take(5).Average());
@@ -251,14 +301,17 @@ namespace VELVATIX.Tests
             FrmCBAPanel p = Open(MakeFile("three.bt2", MakeTest("A", 1, 30, 12.7, 10.5), MakeTest("B", 2, 20, 12.6, 10.5), MakeTest("C", 0.5, 10, 12.4, 10.8)));
             Func<string> hidden = () => string.Concat(p.GetTests().Select(t => t.Hide ? "h" : "-"));
             RightClick(p, 1, 5);
-            Click(_main, "rbnbtnChart_HideTest_Click");
+            Ribbon("rbnbtnChart_HideTest");
             Assert.Equal("-h-", hidden());
-            Click(_main, "rbnbtnChart_HideOtherTests_Click");
-            Assert.Equal("h-h", hidden());
-            Click(_main, "rbnbtnChart_UnhideAllTests_Click");
+            Ribbon("rbnbtnChart_UnhideAllTests");
             Assert.Equal("---", hidden());
+            RightClick(p, 1, 5);
+            Ribbon("rbnbtnChart_HideOtherTests");
+            Assert.Equal("h-h", hidden());
+            Ribbon("rbnbtnChart_UnhideAllTests");
 
-            Answer(() => Click(_main, "rbnbtnChart_DeleteTest_Click"), "OK");
+            RightClick(p, 1, 5);
+            Answer(() => Ribbon("rbnbtnChart_DeleteTest"), "OK");
             Assert.Equal(new[] { "A", "C" }, p.GetTests().Select(t => t.Name));
         }
 
@@ -272,12 +325,199 @@ namespace VELVATIX.Tests
             Assert.Equal(Color.Red.ToArgb(), p.ChtData.getSeries(1).Color.ToArgb());
             Assert.Equal(CBALinePattern.Dash, p.ChtData.getSeries(1).Pattern);
 
-            Click(_main, "mnuFileSave_Click");
+            Ribbon("rbnbtnTest_Save");
             p = Open(p.Filename);
-            Click(_main, "mnuFileClose_Click");
+            Ribbon("rbnbtnTest_Close");
             p = Open(Path.Combine(_dir, "two.bt2"));
             Assert.Equal(Color.Red.ToArgb(), p.GetTests()[1].LineColor.ToArgb());
             Assert.Equal(CBALinePattern.Dash, p.GetTests()[1].LinePattern);
+        }
+
+        [Fact]
+        public void Notes_AnnotatedEditedHiddenAndDeleted_FromThePlotMenus()
+        {
+            FrmCBAPanel p = Open(MakeFile("one.bt2", MakeTest("A", 1, 30, 12.7, 10.5)));
+            TestInfo a = p.GetTests()[0];
+            RightClick(p, 0, 8);
+            Menu(p, "cmSeriesAnnotateDatapoint");
+            NoteData note = Assert.Single(a.Notes);
+            Assert.Contains("data point 8 (80 seconds)", note.Text);
+            Assert.True(note.ChartLabel.IsVisible);
+
+            RightClickLabel(p);
+            Answer(() => Menu(p, "cmLabelProperties"), (Action<Form>)(f => { Find<TextBox>(f, note.Text).Text = "edited"; Find<Button>(f, "OK").PerformClick(); }));
+            Assert.Equal("edited", note.Text);
+
+            Ribbon("rbnbtnView_NotesVisible");
+            Assert.False(p.ChtData.AllLabelsVisible);
+            Ribbon("rbnbtnView_NotesVisible");
+            Assert.True(p.ChtData.AllLabelsVisible);
+
+            RightClickLabel(p);
+            Answer(() => Menu(p, "cmLabelDelete"), "OK");
+            Assert.Empty(a.Notes);
+        }
+
+        [Fact]
+        public void ChartProperties_TitleLegendGraphTypeAndRange_AreApplied()
+        {
+            FrmCBAPanel p = Open(MakeFile("one.bt2", MakeTest("A", 1, 30, 12.7, 10.5)));
+            Answer(() => Ribbon("rbnbtnChart_ChartProperties"), (Action<Form>)(f =>
+            {
+                Field<TextBox>(f, "txtTitle").Text = "Bench 3";
+                Field<CheckBox>(f, "chkLegend").Checked = false;
+                Field<CheckBox>(f, "chkGridlines").Checked = false;
+                var graph = Field<ComboBox>(f, "cboGraphType");
+                graph.SelectedItem = graph.Items.Cast<object>().First(i => i.ToString().Contains("Minutes"));
+                Field<CheckBox>(f, "chkManualXAxis").Checked = true;
+                Field<TextBox>(f, "txtMinX").Text = "1";
+                Field<TextBox>(f, "txtMaxX").Text = "3";
+                Find<Button>(f, "OK").PerformClick();
+            }));
+
+            Assert.Equal("Bench 3", p.ChtData.HeaderText);
+            Assert.False(p.ChtData.LegendIsVisible);
+            Assert.False(p.ChtData.AxisX.MajorIsVisible);
+            Assert.Equal((1.0, 3.0), (p.ChtData.AxisX.Min, p.ChtData.AxisX.Max));
+            Assert.Equal(29 * 10 / 60.0, p.ChtData.getSeries(0).MaxX, 6);
+        }
+
+        [Fact]
+        public void ZoomButtonsAndDrags_ChangeTheRange_AndResetRestoresIt()
+        {
+            FrmCBAPanel p = Open(MakeFile("one.bt2", MakeTest("A", 1, 30, 12.7, 10.5)));
+            ICBAAxis x = p.ChtData.AxisX;
+            var full = (x.Min, x.Max);
+            Ribbon("rbnbtnView_ZoomIn");
+            Assert.True(x.Max - x.Min < full.Item2 - full.Item1);
+            Ribbon("rbnbtnView_ResetPanZoom");
+            Assert.Equal(full, (x.Min, x.Max));
+
+            Ribbon("rbnbtnView_toggleZoom");
+            Drag(p, 5, 20);
+            Assert.Equal(p.ChtData.getSeries(0).getX(5), x.Min, 2);
+            Assert.Equal(p.ChtData.getSeries(0).getX(20), x.Max, 2);
+
+            Ribbon("rbnbtnView_TogglePan");
+            var zoomed = (x.Min, x.Max);
+            Drag(p, 15, 10);
+            Assert.True(x.Min > zoomed.Item1);
+            Assert.Equal(zoomed.Item2 - zoomed.Item1, x.Max - x.Min, 6);
+
+            Ribbon("rbnbtnView_ResetPanZoom");
+            Assert.Equal(full, (x.Min, x.Max));
+        }
+
+        [Fact]
+        public void SplitHorizontal_MovesThePanelBelow_AndUnsplitBringsItBack()
+        {
+            FrmCBAPanel p = Open(MakeFile("one.bt2", MakeTest("A", 1, 30, 12.7, 10.5)));
+            var secondary = Field<C1.Win.C1Command.C1DockingTab>(_main, "dpSecondary");
+            Ribbon("rbnbtnView_NewHorizTabGrp");
+            Assert.Same(secondary, p.Parent);
+            Assert.True(Field<SplitContainer>(_main, "splitMain").Visible);
+            Ribbon("rbnbtnUnsplitWindow");
+            Assert.Same(Field<CBATabControl>(_main, "dpMain"), p.Parent);
+            Assert.False(secondary.Visible);
+        }
+
+        [Fact]
+        public void ExportCsvAndTab_WriteTheHeaderAndOneRowPerSample()
+        {
+            TestInfo a = MakeTest("A", 1, 30, 12.7, 10.5);
+            FrmCBAPanel p = Open(MakeFile("one.bt2", a));
+            string csv = Path.Combine(_dir, "a.csv"), tab = Path.Combine(_dir, "a.txt");
+            Answer(() => Ribbon("rbnbtnView_Export"), "OK", csv + ">Save");
+            Answer(() => Ribbon("rbnbtnView_Export"), "OK", (Action<Form>)(f =>
+            {
+                All(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDownList).SelectedIndex = 1;
+                All(f).OfType<ComboBox>().First(c => c.DropDownStyle != ComboBoxStyle.DropDownList).Text = tab;
+                Find<Button>(f, "Save").PerformClick();
+            }));
+
+            foreach (var (file, sep, q) in new[] { (csv, ",", "\""), (tab, "\t", "") })
+            {
+                string[] lines = File.ReadAllLines(file);
+                int header = Array.FindIndex(lines, l => l.StartsWith("\"Test\"" + sep + "\"Time (s)\"" + sep + "\"Voltage (V)\""));
+                Assert.True(header >= 0, file);
+                var rows = lines.Skip(header + 1).TakeWhile(l => l.StartsWith("\"A\"")).ToList();
+                Assert.Equal(a.Samples.Count, rows.Count);
+                Assert.StartsWith($"\"A\"{sep}{q}290.000{q}{sep}{q}10.500{q}{sep}{q}1.000{q}", rows.Last());
+            }
+        }
+
+        [Fact]
+        public void ExportTestAndSummaries_WriteTheSelectedTestAndOneSummaryRowPerTest()
+        {
+            TestInfo a = MakeTest("A", 1, 30, 12.7, 10.5), b = MakeTest("B", 2, 20, 12.6, 10.5);
+            FrmCBAPanel p = Open(MakeFile("two.bt2", a, b));
+            string test = Path.Combine(_dir, "b.csv"), summary = Path.Combine(_dir, "sum.csv"), folder = Path.Combine(_dir, "folder.csv");
+            RightClick(p, 1, 3);
+            Answer(() => Ribbon("rbnbtnTest_ExportTest"), test + ">Save");
+            Answer(() => Ribbon("rbnbtnExportSummary"), summary + ">Save");
+            MakeFile("other.bt2", MakeTest("C", 0.5, 10, 12.4, 10.8));
+            Answer(() => Ribbon("rbnButtonFolderExport"), (Action<Form>)(f =>
+            {
+                ((FolderBrowserDialog)f.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f)).SelectedPath = _dir;
+                Find<Button>(f, "OK").PerformClick();
+            }), folder + ">Save");
+
+            Assert.Equal(b.Samples.Count, File.ReadAllLines(test).Count(l => l.StartsWith("B,") || l.StartsWith("\"B\"")));
+            Assert.Equal(3, File.ReadAllLines(summary).Length);
+            string[] rows = File.ReadAllLines(folder);
+            Assert.StartsWith("File,Test Number", rows[0]);
+            Assert.Equal(new[] { "other.bt2,1", "two.bt2,1", "two.bt2,2" }, rows.Skip(1).Select(r => string.Join(",", r.Split(',').Take(2))).OrderBy(r => r));
+        }
+
+        [Fact]
+        public void ExportImage_WritesTheDrawnChart()
+        {
+            FrmCBAPanel p = Open(MakeFile("one.bt2", MakeTest("A", 1, 30, 12.7, 10.5)));
+            string png = Path.Combine(_dir, "chart.png");
+            Answer(() => Ribbon("rbnbtnView_ExportImage"), png + ">Save");
+
+            using (var bmp = new Bitmap(png))
+            {
+                Color blue = Program.g_TraceColors[0];
+                int blueish = 0;
+                for (int y = 0; y < bmp.Height; y++)
+                    for (int x = 0; x < bmp.Width; x++)
+                        if (bmp.GetPixel(x, y).ToArgb() == blue.ToArgb()) blueish++;
+                Assert.True(blueish > 100, "trace pixels: " + blueish);
+            }
+        }
+
+        [Fact]
+        public void DeleteAndRenameFile_ActOnTheOpenFile()
+        {
+            string one = MakeFile("one.bt2", MakeTest("A", 1, 30, 12.7, 10.5));
+            FrmCBAPanel p = Open(one);
+            Answer(() => Ribbon("rbnbtnFile_RenameFile"), "renamed>OK");
+            string renamed = Path.Combine(_dir, "renamed.bt2");
+            Assert.Equal(renamed, p.Filename);
+            Assert.True(File.Exists(renamed) && !File.Exists(one));
+
+            Answer(() => Ribbon("rbnbtnFile_DeleteFile"), "Yes");
+            Assert.False(File.Exists(renamed));
+            Assert.Null(Panel);
+        }
+
+        [Fact]
+        public void DroppedFile_OpensInAPanel()
+        {
+            string one = MakeFile("one.bt2", MakeTest("A", 1, 30, 12.7, 10.5));
+            var data = new DataObject(DataFormats.FileDrop, new[] { one });
+            FrmCBAPanel.AllowFileDrop_DragDrop(Field<CBATabControl>(_main, "dpMain"), new DragEventArgs(data, 0, 10, 10, DragDropEffects.Copy, DragDropEffects.Copy));
+            Assert.Equal(one, Panel.Filename);
+            Assert.Equal("A", Assert.Single(Panel.GetTests()).Name);
+        }
+
+        [Fact]
+        public void FilesOpenAtTheLastClose_AreReopenedAtStart()
+        {
+            string one = MakeFile("one.bt2", MakeTest("A", 1, 30, 12.7, 10.5));
+            Click(_main, "RestoreDockPanel", null, one + "\n");
+            Assert.Equal(one, Panel.Filename);
         }
     }
 }

@@ -94,7 +94,7 @@ static void packet(unit_t *d, uint8_t *p)
 		d->calib_pending = 0;
 		p[0] = 0x02;
 		put16(p + 1, 3301 + (int)(d - devs)); put16(p + 3, 7301 + (int)(d - devs));
-		put16(p + 5, 0x4A21); put16(p + 7, 0x0C00);
+		put16(p + 5, 0x4A15); put16(p + 7, 0x0C00);
 		p[9] = 3; p[10] = 12;
 		put16(p + 11, LO_V_GAIN); put16(p + 13, MED_V_GAIN); put16(p + 15, HI_V_GAIN); put16(p + 17, TEMP_GAIN);
 		put16(p + 19, HI_I_GAIN); put16(p + 21, HI_I_OFFSET); put16(p + 23, LO_I_GAIN); put16(p + 25, LO_I_OFFSET);

@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using IXMENEX;
+using Xunit;
+
+namespace VELVATIX.Tests
+{
+    // Program.Main as the start command runs it, on a throwaway settings folder; the program's shared state is put back afterwards.
+    public class StartTests : IDisposable
+    {
+        const BindingFlags Any = BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        static readonly FieldInfo[] Shared = typeof(Program).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly).ToArray();
+        static readonly FieldInfo Connect = typeof(ConnectEngine).GetField("_instance", Any);
+        readonly object[] _saved = Shared.Select(f => f.GetValue(null)).ToArray();
+        readonly object _savedConnect = Connect.GetValue(null);
+        readonly string _savedDir = AppSettings.APPDATA_CONFIG_DIR, _savedSim = Environment.GetEnvironmentVariable("CBA_SIM_DEVICES");
+        readonly string _dir = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
+
+        public StartTests()
+        {
+            AppSettings.APPDATA_CONFIG_DIR = _dir;
+            Environment.SetEnvironmentVariable("CBA_SIM_DEVICES", "none");
+            Connect.SetValue(null, null);
+        }
+
+        public void Dispose()
+        {
+            for (int i = 0; i < Shared.Length; i++) Shared[i].SetValue(null, _saved[i]);
+            Connect.SetValue(null, _savedConnect);
+            AppSettings.APPDATA_CONFIG_DIR = _savedDir;
+            Environment.SetEnvironmentVariable("CBA_SIM_DEVICES", _savedSim);
+            if (Directory.Exists(_dir)) Directory.Delete(_dir, true);
+        }
+
+        static object Get(object o, string name) => o.GetType().GetField(name, Any).GetValue(o);
+
+        // Runs Main; once the main window is up, onShown looks at it and the window is closed as a user would.
+        static int RunMain(Action<FrmMain> onShown, params string[] args)
+        {
+            Program.g_frmMain = null;
+            var start = DateTime.Now;
+            Exception failed = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                var f = Program.g_frmMain;
+                if (DateTime.Now - start > TimeSpan.FromSeconds(60))
+                    foreach (Form open in Application.OpenForms.Cast<Form>().ToArray()) open.Close();
+                if (f == null || Program.g_SplashUp || !f.Visible) return;
+                timer.Stop();
+                try { onShown(f); } catch (Exception ex) { failed = ex; } finally { f.Close(); }
+            };
+            timer.Start();
+            try
+            {
+                int rc = (int)typeof(Program).GetMethod("Main", Any).Invoke(null, new object[] { args });
+                if (failed != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failed).Throw();
+                return rc;
+            }
+            finally
+            {
+                timer.Dispose();
+                // Main's window held the single-instance mutex on this thread; the next start must not find it taken.
+                var mutex = Program.g_frmMain == null ? null : (Mutex)Get(Program.g_frmMain, "_objMutex");
+                if (mutex != null) { mutex.ReleaseMutex(); mutex.Dispose(); }
+            }
+        }
+
+        [Fact]
+        public void Main_StartsWithRibbon_ClosesWithZero_AndSecondStartReadsBackSettings()
+        {
+            string file = Path.Combine(_dir, AppSettings.EXE_FILENAME + ".Settings.xml");
+            string marker = "start " + Guid.NewGuid().ToString("N");
+            bool shown = false;
+            Assert.Equal(0, RunMain(f =>
+            {
+                var ribbon = (C1.Win.C1Ribbon.C1Ribbon)Get(f, "rbnmenuMain");
+                Assert.True(ribbon.Visible);
+                Assert.True(ribbon.Tabs.Count >= 6);
+                ribbon.SelectedTab = (C1.Win.C1Ribbon.RibbonTab)Get(f, "rbntabTools");
+                Assert.Same(Get(f, "rbntabTools"), ribbon.SelectedTab);
+                Assert.Equal(0, Program.Engines.Count);
+                Assert.True(File.Exists(file));
+                // As frmPrefs saves a preference.
+                Program.g_AppSettings.DefaultChartTitle = marker;
+                Program.g_AppSettings.Save(true);
+                shown = true;
+            }));
+            Assert.True(shown);
+
+            shown = false;
+            Assert.Equal(0, RunMain(f =>
+            {
+                Assert.Equal(file, Program.g_AppSettings.Filename);
+                Assert.Equal(marker, Program.g_AppSettings.DefaultChartTitle);
+                Assert.Same(Get(f, "rbntabTools"), ((C1.Win.C1Ribbon.C1Ribbon)Get(f, "rbnmenuMain")).SelectedTab);
+                shown = true;
+            }));
+            Assert.True(shown);
+        }
+
+        [Fact]
+        public void Main_HandsFreeWithMissingTestFile_ReturnsInvalidParameters()
+        {
+            int rc = (int)typeof(Program).GetMethod("Main", Any).Invoke(null, new object[] { new[] { "-handsfree", Path.Combine(_dir, "missing.bt2") } });
+            Program.g_Logger.Close();
+            Assert.Equal((int)ErrorCodes.InvalidParameters, rc);
+            Assert.False(Program.HandsFreeMode());
+        }
+    }
+}

@@ -49,7 +49,7 @@ namespace VELVATIX.Tests
             {
                 var f = Program.g_frmMain;
                 if (DateTime.Now - start > TimeSpan.FromSeconds(60))
-                    foreach (Form open in Application.OpenForms.Cast<Form>().ToArray()) open.Close();
+                    foreach (Form open in Application.OpenForms.Cast<Form>().Where(o => o.Modal || o == f).ToArray()) open.Close();
                 if (f == null || Program.g_SplashUp || !f.Visible) return;
                 timer.Stop();
                 try { onShown(f); } catch (Exception ex) { failed = ex; } finally { f.Close(); }

@@ -31,7 +31,9 @@ namespace IXMENEX
         public static bool g_onceNotifyUpdate = true;
         public static bool g_SplashUp;
         public static bool g_directTEMP, g_fastADC, g_fastDAC, g_DisableCBATimeout, g_DisableInternalResistanceOffset,
-            g_DisablePriorityChange, g_NoFeedback, g_NoMinCurrent, Diagnostics;
+            g_NoFeedback, g_NoMinCurrent, Diagnostics;
+        // Mono lists the process threads as null entries, so thread priorities cannot be set there.
+        public static bool g_DisablePriorityChange = Type.GetType("Mono.Runtime") != null;
         public static double g_OverrideChargerA, g_OverrideChargerV;
         public static bool g_HFIsTempProbeConnected, g_HFExtTempIsF;
         public static double g_HFExtTempCutoffC, g_HFExtTempCutoffF;
@@ -72,8 +74,6 @@ namespace IXMENEX
                 g_OpenFilename = Path.GetFullPath(string.Join(" ", args));
             }
             g_StrFileName = g_OpenFilename ?? "";
-            // Mono lists the process threads as null entries, so thread priorities cannot be set there.
-            g_DisablePriorityChange = Type.GetType("Mono.Runtime") != null;
 
             Application.EnableVisualStyles();
             g_frmMain = new FrmMain();

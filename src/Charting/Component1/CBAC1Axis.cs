@@ -45,10 +45,12 @@ namespace IXMENEX.Charting.Component1
         /// Picks a major grid step that gives 5 to 10 intervals across Max - Min. The loop finds
         /// the power of ten d for which span/d lies in [1, 10], and the ladder below divides d by
         /// 10, 8, 4, 2 or 1. Example: a span of 37 gives d = 10, span/d = 3.7, step 5, about 7
-        /// intervals. Expects a positive, finite span.
+        /// intervals. Without a positive, finite span (setMinMax sets Min before Max) the step is kept.
         /// </summary>
         private void udpateFracDigits()
         {
+            if (!(axis.Max - axis.Min > 0) || double.IsInfinity(axis.Max - axis.Min))
+                return;
             double d = 1;
             double _d;
             while(true)

@@ -21,9 +21,12 @@ namespace VELVATIX.Tests
         public class Main : IDisposable
         {
             public readonly FrmMain Form;
+            readonly string _configDir = AppSettings.APPDATA_CONFIG_DIR;
 
             public Main()
             {
+                // A settings file of its own, so that resetting it leaves the user's alone.
+                AppSettings.APPDATA_CONFIG_DIR = Path.Combine(Path.GetTempPath(), "toolsjobs-" + Guid.NewGuid().ToString("N"));
                 // Started as Program.Main does, with a CBA IV, a charger and a cell reader plugged in.
                 Environment.SetEnvironmentVariable("CBA_SIM_DEVICES", "cba4,charger,cellreader");
                 Environment.SetEnvironmentVariable("CBA_SIM_AH", "1");
@@ -44,6 +47,8 @@ namespace VELVATIX.Tests
                 Environment.SetEnvironmentVariable("CBA_SIM_DEVICES", "none");
                 Environment.SetEnvironmentVariable("CBA_SIM_AH", null);
                 Program.g_frmMain = null;
+                Directory.Delete(AppSettings.APPDATA_CONFIG_DIR, true);
+                AppSettings.APPDATA_CONFIG_DIR = _configDir;
             }
         }
 
@@ -196,7 +201,9 @@ namespace VELVATIX.Tests
             string junk = Path.ChangeExtension(file, ".junk.cbaxml");
             File.WriteAllText(junk, "not a settings file");
             // Mono's save dialog opens in its last folder, the desktop, and saves nothing while that folder is missing.
-            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
+            string desktop = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+            bool madeDesktop = !Directory.Exists(desktop);
+            Directory.CreateDirectory(desktop);
             Program.g_AppSettings.UserEmail = "exported@x.test";
             Program.g_AppSettings.Save();
             var texts = new List<string>();
@@ -227,6 +234,8 @@ namespace VELVATIX.Tests
             {
                 File.Delete(file);
                 File.Delete(junk);
+                if (madeDesktop && !Directory.EnumerateFileSystemEntries(desktop).Any())
+                    Directory.Delete(desktop);
             }
         }
 

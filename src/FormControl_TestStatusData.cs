@@ -743,6 +743,25 @@ namespace IXMENEX
             // rounded border is drawn before capture.
             Bitmap bm = new Bitmap(Width, Height);
             this.DrawToBitmap(bm, ClientRectangle);
+            // Mono's DrawToBitmap paints a container without its children, so each visible child is painted over it.
+            void DrawChildren(Control parent, Point at)
+            {
+                foreach (Control c in parent.Controls)
+                {
+                    if (!c.Visible || c.Width <= 0 || c.Height <= 0)
+                        continue;
+                    Point p = new Point(at.X + c.Left, at.Y + c.Top);
+                    using (Bitmap cb = new Bitmap(c.Width, c.Height))
+                    using (Graphics g = Graphics.FromImage(bm))
+                    {
+                        c.DrawToBitmap(cb, new Rectangle(Point.Empty, c.Size));
+                        g.DrawImage(cb, p);
+                    }
+                    DrawChildren(c, p);
+                }
+            }
+            if (Type.GetType("Mono.Runtime") != null)
+                DrawChildren(this, Point.Empty);
             return bm;
         }
     }

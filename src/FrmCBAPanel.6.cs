@@ -817,6 +817,10 @@ namespace IXMENEX
 		{
             try
             {
+                // The unit acts on the stop from its poll thread. Waiting for that (up to 2 s) lets the
+                // buttons and a following charge/discharge cycle see a stopped unit.
+                for (int i = 0; i < 200 && NullableEngine != null && NullableEngine.TestState != TestState.Stopped; i++)
+                    Thread.Sleep(10);
                 Select();
                 SetTestState();
                 OnTestCompleted();

@@ -504,10 +504,6 @@ namespace IXMENEX
                 {
                     return;
                 }
-                // A mid-cycle continuation first lets the unit finish the stop it was just sent
-                // (the poll thread acts on it), so it is not taken for a running test.
-                for (int i = 0; midCycle && TestRunning() && i < 200; i++)
-                    System.Threading.Thread.Sleep(10);
                 if (!PromptStopTestIfRunning())
                 {
                     return;

@@ -801,6 +801,9 @@ namespace IXMENEX
                 if (_printPreviewDialog == null)
                     _printPreviewDialog = new PrintPreviewDialog();
                 _printPreviewDialog.Document = _printDocument;
+                // Mono's preview leaves its own controller on the shared document, so a later Print
+                // would only preview again: the document's controller is put back afterwards.
+                PrintController printController = _printDocument.PrintController;
                 try
                 {
                     fp.AttachPrintDoc(_printDocument);
@@ -827,6 +830,7 @@ namespace IXMENEX
                     // The panel is detached in finally, whether the preview closes normally or
                     // throws.
                     fp.DetachPrintDoc(_printDocument);
+                    _printDocument.PrintController = printController;
                 }
 
             }

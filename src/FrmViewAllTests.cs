@@ -117,7 +117,7 @@ namespace IXMENEX
                 for (int i = 0; i < dimensionOfBoard; i++)
                     pnlTable.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100 / dimensionOfBoard));
                 for (int i = 0; i < dimensionOfBoard; i++)
-                    pnlTable.RowStyles.Add(new ColumnStyle(SizeType.Percent, 100 / dimensionOfBoard));
+                    pnlTable.RowStyles.Add(new RowStyle(SizeType.Percent, 100 / dimensionOfBoard));
 
                 bool toggleColor = true;
                 int numTestsRemaining;

@@ -34,7 +34,7 @@ namespace IXMENEX {
                     // "\data" has root "\" and fails. Where '/' separates, "/" is a full root.
                     string root = System.IO.Path.GetPathRoot(path);
                     isValid = string.IsNullOrEmpty(root.Trim(new char[] { '\\', '/' })) == false
-                              ;
+                              || (root == "/" && System.IO.Path.DirectorySeparatorChar == '/');
                 }
             } catch (Exception ex) {
                 isValid = false;

@@ -113,6 +113,7 @@ namespace IXMENEX
         {
             using (Font bold = new Font("Arial", 9, FontStyle.Bold))
             using (Font normal = new Font("Arial", 8))
+            using (StringFormat noClip = new StringFormat(StringFormatFlags.NoClip))
             {
                 for (int i = 0; i < 30 && this.m_NextLabel < this.m_Labels.Count; i++, this.m_NextLabel++)
                 {
@@ -122,7 +123,8 @@ namespace IXMENEX
                     for (int l = 0; l < lines.Length; l++)
                     {
                         Font f = l == 0 ? bold : normal;
-                        e.Graphics.DrawString(lines[l] ?? "", f, Brushes.Black, new RectangleF(cell.X, y, cell.Width, f.GetHeight(e.Graphics)));
+                        // Without NoClip, Mono's printer graphics drop text laid out in a rectangle.
+                        e.Graphics.DrawString(lines[l] ?? "", f, Brushes.Black, new RectangleF(cell.X, y, cell.Width, f.GetHeight(e.Graphics)), noClip);
                         y += f.GetHeight(e.Graphics) + 2;
                     }
                 }

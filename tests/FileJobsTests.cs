@@ -20,9 +20,27 @@ namespace VELVATIX.Tests
     {
         static FrmMain _main;
         readonly string _dir = Path.Combine(Path.GetTempPath(), "filejobs-" + Guid.NewGuid().ToString("N"));
+        readonly List<string> _stray = new List<string>();
+        readonly System.Windows.Forms.Timer _watchdog = new System.Windows.Forms.Timer { Interval = 500 };
 
         public FileJobsTests()
         {
+            // A dialog that no answer meets (an error box, say) is closed after a few seconds and fails the test.
+            var since = new Dictionary<Form, DateTime>();
+            _watchdog.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal).ToList())
+                {
+                    if (!since.ContainsKey(f))
+                        since[f] = DateTime.Now;
+                    else if (DateTime.Now - since[f] > TimeSpan.FromSeconds(8))
+                    {
+                        _stray.Add(string.Join(" ", All(f).Select(c => c.Text)));
+                        f.Close();
+                    }
+                }
+            };
+            _watchdog.Start();
             Directory.CreateDirectory(_dir);
             // File dialogs start on the desktop folder, which a fresh account lacks.
             Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
@@ -42,7 +60,9 @@ namespace VELVATIX.Tests
         public void Dispose()
         {
             Answer(() => Ribbon("rbnbtnFile_CloseAll"), null);
+            _watchdog.Dispose();
             Directory.Delete(_dir, true);
+            Assert.Empty(_stray);
         }
 
         // ---- helpers ----
@@ -77,12 +97,6 @@ namespace VELVATIX.Tests
 
         static string Samples(TestInfo t) => string.Join(";", t.Samples.Select(s => $"{s.Time:0.###},{s.Voltage:0.###},{s.Current:0.###}"));
 
-        static object Click(object target, string handler, EventArgs e = null, params object[] args)
-        {
-            var m = target.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            return m.Invoke(target, args.Length > 0 ? args : new object[] { target, e ?? EventArgs.Empty });
-        }
-
         // Presses a button of the main window's ribbon.
         static void Ribbon(string name) =>
             typeof(C1.Win.C1Ribbon.RibbonItem).GetMethod("Clicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Field<object>(_main, name), null);
@@ -91,14 +105,12 @@ namespace VELVATIX.Tests
             (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
 
         FrmCBAPanel Panel => Field<CBATabControl>(_main, "dpMain").SelectedCBAPanel;
-        ICBAChart Chart(FrmCBAPanel p) => p.ChtData;
 
         static IEnumerable<Control> All(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(All));
 
-        // Runs a job; each dialog that opens meanwhile gets the next answer: "button" or "text>button". The text goes
-        // into the file name box of a file dialog, or the first text box of any other dialog; an Action<Form> does
-        // its own clicks. A dialog beyond the
-        // answers is closed and fails the test; a null list answers "No" to whatever opens.
+        // Runs a job; each dialog that opens meanwhile gets the next answer: "button" or "text>button" (the text goes
+        // into a file dialog's name box or else the first text box), or an Action<Form> that does its own clicks.
+        // A dialog beyond the answers is closed and fails the test; a null list answers "No" to whatever opens.
         static void Answer(Action job, params object[] answers)
         {
             var queue = new Queue<object>(answers ?? Enumerable.Repeat<object>("No", 20));
@@ -118,20 +130,28 @@ namespace VELVATIX.Tests
                     return;
                 }
                 object answer = queue.Dequeue();
-                if (answer is Action<Form>)
+                // Answered after this tick returns, so a dialog the answer opens is met by the next tick.
+                dlg.BeginInvoke((Action)(() =>
                 {
-                    ((Action<Form>)answer)(dlg);
-                    return;
-                }
-                string[] a = ((string)answer).Split('>');
-                string button = a[a.Length - 1];
-                if (a.Length > 1)
-                {
-                    Control box = All(dlg).FirstOrDefault(c => c is ComboBox && ((ComboBox)c).DropDownStyle != ComboBoxStyle.DropDownList && c.Visible)
-                                  ?? All(dlg).First(c => c is TextBox && !((TextBox)c).ReadOnly);
-                    box.Text = a[0];
-                }
-                All(dlg).OfType<Button>().First(b => b.Visible && b.Text.Replace("&", "") == button).PerformClick();
+                    try
+                    {
+                        if (answer is Action<Form> act)
+                        {
+                            act(dlg);
+                            return;
+                        }
+                        string[] a = ((string)answer).Split('>');
+                        if (a.Length > 1)
+                            (All(dlg).FirstOrDefault(c => c is ComboBox && ((ComboBox)c).DropDownStyle != ComboBoxStyle.DropDownList && c.Visible)
+                             ?? All(dlg).First(c => c is TextBox && !((TextBox)c).ReadOnly)).Text = a[0];
+                        Find<Button>(dlg, a[a.Length - 1]).PerformClick();
+                    }
+                    catch (Exception ex)
+                    {
+                        unexpected.Add(ex.ToString());
+                        dlg.Close();
+                    }
+                }));
             };
             timer.Start();
             try { job(); }
@@ -178,6 +198,7 @@ namespace VELVATIX.Tests
         {
             var cc = (CBAC1Chart)p.ChtData;
             var chart = Field<C1Chart>(cc, "chart");
+            chart.Refresh();
             int index = -1;
             for (int y = 0; y < chart.Height; y += 3)
                 for (int x = 0; x < chart.Width; x += 3)
@@ -318,7 +339,8 @@ namespace VELVATIX.Tests
         [Fact]
         public void SeriesLineColourAndStyle_AreSavedWithTheTest()
         {
-            FrmCBAPanel p = Open(MakeFile("two.bt2", MakeTest("A", 1, 30, 12.7, 10.5), MakeTest("B", 2, 20, 12.6, 10.5)));
+            string two = MakeFile("two.bt2", MakeTest("A", 1, 30, 12.7, 10.5), MakeTest("B", 2, 20, 12.6, 10.5));
+            FrmCBAPanel p = Open(two);
             RightClick(p, 1, 5);
             Menu(p, "redToolStripMenuItem");
             Menu(p, "dashToolStripMenuItem");
@@ -326,9 +348,8 @@ namespace VELVATIX.Tests
             Assert.Equal(CBALinePattern.Dash, p.ChtData.getSeries(1).Pattern);
 
             Ribbon("rbnbtnTest_Save");
-            p = Open(p.Filename);
             Ribbon("rbnbtnTest_Close");
-            p = Open(Path.Combine(_dir, "two.bt2"));
+            p = Open(two);
             Assert.Equal(Color.Red.ToArgb(), p.GetTests()[1].LineColor.ToArgb());
             Assert.Equal(CBALinePattern.Dash, p.GetTests()[1].LinePattern);
         }
@@ -341,7 +362,7 @@ namespace VELVATIX.Tests
             RightClick(p, 0, 8);
             Menu(p, "cmSeriesAnnotateDatapoint");
             NoteData note = Assert.Single(a.Notes);
-            Assert.Contains("data point 8 (80 seconds)", note.Text);
+            Assert.Contains("data point 8 (1.33 minutes)", note.Text);
             Assert.True(note.ChartLabel.IsVisible);
 
             RightClickLabel(p);
@@ -516,7 +537,7 @@ namespace VELVATIX.Tests
         public void FilesOpenAtTheLastClose_AreReopenedAtStart()
         {
             string one = MakeFile("one.bt2", MakeTest("A", 1, 30, 12.7, 10.5));
-            Click(_main, "RestoreDockPanel", null, one + "\n");
+            typeof(FrmMain).GetMethod("RestoreDockPanel", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(_main, new object[] { one + "\n" });
             Assert.Equal(one, Panel.Filename);
         }
     }

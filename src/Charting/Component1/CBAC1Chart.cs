@@ -1051,7 +1051,7 @@ namespace IXMENEX.Charting.Component1 {
         public bool highlightNearDataPoint(Point pnt) { 
             bool highlighted = false;
             // pnt is in ctrl coordinates, like the other hit tests.
-            //X
+            pnt = this.chart.PointToClient(ctrl.PointToScreen(pnt));
             if (this.pointInChartArea(pnt)) {
                 bool pointNear = false;
                 bool pointNear2 = false;

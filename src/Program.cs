@@ -236,7 +236,17 @@ namespace IXMENEX
 
         public static bool HandsFreeMode() { return g_HandsFreeTestInfo != null; }
 
-        public static bool MultiMode() { return RegisteredKeys.Multi; }
+        // As the callers' messages put it: a Multi key, an extended licence, or a CBA IV or newer unit.
+        public static bool MultiMode()
+        {
+            if (RegisteredKeys.Multi || AnyExtendedConnected())
+                return true;
+            if (Engines != null)
+                foreach (CBAEngine engine in Engines)
+                    if (engine.Started && (engine is EngineMPUSB || engine is EngineAMP2PC))
+                        return true;
+            return false;
+        }
 
         public static bool ExtendedAllowed(CBAEngine engine)
         {

@@ -801,6 +801,7 @@ namespace IXMENEX
             btnLock.Visible = true;
             lblProfile.Visible = true;
             pnlSelectCBA.Enabled = true;
+            btnStart.Text = "&Start";
 
             if (testInfo != null)
             {

@@ -50,6 +50,8 @@ namespace VELVATIX.Tests
             Environment.SetEnvironmentVariable("CBA_SIM_DEVICES", "none");
             if (Program.g_Logger == null)
                 Program.g_Logger = new ErrorLogger();
+            // Another class's main window may hold the device notifications: a fresh start takes them anew.
+            ConnectEngine.getInstance(Program.Engines, Program.Chargers, Program.CellReaders).Dispose();
             _main = Program.g_frmMain = new FrmMain();
             _main.Startup_InitForm();
             _main.Startup_ReadOptions(null);

@@ -277,7 +277,7 @@ namespace VELVATIX.Tests
             Assert.Null(RegisteredKeys.ValidateCBALicense("Test Lab", "ABCD-EFGH-1234-5678", "Bench"));
             Assert.Empty(new RegisteredKeys("Test Lab\tABCD-EFGH-1234-5678\tBench"));
             Assert.Empty(Program.RegisteredKeys);
-            Assert.False(Program.MultiMode());
+            Assert.False(Program.RegisteredKeys.Multi);
             Assert.False(Program.ExtendedAllowed(Engine));
             Assert.Equal(LicenseKeyType.None, Engine.KeyType);
         }
@@ -315,7 +315,7 @@ namespace VELVATIX.Tests
             Assert.False(inProgram);
             Assert.DoesNotContain("NOT-A-KEY", Program.g_AppSettings.Keys ?? "");
             Assert.DoesNotContain("NOT-A-KEY", Restart().Keys ?? "");
-            Assert.False(Program.MultiMode());
+            Assert.False(Program.RegisteredKeys.Multi);
         }
 
         [Fact]

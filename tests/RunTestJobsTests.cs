@@ -1,0 +1,392 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+using IXMENEX;
+using Xunit;
+
+namespace VELVATIX.Tests
+{
+    // The Test tab jobs of the main window on a simulated CBA IV with a charger: New Test (frmNewTest, answered from a timer as a
+    // user fills it in), Start/Pause/Stop, the stop at cutoff with frmTestComplete, the saved .bt2, hands-free mode.
+    public class RunTestJobsTests : IDisposable, IClassFixture<RunTestJobsTests.Unplug>
+    {
+        // After the last test every unit is unplugged, so no poll thread outlives the class.
+        public class Unplug : IDisposable
+        {
+            public void Dispose()
+            {
+                if (Program.Engines == null) return;
+                Environment.SetEnvironmentVariable("CBA_SIM_DEVICES", "none");
+                var connect = ConnectEngine.getInstance(Program.Engines, Program.Chargers, Program.CellReaders);
+                WaitFor(() => { connect.CheckDevices(false); return Program.Engines.Count == 0 && Program.Chargers.Count == 0; }, 10);
+            }
+        }
+
+        static FrmMain _main;
+        readonly string _dir = Path.Combine(Path.GetTempPath(), "runjobs-" + Guid.NewGuid().ToString("N"));
+        readonly List<string> _completed = new List<string>();
+        bool _pickUnit;
+
+        public RunTestJobsTests()
+        {
+            Directory.CreateDirectory(_dir);
+            if (_main == null || _main.IsDisposed || Program.g_frmMain != _main)
+            {
+                // Started as Program.Main does, with one unit plugged in.
+                if (Program.g_Logger == null)
+                    Program.g_Logger = new ErrorLogger();
+                Environment.SetEnvironmentVariable("CBA_SIM_DEVICES", "cba4,charger");
+                // Another class's main window may hold the device notifications: a fresh start takes them anew.
+                ConnectEngine.getInstance(Program.Engines, Program.Chargers, Program.CellReaders).Dispose();
+                _main = Program.g_frmMain = new FrmMain();
+                _main.Startup_InitForm();
+                _main.Startup_ReadOptions(null);
+                _main.Startup_InitScreen(null);
+            }
+            Plug();
+            Program.g_AppSettings.WorkingDirectory = _dir;
+            Program.g_UserSettings.CheckBatterySpecsWarnDisabled = true;
+            Program.g_AppSettings.WarnOnBatterySpecs = false;
+            Program.g_AppSettings.WarnOnCutoffVTooLow = false;
+            Program.g_AppSettings.WarnOnTestAmpsTooHigh = false;
+        }
+
+        public void Dispose()
+        {
+            Run(() => Ribbon("rbnbtnFile_CloseAll"));
+            Directory.Delete(_dir, true);
+        }
+
+        // ---- helpers ----
+
+        static CBAEngine Engine => Program.Engines?.Cast<CBAEngine>().FirstOrDefault(e => e.Started);
+
+        // Plugs in the simulated units, by default a CBA IV and a charger (a changed list replugs every unit), and
+        // lets the program find and name them as at its start.
+        static void Plug(string devices = "cba4,charger")
+        {
+            CBAEngine old = Engine;
+            bool same = Environment.GetEnvironmentVariable("CBA_SIM_DEVICES") == devices && old != null;
+            Environment.SetEnvironmentVariable("CBA_SIM_DEVICES", devices);
+            var connect = ConnectEngine.getInstance(Program.Engines, Program.Chargers, Program.CellReaders);
+            DateTime next = DateTime.MinValue;
+            Assert.True(WaitFor(() =>
+            {
+                if (DateTime.Now > next) { connect.CheckDevices(true); next = DateTime.Now.AddSeconds(0.5); }
+                return Engine != null && (same || Engine != old) && Engine.AvgVoltageIsValid &&
+                       Program.Engines.Cast<CBAEngine>().Count(e => e.Started) == devices.Split(',').Count(d => d == "cba4") &&
+                       (!devices.Contains("charger") ||
+                        Program.Chargers.Cast<ChargerIO>().Any(c => c.Started && Program.DeviceNames.OfType<ChargerName>().Any(n => n.Serial == c.SerialNumber)));
+            }, 20), "units not found");
+        }
+
+        FrmCBAPanel Panel => Field<CBATabControl>(_main, "dpMain").SelectedCBAPanel;
+
+        static T Field<T>(object target, string name) =>
+            (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+
+        static object Call(object target, string name, params object[] args) =>
+            target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+
+        static void Ribbon(string name) =>
+            typeof(C1.Win.C1Ribbon.RibbonItem).GetMethod("Clicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Field<object>(_main, name), null);
+
+        static IEnumerable<Control> All(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(All));
+
+        static bool WaitFor(Func<bool> cond, double seconds)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (!cond() && DateTime.Now < end) { Application.DoEvents(); Thread.Sleep(20); }
+            return cond();
+        }
+
+        // Runs a job while a timer answers each modal dialog that opens: an Action<Form> acts on it (a fresh timer
+        // answers what opens meanwhile), a string presses that button; past the answers No or OK is pressed.
+        // frmSelectEngine takes its first unit unless _pickUnit, and frmTestComplete OK with its text kept in _completed.
+        void Run(Action job, params object[] answers)
+        {
+            var queue = new Queue<object>(answers);
+            var seen = new HashSet<Form>();
+            var errors = new List<Exception>();
+            System.Windows.Forms.Timer Answerer()
+            {
+                var timer = new System.Windows.Forms.Timer { Interval = 100 };
+                timer.Tick += (s, e) =>
+                {
+                    Form dlg = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Modal && !seen.Contains(f));
+                    if (dlg == null) return;
+                    seen.Add(dlg);
+                    if (dlg is frmSelectEngine && !_pickUnit)
+                    {
+                        Field<Button>(dlg, "btnOK").PerformClick();
+                        return;
+                    }
+                    if (dlg is frmTestComplete)
+                    {
+                        _completed.Add(string.Join("|", All(dlg).OfType<Label>().Select(l => l.Text)));
+                        dlg.Close();
+                        return;
+                    }
+                    object answer = queue.Count > 0 ? queue.Dequeue()
+                        : All(dlg).OfType<Button>().Select(b => b.Text.Replace("&", "")).FirstOrDefault(t => t == "No" || t == "OK") ?? "Cancel";
+                    try
+                    {
+                        if (answer is Action<Form> act)
+                        {
+                            using (Answerer()) act(dlg);
+                            if (dlg.Visible && dlg.DialogResult == DialogResult.None)
+                                throw new InvalidOperationException("left open: " + dlg.Text);
+                        }
+                        else
+                            All(dlg).OfType<Button>().First(b => b.Visible && b.Text.Replace("&", "") == (string)answer).PerformClick();
+                    }
+                    catch (Exception ex)
+                    {
+                        errors.Add(ex);
+                        dlg.Close();
+                    }
+                };
+                timer.Start();
+                return timer;
+            }
+            using (Answerer())
+            {
+                job();
+                WaitFor(() => queue.Count == 0, 10);
+            }
+            if (errors.Count > 0)
+                throw new TargetInvocationException(errors[0]);
+        }
+
+        // Fills frmNewTest as a user does: the default profile, the test type, the battery read by Detect.
+        static void Fill(Form dlg, TestType type, double cutoff, double amps = 1)
+        {
+            Field<ComboBox>(dlg, "cboProfile").SelectedIndex = 0;
+            object selector = Field<object>(dlg, "m_TestTypeSelector");
+            Assert.True((bool)Call(selector, "SelectTestType", type, false), type + " not offered");
+            Field<Button>(dlg, "btnDetect").PerformClick();
+            Field<NumericUpDown>(dlg, "udTestCutoff").Value = (decimal)cutoff;
+            if (type == TestType.Discharge)
+                Field<NumericUpDown>(dlg, "udDischargeTestAmps").Value = (decimal)amps;
+        }
+
+        static void Press(Form dlg, string button) => Field<Button>(dlg, button).PerformClick();
+
+        // The text of a dialog; Mono's MessageBox draws its message rather than holding it in a control.
+        static string TextOf(Form f) =>
+            f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(f) as string
+            ?? string.Join(" ", All(f).Select(c => c.Text));
+
+        static XmlDocument Load(string path)
+        {
+            var doc = new XmlDocument { XmlResolver = null };
+            doc.Load(path);
+            return doc;
+        }
+
+        // ---- jobs ----
+
+        [Fact]
+        public void NewTest_Discharge_RunsToCutoff_ShowsTestComplete_AndItsFileHoldsTheSamples()
+        {
+            double cutoff = Math.Round(Engine.AvgVoltage - 0.3, 2);
+            Run(() => Ribbon("rbnbtnNewTestFile"), (Action<Form>)(dlg => { Fill(dlg, TestType.Discharge, cutoff); Press(dlg, "btnStart"); }));
+            FrmCBAPanel panel = Panel;
+            Assert.True(WaitFor(() => panel.TestRunning(), 3), "test did not start");
+            Run(() => WaitFor(() => _completed.Count > 0, 60));
+
+            Assert.Contains("reached the cutoff voltage", Assert.Single(_completed));
+            Assert.False(panel.TestRunning());
+            XmlNode test = Load(panel.Filename).SelectSingleNode("/CBATest/Tests/Test");
+            Assert.Equal("LowVoltage", test["StopReason"].InnerText);
+            var volts = test.SelectNodes("Samples/S").Cast<XmlElement>().Select(s => double.Parse(s.GetAttribute("V"))).ToList();
+            Assert.True(volts.Count >= 3, volts.Count + " samples");
+            // It stops once three readings are under the cutoff (CheckStopTest's rule).
+            Assert.True(volts.First() > cutoff && volts.Last() <= cutoff && volts.Count(v => v <= cutoff) <= 3, string.Join(" ", volts) + " cutoff " + cutoff);
+            Assert.True(float.Parse(test["TestedCapacity"].InnerText) > 0, "no capacity");
+            // The chart drew the samples as they came.
+            Assert.Equal(volts.Count, panel.ChtData.getSeries(0).Length);
+        }
+
+        [Fact]
+        public void Pause_HoldsTheSampleCount_ResumeGoesOn_StopEndsAsUserStop()
+        {
+            double cutoff = Math.Round(Engine.AvgVoltage - 1.5, 2);
+            Run(() => Ribbon("rbnbtnNewTestFile"), (Action<Form>)(dlg => { Fill(dlg, TestType.Discharge, cutoff, 0.2); Press(dlg, "btnStart"); }));
+            FrmCBAPanel panel = Panel;
+            TestInfo test = panel.GetTests().Last();
+            Assert.True(WaitFor(() => test.Samples.Count >= 2, 10));
+
+            Ribbon("rbnbtnStart");
+            Assert.True(WaitFor(() => Engine.TestState == TestState.Paused, 3));
+            int held = test.Samples.Count;
+            WaitFor(() => false, 2.5);
+            Assert.Equal(held, test.Samples.Count);
+
+            Ribbon("rbnbtnStart");
+            Assert.True(WaitFor(() => test.Samples.Count > held + 1, 5));
+            Run(() => { Ribbon("rbnbtnStop"); WaitFor(() => _completed.Count > 0, 10); });
+            Assert.Contains("stopped by the user", Assert.Single(_completed));
+            Assert.Equal("UserStop", Load(panel.Filename).SelectSingleNode("/CBATest/Tests/Test/StopReason").InnerText);
+        }
+
+        [Fact]
+        public void OnOK_RefusesEmptyNameAndCutoffAtBatteryVoltage_WithItsMessage_AndKeepsTheDialogOpen()
+        {
+            var messages = new List<string>();
+            bool stillOpen = false;
+            Action<Form> readAndOk = m => { messages.Add(TextOf(m)); All(m).OfType<Button>().First().PerformClick(); };
+            Run(() => Ribbon("rbnbtnNewTestFile"),
+                (Action<Form>)(dlg =>
+                {
+                    Fill(dlg, TestType.Discharge, Engine.AvgVoltage - 0.5);
+                    Field<TextBox>(dlg, "txtTestName").Text = " ";
+                    Press(dlg, "btnStart");
+                    Field<TextBox>(dlg, "txtTestName").Text = "T";
+                    Field<NumericUpDown>(dlg, "udTestCutoff").Value = (decimal)Engine.AvgVoltage + 0.5m;
+                    // The wait for a voltage above the cutoff is cancelled from a timer of its own.
+                    var t = new System.Windows.Forms.Timer { Interval = 300 };
+                    t.Tick += (s, e) =>
+                    {
+                        Form wait = Application.OpenForms.OfType<frmZeroVoltage>().FirstOrDefault();
+                        if (wait == null) return;
+                        t.Dispose();
+                        messages.Add(TextOf(wait));
+                        All(wait).OfType<Button>().First(b => b.Text == "Cancel").PerformClick();
+                    };
+                    t.Start();
+                    Press(dlg, "btnStart");
+                    stillOpen = dlg.Visible && dlg.DialogResult == DialogResult.None;
+                    Press(dlg, "btnCancel");
+                }),
+                readAndOk);
+            Assert.True(stillOpen);
+            Assert.Equal(2, messages.Count);
+            Assert.Contains("enter a test name", messages[0]);
+            Assert.Contains("at or below the cutoff voltage", messages[1]);
+            Assert.False(Panel != null && Panel.TestRunning());
+        }
+
+        [Fact]
+        public void Profile_MadeInNewTest_IsStoredInTheSettingsFile_RestoredLockedAndDeleted()
+        {
+            string name = "runjobs-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Run(() => Ribbon("rbnbtnNewTestFile"), (Action<Form>)(dlg =>
+            {
+                Fill(dlg, TestType.Discharge, 10.25, 1.5);
+                var cbo = Field<ComboBox>(dlg, "cboProfile");
+                cbo.SelectedIndex = -1;
+                cbo.Text = name;
+                Call(dlg, "cboProfile_Leave", cbo, EventArgs.Empty);
+                Press(dlg, "btnOK");
+            }));
+            var settings = new AppSettings();
+            settings.Load();
+            Assert.True(settings.TestProfiles.TryGetValue(name, out TestProfile stored), "profile not in the settings file");
+            Assert.Equal((10.25, 1.5), ((double)stored.CutoffVoltage, (double)stored.DischargeCurrent));
+
+            double restored = 0, amps = 0;
+            bool locked = false, deleted = false;
+            Run(() => Ribbon("rbnbtnNewTestFile"), (Action<Form>)(dlg =>
+            {
+                var cbo = Field<ComboBox>(dlg, "cboProfile");
+                cbo.SelectedIndex = 0;
+                cbo.SelectedItem = cbo.Items.Cast<TestProfile>().First(p => p.Name == name);
+                restored = (double)Field<NumericUpDown>(dlg, "udTestCutoff").Value;
+                amps = (double)Field<NumericUpDown>(dlg, "udDischargeTestAmps").Value;
+                Press(dlg, "btnLock");
+                locked = !Field<NumericUpDown>(dlg, "udTestCutoff").Enabled && Field<Button>(dlg, "btnLock").Text == "Unlock";
+                Press(dlg, "btnLock");
+                Press(dlg, "btnDelete");
+                deleted = !cbo.Items.Cast<TestProfile>().Any(p => p.Name == name);
+                Press(dlg, "btnCancel");
+            }), "OK");
+            Assert.Equal((10.25, 1.5), (restored, amps));
+            Assert.True(locked, "lock did not disable the settings");
+            Assert.True(deleted);
+            Assert.False(Program.g_AppSettings.TestProfiles.TryGetValue(name, out stored));
+        }
+
+        [Fact]
+        public void ChargeDischarge_DischargesThenChargesWithTheCharger_ThenEnds()
+        {
+            double full = Engine.AvgVoltage;
+            Run(() => Ribbon("rbnbtnNewTestFile"), (Action<Form>)(dlg =>
+            {
+                Fill(dlg, TestType.ChargeDischarge, full - 0.3);
+                Field<NumericUpDown>(dlg, "nUDcdTestAmps").Value = 1;
+                Field<NumericUpDown>(dlg, "nUDcdCycle").Value = 1;
+                Field<ComboBox>(dlg, "cbocdFirst").SelectedIndex = 0;
+                Field<CheckBox>(dlg, "chkcdCutoffVEnabled").Checked = true;
+                Field<NumericUpDown>(dlg, "updcdCutoffV").Value = (decimal)(full - 0.3);
+                Field<NumericUpDown>(dlg, "nUDcdMaxVoltage").Value = (decimal)(full - 0.1);
+                Field<NumericUpDown>(dlg, "nUDcdRecoveryAfterDischarge").Value = 1;
+                Field<NumericUpDown>(dlg, "nUDcdRecoveryAfterCharge").Value = 1;
+                Press(dlg, "btnStart");
+            }));
+            FrmCBAPanel panel = Panel;
+            Run(() => WaitFor(() => _completed.Count > 0, 90), "OK");
+
+            var tests = Load(panel.Filename).SelectNodes("/CBATest/Tests/Test").Cast<XmlElement>().ToList();
+            Assert.True(new[] { "CDBelowVolt", "Done" }.SequenceEqual(tests.Select(t => t["StopReason"].InnerText)), string.Join(";", _completed) + " / " + string.Join(",", tests.Select(t => t["StopReason"].InnerText)));
+            Assert.EndsWith("Charge 1", tests[1].GetAttribute("Name"));
+            Assert.NotEqual("0", tests[1]["ChargerSerial"].InnerText);
+            // The charger lifted the battery from where the discharge left it.
+            double Last(XmlElement t) => double.Parse(t.SelectNodes("Samples/S").Cast<XmlElement>().Last().GetAttribute("V"));
+            Assert.True(Last(tests[1]) > Last(tests[0]) + 0.1, $"{Last(tests[1])} after charge, {Last(tests[0])} after discharge");
+        }
+
+        [Fact]
+        public void TwoAnalyzers_NewTestAsksForTheUnit_AndTheTestIsSetUpOnTheChosenOne()
+        {
+            Plug("cba4,cba4");
+            _pickUnit = true;
+            string[] offered = null;
+            string title = null;
+            Run(() => Ribbon("rbnbtnNewTestFile"),
+                (Action<Form>)(sel =>
+                {
+                    var list = Field<ListBox>(sel, "lstEngines");
+                    offered = list.Items.Cast<object>().Select(i => i.ToString()).ToArray();
+                    list.SelectedIndex = Array.FindIndex(offered, o => o.Contains("400002"));
+                    Press(sel, "btnOK");
+                }),
+                (Action<Form>)(dlg => { title = dlg.Text; Press(dlg, "btnCancel"); }));
+            Assert.Equal(2, offered.Length);
+            Assert.Contains(offered, o => o.Contains("400001"));
+            Assert.Contains("400002", title);
+        }
+
+        [Fact]
+        public void HandsFree_RunsTheTestOfAFileToItsEnd_SavesIt_AndExitsWithItsErrorCode()
+        {
+            var t = new TestInfo("hf") { BatteryVoltage = 12.6f, BatteryCells = 6, BatteryCapacity = 1, TestCutoffVolts = 12.2f, SampleRate = 1, PowerAmpType = PowerAmpType.NoAmp };
+            t.TypeData = new TestInfo.DischargeTestTypeData(1.0, GraphType.AmpHrs, false, false, 0, false, ParamType.Percentage, 80);
+            var doc = new XmlDocument();
+            var root = doc.AppendChild(doc.CreateElement("CBATest"));
+            var list = new IXMENEX.Tests();
+            list.Add(t);
+            list.ToXml(root.AppendChild(doc.CreateElement("Tests")));
+            string input = Path.Combine(_dir, "hf.bt2"), output = Path.Combine(_dir, "hf-out.bt2");
+            doc.Save(input);
+
+            var psi = new ProcessStartInfo("mono", $"\"{typeof(Program).Assembly.Location}\" -handsfree \"{input}\" \"{output}\"") { UseShellExecute = false };
+            psi.EnvironmentVariables["HOME"] = _dir;
+            psi.EnvironmentVariables["CBA_SIM_DEVICES"] = "cba4";
+            using (Process p = Process.Start(psi))
+            {
+                Assert.True(p.WaitForExit(90000), "hands-free run did not end");
+                Assert.Equal((int)ErrorCodes.Ok, p.ExitCode);
+            }
+            XmlNode test = Load(output).SelectSingleNode("/CBATest/Tests/Test");
+            Assert.Equal("LowVoltage", test["StopReason"].InnerText);
+            Assert.True(test.SelectNodes("Samples/S").Count >= 3);
+        }
+    }
+}

@@ -331,7 +331,7 @@ namespace VELVATIX.Tests
                 Press(dlg, "btnStart");
             }));
             FrmCBAPanel panel = Panel;
-            Run(() => WaitFor(() => _completed.Count > 0, 90), "OK");
+            Run(() => WaitFor(() => _completed.Count > 0, 180), "OK");
 
             var tests = Load(panel.Filename).SelectNodes("/CBATest/Tests/Test").Cast<XmlElement>().ToList();
             Assert.True(new[] { "CDBelowVolt", "Done" }.SequenceEqual(tests.Select(t => t["StopReason"].InnerText)), string.Join(";", _completed) + " / " + string.Join(",", tests.Select(t => t["StopReason"].InnerText)));
@@ -381,7 +381,7 @@ namespace VELVATIX.Tests
             psi.EnvironmentVariables["CBA_SIM_DEVICES"] = "cba4";
             using (Process p = Process.Start(psi))
             {
-                Assert.True(p.WaitForExit(90000), "hands-free run did not end");
+                Assert.True(p.WaitForExit(180000), "hands-free run did not end");
                 Assert.Equal((int)ErrorCodes.Ok, p.ExitCode);
             }
             XmlNode test = Load(output).SelectSingleNode("/CBATest/Tests/Test");

@@ -32,6 +32,8 @@ namespace VELVATIX.Tests
                 Environment.SetEnvironmentVariable("CBA_SIM_AH", "1");
                 if (Program.g_Logger == null)
                     Program.g_Logger = new ErrorLogger();
+                // Another class's main window may hold the device notifications: a fresh start takes them anew.
+                ConnectEngine.getInstance(Program.Engines, Program.Chargers, Program.CellReaders).Dispose();
                 Form = Program.g_frmMain = new FrmMain();
                 Form.Startup_InitForm();
                 Form.Startup_ReadOptions(null);

@@ -1,16 +1,20 @@
 #!/bin/bash
-# Builds everything (stubs included) and runs the tests under Xvfb with Mono.
+# Builds everything (stubs included) and runs the tests under Xvfb with Mono, one process per test
+# class (the program keeps one main window and one device scan per process).
 # Last line: "N passed, N failed".
-set -o pipefail
 cd "$(dirname "$0")/.."
 bash build.sh || { echo "0 passed, 1 failed"; exit 1; }
 cd bin
-MONO_IOMAP=all timeout 2400 xvfb-run -a mono xunit/xunit.console.exe VELVATIX.Tests.dll -noshadow -parallel none 2>&1 | tee /tmp/xunit-out.txt
-rc=$?
-line=$(grep -E '=== TEST EXECUTION SUMMARY ===' -A3 /tmp/xunit-out.txt | grep -oE 'Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+, Skipped: [0-9]+' | tail -1)
-total=$(echo "$line" | sed -E 's/Total: ([0-9]+).*/\1/'); failed=$(echo "$line" | sed -E 's/.*Failed: ([0-9]+).*/\1/')
-errors=$(echo "$line" | sed -E 's/.*Errors: ([0-9]+).*/\1/'); skipped=$(echo "$line" | sed -E 's/.*Skipped: ([0-9]+).*/\1/')
-if [ -z "$line" ]; then echo "0 passed, 1 failed"; exit 1; fi
-failed=$((failed + errors))
-echo "$((total - failed - skipped)) passed, $failed failed"
-[ "$rc" -eq 0 ] && [ "$failed" -eq 0 ]
+passed=0; failed=0
+for f in ../tests/*Tests.cs; do
+  cls=$(basename "$f" .cs)
+  MONO_IOMAP=all timeout 1200 xvfb-run -a mono xunit/xunit.console.exe VELVATIX.Tests.dll -noshadow -parallel none \
+    -class "VELVATIX.Tests.$cls" > "/tmp/xunit-$cls.txt" 2>&1
+  cat "/tmp/xunit-$cls.txt"
+  line=$(grep -oE 'Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+, Skipped: [0-9]+' "/tmp/xunit-$cls.txt" | tail -1)
+  if [ -z "$line" ]; then failed=$((failed + 1)); continue; fi
+  read -r t e fl s <<< "$(echo "$line" | grep -oE '[0-9]+' | tr '\n' ' ')"
+  failed=$((failed + e + fl)); passed=$((passed + t - e - fl - s))
+done
+echo "$passed passed, $failed failed"
+[ "$failed" -eq 0 ]

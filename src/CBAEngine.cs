@@ -53,11 +53,11 @@ namespace IXMENEX
         public const float m_MaxDeviceVoltageCBA3 = 55.0f;
 
         // minimum current with high-precision current hardware installed
-        public const float m_MinDeviceCurrentNotDA = 0.5f;
+        public const double m_MinDeviceCurrentNotDA = 0.5;
         // minimum current for discharge-and-charge or other high-current-sensitive modes
-        public const float m_MinDeviceCurrentDA = 0.150f;
+        public const double m_MinDeviceCurrentDA = 0.150;
         // minimum current for coin cell using coin cell hardware and calibration
-        public const float m_MinDeviceCurrentCBA3Coin = 0.0100f;
+        public const double m_MinDeviceCurrentCBA3Coin = 0.0100;
         #endregion
 
         //////// Property Variables ////////

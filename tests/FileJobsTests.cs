@@ -526,6 +526,16 @@ namespace VELVATIX.Tests
         }
 
         [Fact]
+        public void Close_OfThePanelHoldingTheFocus_ClosesItWithNoError()
+        {
+            FrmCBAPanel p = Open(MakeFile("one.bt2", MakeTest("A", 1, 30, 12.7, 10.5)));
+            _main.Activate();
+            Assert.True(All(p).First(c => c.CanFocus).Focus());
+            Answer(() => Ribbon("rbnbtnTest_Close"));
+            Assert.Null(Panel);
+        }
+
+        [Fact]
         public void DroppedFile_OpensInAPanel()
         {
             string one = MakeFile("one.bt2", MakeTest("A", 1, 30, 12.7, 10.5));

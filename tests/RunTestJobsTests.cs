@@ -343,7 +343,7 @@ namespace VELVATIX.Tests
         }
 
         [Fact]
-        public void TwoAnalyzers_NewTestAsksForTheUnit_AndTheTestIsSetUpOnTheChosenOne()
+        public void TwoAnalyzers_NewTestAsksForTheUnit_AndTheTestRunsOnTheChosenOne()
         {
             Plug("cba4,cba4");
             _pickUnit = true;
@@ -357,10 +357,28 @@ namespace VELVATIX.Tests
                     list.SelectedIndex = Array.FindIndex(offered, o => o.Contains("400002"));
                     Press(sel, "btnOK");
                 }),
-                (Action<Form>)(dlg => { title = dlg.Text; Press(dlg, "btnCancel"); }));
+                (Action<Form>)(dlg => { title = dlg.Text; Fill(dlg, TestType.Discharge, 1, 0.2); Press(dlg, "btnStart"); }));
             Assert.Equal(2, offered.Length);
             Assert.Contains(offered, o => o.Contains("400001"));
             Assert.Contains("400002", title);
+            FrmCBAPanel panel = Panel;
+            TestInfo test = panel.GetTests().Last();
+            Assert.Equal(400002u, panel.NullableEngine.SerialNumber);
+            Assert.True(WaitFor(() => test.Samples.Count >= 2, 10), "no samples from the chosen unit");
+            Run(() => { Ribbon("rbnbtnStop"); WaitFor(() => _completed.Count > 0, 10); });
+        }
+
+        [Fact]
+        public void TwoOlderAnalyzers_WithNoMultiKey_NewTestTakesTheFirstWithoutAsking()
+        {
+            Environment.SetEnvironmentVariable("CBA_SIM_DEVICES", "cba3,cba3");
+            var connect = ConnectEngine.getInstance(Program.Engines, Program.Chargers, Program.CellReaders);
+            Assert.True(WaitFor(() => { connect.CheckDevices(true); return Program.Engines.Cast<CBAEngine>().Count(e => e.Started) == 2; }, 20), "units not found");
+            var said = new List<string>();
+            Run(() => Ribbon("rbnbtnNewTestFile"), (Action<Form>)(dlg => { said.Add(dlg.GetType().Name + " " + TextOf(dlg)); dlg.Close(); }));
+            Assert.False(Program.MultiMode());
+            Assert.StartsWith("frmNewTest", Assert.Single(said));
+            Assert.Contains(Program.Engines[0].SerialNumber.ToString(), said[0]);
         }
 
         [Fact]

@@ -16,5 +16,7 @@ for f in ../tests/*Tests.cs; do
   read -r t e fl s <<< "$(echo "$line" | grep -oE '[0-9]+' | tr '\n' ' ')"
   failed=$((failed + e + fl)); passed=$((passed + t - e - fl - s))
 done
+# The failures again, last, where a short tail of the output still shows them.
+for f in ../tests/*Tests.cs; do grep -A12 '\[FAIL\]' "/tmp/xunit-$(basename "$f" .cs).txt" | grep -v '^ *at System\.\|^ *at Xunit\.' || true; done
 echo "$passed passed, $failed failed"
 [ "$failed" -eq 0 ]

@@ -69,6 +69,12 @@ namespace C1.Win.C1Command
             e.Cancel = a.Cancel;
         }
 
+        // Mono's TabControl reads its selected page on Enter, which is gone while that page is being removed.
+        protected override void OnEnter(EventArgs e)
+        {
+            if (SelectedIndex < TabCount) base.OnEnter(e);
+        }
+
         // Middle click on a tab closes it, as the close button does.
         protected override void OnMouseUp(MouseEventArgs e)
         {

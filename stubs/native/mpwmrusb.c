@@ -10,7 +10,7 @@
  * Each analyzer (cba4, aiu) has a battery of CBA_SIM_VOLTS (12.6) full and CBA_SIM_AH (0.01) Ah,
  * empty at CBA_SIM_CUTOFF_VOLTS (0.75 of full); charger and cell reader n sit on analyzer n's battery.
  * CBA_SIM_CURRENT_ERROR (fraction, read at each report, e.g. 0.2) makes a CBA IV read its current that much high.
- * Handles are small positive integers; multi-byte fields are little-endian. */
+ * Handles are positive integers; multi-byte fields are little-endian. */
 #include <stdint.h>
 #include <stdlib.h>
 #include <string.h>
@@ -54,7 +54,7 @@ typedef struct {
 
 static unit_t devs[MAXDEV];
 static battery_t bats[MAXDEV];
-static int ndev = -1;
+static int ndev = -1, gen;
 static struct { unit_t *u; int used; } handles[MAXH];
 static double full_v = 12.6, empty_v, cap_ah = 0.01, r_int, t0;
 static pthread_mutex_t mx = PTHREAD_MUTEX_INITIALIZER;
@@ -98,7 +98,8 @@ static void init(void)
 	for (int i = 0; i < MAXDEV; i++) bats[i].t = t0;
 }
 
-/* each scan reads CBA_SIM_DEVICES again: a changed list unplugs every unit and plugs in fresh ones */
+/* each scan reads CBA_SIM_DEVICES again: a changed list unplugs every unit and plugs in fresh ones;
+ * the handles of unplugged units stay invalid (new ones take other values) */
 static void replug(void)
 {
 	static char seen[512];
@@ -106,7 +107,7 @@ static void replug(void)
 	if (ndev >= 0 && !strcmp(e ? e : "cba4", seen)) return;
 	snprintf(seen, sizeof seen, "%s", e ? e : "cba4");
 	memset(devs, 0, sizeof devs); memset(bats, 0, sizeof bats); memset(handles, 0, sizeof handles);
-	ndev = -1;
+	ndev = -1; gen++;
 }
 
 static double ocv(battery_t *b)
@@ -328,7 +329,7 @@ static void command(unit_t *u, const uint8_t *d, int n, double t)
 
 static unit_t *unit_of(void *h)
 {
-	intptr_t i = (intptr_t)h;
+	intptr_t i = (intptr_t)h - (intptr_t)gen * MAXH;
 	return i >= 1 && i <= MAXH && handles[i - 1].used ? handles[i - 1].u : NULL;
 }
 
@@ -354,7 +355,7 @@ void *_MPUSBOpen(uint32_t instance, const char *pVID_PID, const char *pEP, uint3
 				unit_t *u = &devs[instance];
 				handles[i].used = 1; handles[i].u = u;
 				if (!u->opens++) { u->qn = 0; u->next_status = u->next_samples = now_s() + 0.05; }
-				ret = (void *)(intptr_t)(i + 1);
+				ret = (void *)((intptr_t)gen * MAXH + i + 1);
 				break;
 			}
 	pthread_mutex_unlock(&mx);
@@ -365,7 +366,7 @@ int _MPUSBClose(void *handle)
 {
 	pthread_mutex_lock(&mx);
 	unit_t *u = unit_of(handle);
-	if (u) { handles[(intptr_t)handle - 1].used = 0; u->opens--; }
+	if (u) { handles[(intptr_t)handle - (intptr_t)gen * MAXH - 1].used = 0; u->opens--; }
 	pthread_mutex_unlock(&mx);
 	return u != NULL;
 }

@@ -80,7 +80,7 @@ namespace VELVATIX.Tests
             {
                 if (DateTime.Now > next) { connect.CheckDevices(true); next = DateTime.Now.AddSeconds(0.5); }
                 return Engine != null && (same || Engine != old) && Engine.AvgVoltageIsValid &&
-                       Program.Engines.Cast<CBAEngine>().Count(e => e.Started) == devices.Split(',').Count(d => d == "cba4") &&
+                       Program.Engines.Cast<CBAEngine>().Count(e => e.Started) == devices.Split(',').Count(d => d.StartsWith("cba")) &&
                        (!devices.Contains("charger") ||
                         Program.Chargers.Cast<ChargerIO>().Any(c => c.Started && Program.DeviceNames.OfType<ChargerName>().Any(n => n.Serial == c.SerialNumber)));
             }, 20), "units not found");
@@ -379,6 +379,41 @@ namespace VELVATIX.Tests
             Assert.False(Program.MultiMode());
             Assert.StartsWith("frmNewTest", Assert.Single(said));
             Assert.Contains(Program.Engines[0].SerialNumber.ToString(), said[0]);
+        }
+
+        [Fact]
+        public void CBAMini_DutyCycle_AndMultipleDischargeImportedFromAPWRcheckFile_AreSetUpAndRun()
+        {
+            Plug("cbamini");
+            // A second draw of its own, so the steps can only come from this file, not from the stored profile.
+            double high = 1 + new Random().Next(1, 99) / 100.0;
+            string csv = Path.Combine(_dir, "pwr.csv");
+            File.WriteAllLines(csv, new[] { "Num,Time,Voltage,Current" }.Concat(Enumerable.Range(0, 21).Select(i => $"{i},00:00:{i:00},12.5,{(i < 10 ? 0.5 : high)}")));
+            foreach (TestType type in new[] { TestType.DutyCycle, TestType.MultipleDischarge })
+            {
+                // The import dialog that btnMDImport opens takes the second answer.
+                Run(() => Ribbon("rbnbtnNewTestFile"), (Action<Form>)(dlg =>
+                {
+                    Fill(dlg, type, 1);
+                    if (type == TestType.MultipleDischarge)
+                        Press(dlg, "btnMDImport");
+                    Press(dlg, "btnStart");
+                }), (Action<Form>)(imp =>
+                {
+                    Field<TextBox>(imp, "tbFilename").Text = csv;
+                    Field<ComboBox>(imp, "cboSetpoint").SelectedItem = "5s";
+                    Press(imp, "btnImport");
+                }));
+                TestInfo test = Panel.GetTests().Last();
+                Assert.True(WaitFor(() => test.Samples.Count >= 2, 10), type + " recorded no samples");
+                Run(() => { Ribbon("rbnbtnStop"); WaitFor(() => _completed.Count > 0, 10); });
+                _completed.Clear();
+                // 5 s windows of the 1 s rows; equal neighbours merge into one step.
+                if (test.TypeData is TestInfo.MultipleDischargeTestTypeData md)
+                    Assert.Equal("10 0.5|10 " + high, string.Join("|", Enumerable.Range(0, md.NumSetPoints).Select(i => md.GetSecondsForSetpoint(i) + " " + md.GetAmpForSetpoint(i))));
+                else
+                    Assert.IsType<TestInfo.DutyCycleTestTypeData>(test.TypeData);
+            }
         }
 
         [Fact]

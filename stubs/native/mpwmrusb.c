@@ -1,8 +1,9 @@
 /* Stand-in for the Windows mpwmrusb.dll (Microchip MPUSB API), as declared in MPFunctions.cs.
  * Not the device: a plain simulation of the units the program reaches through it, chosen by
- * CBA_SIM_DEVICES (comma list; here cba4, aiu, charger, cellreader; default "cba4"):
+ * CBA_SIM_DEVICES (comma list; here cba4, cbamini, aiu, charger, cellreader; default "cba4"):
  *   cba4       vid_2405&pid_0005  CBA IV (DeviceMPUSB): 'C'->'c' config, 'S' set status (answered
  *              by 's'), '}' setpoints (50 ms each), 's' status and 'm' samples every 250 ms
+ *   cbamini    the same with module 0x50 in its config, as a CBA Mini reports it
  *   aiu        vid_2405&pid_0009  AIU (DeviceAMP2PC): C4 "FW" -> E4 replies (AIU and one amp),
  *              D3 test mode, F3 status every 250 ms (2 idle, 3 load on)
  *   charger    vid_2405&pid_0004  charger (ChargerIO): 'C'->'c', 'S' LEDs/relays, 's' every 100 ms
@@ -35,7 +36,7 @@ static const char *vidpid[] = { "vid_2405&pid_0005", "vid_2405&pid_0009", "vid_2
 typedef struct { double ah_out, t; } battery_t;
 typedef struct { uint8_t d[64]; int n; } pkt_t;
 typedef struct {
-	int kind, opens;
+	int kind, opens, mini;
 	uint32_t serial;
 	battery_t *bat;
 	pkt_t q[QLEN];
@@ -78,10 +79,10 @@ static void init(void)
 	int per[4] = { 0 }, nbat = 0, nchg = 0, ncell = 0;
 	ndev = 0;
 	for (char *s, *t = strtok_r(buf, ", ", &s); t; t = strtok_r(NULL, ", ", &s))
-		for (int k = 0; k < 4; k++)
-			if (!strcasecmp(t, names[k]) && ndev < MAXDEV) {
+		for (int k = 0, mini = !strcasecmp(t, "cbamini"); k < 4; k++)
+			if ((!strcasecmp(t, names[k]) || (mini && k == K_CBA4)) && ndev < MAXDEV) {
 				unit_t *u = &devs[ndev++];
-				u->kind = k;
+				u->kind = k; u->mini = mini;
 				u->serial = (k == K_CBA4 ? 400001u : k == K_AIU ? 9000001u : k == K_CHARGER ? 500001u : 800001u) + per[k]++;
 				u->fan = u->led1 = u->led2 = FWCONTROL;
 				u->ctl[0] = u->ctl[1] = u->ctl[2] = FWCONTROL;
@@ -186,7 +187,7 @@ static void config(unit_t *u)
 	uint8_t p[32] = { 'c' };
 	put32(p + 4, u->serial);
 	switch (u->kind) {
-	case K_CBA4: p[1] = 0x40; p[2] = 4; p[3] = 6; put32(p + 8, 40000000); put32(p + 12, 100000); put16(p + 16, 55); put16(p + 18, 150); break;
+	case K_CBA4: p[1] = u->mini ? 0x50 : 0x40; p[2] = 4; p[3] = 6; put32(p + 8, 40000000); put32(p + 12, 100000); put16(p + 16, 55); put16(p + 18, 150); break;
 	case K_CHARGER: p[1] = 0x01; p[2] = 1; p[3] = 3; put32(p + 8, 2000000); put16(p + 16, (unsigned)ceil(full_v * 1.2)); put16(p + 18, 100); break;
 	default: p[1] = 0x01; p[2] = 1; p[3] = 0; put16(p + 16, 60); break;
 	}

@@ -13,7 +13,8 @@ using Xunit;
 namespace VELVATIX.Tests
 {
     // The Test tab jobs of the main window on a simulated CBA IV with a charger: New Test (frmNewTest, answered from a timer as a
-    // user fills it in), Start/Pause/Stop, the stop at cutoff with frmTestComplete, the saved .bt2, hands-free mode.
+    // user fills it in), Start/Pause/Stop, the stop at cutoff with frmTestComplete, the saved .bt2, Extend/Append Test,
+    // Quick Load Test, Test Properties, the Expected Results shadow, hands-free mode.
     public class RunTestJobsTests : IDisposable, IClassFixture<RunTestJobsTests.Unplug>
     {
         // After the last test every unit is unplugged, so no poll thread outlives the class.
@@ -176,7 +177,7 @@ namespace VELVATIX.Tests
                 Field<NumericUpDown>(dlg, "udDischargeTestAmps").Value = (decimal)amps;
         }
 
-        static void Press(Form dlg, string button) => Field<Button>(dlg, button).PerformClick();
+        static void Press(Control dlg, string button) => Field<Button>(dlg, button).PerformClick();
 
         // The text of a dialog; Mono's MessageBox draws its message rather than holding it in a control.
         static string TextOf(Form f) =>
@@ -414,6 +415,151 @@ namespace VELVATIX.Tests
                 else
                     Assert.IsType<TestInfo.DutyCycleTestTypeData>(test.TypeData);
             }
+        }
+
+        [Fact]
+        public void MissionProfile_ChargeMonitor_PowerProfile_Dynamic_AreSetUpAndRunAtTheirLoad()
+        {
+            // Each type with the load it sets: the samples show the unit drawing it.
+            var types = new (TestType type, Action<Form> set, double amps)[]
+            {
+                (TestType.MissionProfile, d => Field<NumericUpDown>(d, "udMissionProfileAvgCurrent").Value = 0.7m, 0.7),
+                (TestType.ChargeMonitor, d => { }, 0),
+                (TestType.PowerProfile, d =>
+                {
+                    Field<NumericUpDown>(d, "updPowerProfileInitialCurrent").Value = 0.4m;
+                    Field<NumericUpDown>(d, "nUDppCutoffCurrent").Value = 5;
+                }, 0.4),
+                (TestType.Dynamic, d => Field<NumericUpDown>(d, "nUDDynUnits").Value = 1.3m, 1.3),
+            };
+            foreach (var (type, set, amps) in types)
+            {
+                Run(() => Ribbon("rbnbtnNewTestFile"), (Action<Form>)(dlg => { Fill(dlg, type, 1); set(dlg); Press(dlg, "btnStart"); }));
+                TestInfo test = Panel.GetTests().Last();
+                Assert.True(WaitFor(() => test.Samples.Count >= 3, 10), type + " recorded no samples");
+                Run(() => { Ribbon("rbnbtnStop"); WaitFor(() => _completed.Count > 0, 10); });
+                _completed.Clear();
+                Assert.Equal(type == TestType.MissionProfile ? TestType.Discharge : type, test.TypeData.Type);
+                Assert.Equal(type == TestType.MissionProfile, (test.TypeData as TestInfo.DischargeTestTypeData)?.IsMissionProfileTest ?? false);
+                double drawn = test.Samples.Last().Current;
+                Assert.True(Math.Abs(drawn - amps) < 0.1, $"{type}: {string.Join(" ", test.Samples.Select(x => x.Current))} A, not {amps}");
+            }
+        }
+
+        [Fact]
+        public void Dynamic_TrackbarAndSetButton_ChangeTheLoadWhileRunning()
+        {
+            Run(() => Ribbon("rbnbtnNewTestFile"), (Action<Form>)(dlg =>
+            {
+                Fill(dlg, TestType.Dynamic, 1);
+                Field<NumericUpDown>(dlg, "nUDDynUnits").Value = 0.5m;
+                Press(dlg, "btnStart");
+            }));
+            FrmCBAPanel panel = Panel;
+            TestInfo test = panel.GetTests().Last();
+            var bar = Field<FormControl_DynamicTrackbar>(panel, "_dynamicTrackbar");
+            Assert.True(WaitFor(() => bar.Visible && test.Samples.Count >= 2, 10), "trackbar not shown");
+            Assert.Equal(("A", 0.5m), (bar.Unit, bar.Value));
+            bool Draws(double amps) => WaitFor(() => test.Samples.Count > 0 && Math.Abs(test.Samples.Last().Current - amps) < 0.1, 8);
+
+            // Moving the slider sets the load at once; the Set button sends the typed value.
+            Field<TrackBar>(bar, "trackValue").Value = 150;
+            Assert.Equal(1.5, ((TestInfo.DynamicTestTypeData)test.TypeData).getCurrentLoad());
+            Assert.True(Draws(1.5), "slider: " + string.Join(" ", test.Samples.Select(x => x.Current)));
+            Field<NumericUpDown>(bar, "nudValue").Value = 0.8m;
+            Press(bar, "btnSet");
+            Assert.True(Draws(0.8), "Set: " + string.Join(" ", test.Samples.Select(x => x.Current)));
+            Run(() => { Ribbon("rbnbtnStop"); WaitFor(() => _completed.Count > 0, 10); });
+        }
+
+        [Fact]
+        public void ExtendTest_GoesOnPastTheOldEndInTheSameTest_AppendTest_AddsASecondTestToTheFile()
+        {
+            double cutoff = Math.Round(Engine.AvgVoltage - 1.5, 2);
+            Run(() => Ribbon("rbnbtnNewTestFile"), (Action<Form>)(dlg => { Fill(dlg, TestType.Discharge, cutoff, 0.2); Press(dlg, "btnStart"); }));
+            FrmCBAPanel panel = Panel;
+            TestInfo test = panel.GetTests().Last();
+            Assert.True(WaitFor(() => test.Samples.Count >= 3, 10));
+            Run(() => { Ribbon("rbnbtnStop"); WaitFor(() => _completed.Count > 0, 10); });
+            int held = test.Samples.Count;
+            double end = test.Samples.Last().Time, capacity = test.TestedCapacity;
+
+            Run(() => Ribbon("rbnbtnTest_ExtendTest"), "OK");
+            Assert.True(WaitFor(() => test.Samples.Count >= held + 3, 10), "extend recorded no samples");
+            Run(() => { Ribbon("rbnbtnStop"); WaitFor(() => _completed.Count > 1, 10); });
+            Assert.Single(panel.GetTests());
+            var times = test.Samples.Select(x => x.Time).ToList();
+            // The time base follows on from the old last sample rather than restarting at zero.
+            Assert.True(times.Skip(held).All(t => t >= end) && times.Last() >= end + 2, $"old end {end}, times {string.Join(" ", times)}");
+            // The capacity goes on from the old total too.
+            Assert.True(capacity > 0 && test.TestedCapacity > capacity * 1.3, $"{capacity} then {test.TestedCapacity}");
+
+            Run(() => Ribbon("rbnbtnTest_AppendTest"), (Action<Form>)(dlg =>
+            {
+                Fill(dlg, TestType.Discharge, cutoff, 0.3);
+                Field<TextBox>(dlg, "txtTestName").Text = "Appended";
+                Press(dlg, "btnStart");
+            }));
+            Assert.Same(panel, Panel);
+            TestInfo second = panel.GetTests().Last();
+            Assert.NotSame(test, second);
+            Assert.True(WaitFor(() => second.Samples.Count >= 2, 10), "appended test recorded no samples");
+            Run(() => { Ribbon("rbnbtnStop"); WaitFor(() => _completed.Count > 2, 10); });
+            var saved = Load(panel.Filename).SelectNodes("/CBATest/Tests/Test").Cast<XmlElement>().ToList();
+            Assert.Equal(new[] { test.Name, "Appended" }, saved.Select(t => t.GetAttribute("Name")));
+            Assert.Equal(test.Samples.Count, saved[0].SelectNodes("Samples/S").Count);
+        }
+
+        [Fact]
+        public void TestProperties_OnARunningTest_AreKeptInTheSavedFile_ExpectedResults_ShadowComesAndGoes()
+        {
+            double cutoff = Math.Round(Engine.AvgVoltage - 1.5, 2);
+            Run(() => Ribbon("rbnbtnNewTestFile"), (Action<Form>)(dlg => { Fill(dlg, TestType.Discharge, cutoff, 0.2); Press(dlg, "btnStart"); }));
+            FrmCBAPanel panel = Panel;
+            TestInfo test = panel.GetTests().Last();
+            Assert.True(WaitFor(() => test.Samples.Count >= 2, 10));
+
+            // The shadow is a polygon zone on the chart; a second click takes it away.
+            var zones = Field<C1.Win.C1Chart.C1Chart>(panel.ChtData, "chart").ChartArea.PlotArea.AlarmZones;
+            var check = Field<C1.Win.C1Ribbon.RibbonCheckBox>(_main, "rbnchkView_ExpectedResults");
+            Run(() => Ribbon("rbnchkView_ExpectedResults"));
+            Assert.True(check.Checked, "Expected Results not checked");
+            Assert.Equal(C1.Win.C1Chart.AlarmZoneShapeEnum.Polygon, Assert.Single(zones).Shape);
+            Run(() => Ribbon("rbnchkView_ExpectedResults"));
+            Assert.False(check.Checked);
+            Assert.Empty(zones);
+
+            Run(() => Ribbon("rbnbtnTest_TestPropreties"), (Action<Form>)(dlg =>
+            {
+                Field<TextBox>(dlg, "txtTestName").Text = "Renamed";
+                Field<TextBox>(dlg, "txtBatteryManufacturer").Text = "Maker";
+                Field<TextBox>(dlg, "txtBatteryNotes").Text = "kept note";
+                Press(dlg, "btnOK");
+            }));
+            Assert.True(panel.TestRunning(), "properties stopped the test");
+            Run(() => { Ribbon("rbnbtnStop"); WaitFor(() => _completed.Count > 0, 10); });
+            XmlNode saved = Load(panel.Filename).SelectSingleNode("/CBATest/Tests/Test");
+            Assert.Equal(("Renamed", "Maker", "kept note"),
+                (((XmlElement)saved).GetAttribute("Name"), saved["BatteryManufacturer"].InnerText, saved["BatteryNotes"].InnerText));
+        }
+
+        [Fact]
+        public void QuickLoadTest_StartsADynamicTestAtZeroAmpsWithNoCutoff_InANewDatedFile()
+        {
+            // Its dated file goes beside the last file saved.
+            Program.g_AppSettings.LastFile = Path.Combine(_dir, "last.bt2");
+            Run(() => Ribbon("rbnbtnTest_QuickLoadTest"));
+            FrmCBAPanel panel = Panel;
+            Assert.True(panel != null && WaitFor(() => panel.TestRunning(), 3), "quick test did not start");
+            TestInfo test = Assert.Single(panel.GetTests());
+            Assert.True(WaitFor(() => test.Samples.Count >= 3, 10), "no samples");
+            Assert.Equal((TestType.Dynamic, 0f), (test.TypeData.Type, test.TestCutoffVolts));
+            Assert.All(test.Samples, x => Assert.True(Math.Abs(x.Current) < 0.05, x.Current + " A"));
+            Assert.True(Field<FormControl_DynamicTrackbar>(panel, "_dynamicTrackbar").Visible, "no load control");
+            Run(() => { Ribbon("rbnbtnStop"); WaitFor(() => _completed.Count > 0, 10); });
+            Assert.Equal(_dir, Path.GetDirectoryName(panel.Filename));
+            Assert.StartsWith(DateTime.Now.ToString("yyMMdd") + "_Dynamic", Path.GetFileName(panel.Filename));
+            Assert.Equal("Dynamic", ((XmlElement)Load(panel.Filename).SelectSingleNode("/CBATest/Tests/Test/TestType")).GetAttribute("Name"));
         }
 
         [Fact]

@@ -344,6 +344,21 @@ namespace VELVATIX.Tests
         }
 
         [Fact]
+        public void Charger_UnpluggedWithNoTestOnIt_IsDroppedWithoutAnotherScan()
+        {
+            var old = Program.Chargers.Cast<ChargerIO>().ToList();
+            Environment.SetEnvironmentVariable("CBA_SIM_DEVICES", "charger");
+            var connect = ConnectEngine.getInstance(Program.Engines, Program.Chargers, Program.CellReaders);
+            Assert.True(WaitFor(() => { connect.CheckDevices(true); return Program.Chargers.Count == 1 && !old.Contains(Program.Chargers[0]) && Program.Engines.Count == 0; }, 20), "charger not found");
+            // Its firmware lights the green LED, as its first status reply shows.
+            Assert.True(WaitFor(() => Program.Chargers[0].LEDGreen, 5), "no status from the charger");
+            // One scan sees it gone; the charger notices on its own and has the main window scan again.
+            Environment.SetEnvironmentVariable("CBA_SIM_DEVICES", "none");
+            connect.CheckDevices(false);
+            Assert.True(WaitFor(() => Program.Chargers.Count == 0, 10), "charger still listed: " + string.Join(",", Program.Chargers.Cast<ChargerIO>().Select(c => c.SerialNumber + (c.Started ? " started" : "") + (old.Contains(c) ? " old" : ""))));
+        }
+
+        [Fact]
         public void TwoAnalyzers_NewTestAsksForTheUnit_AndTheTestRunsOnTheChosenOne()
         {
             Plug("cba4,cba4");

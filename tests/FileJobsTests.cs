@@ -46,16 +46,7 @@ namespace VELVATIX.Tests
             Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
             if (_main != null && !_main.IsDisposed && Program.g_frmMain == _main)
                 return;
-            // Started as Program.Main does, with no unit plugged in.
-            Environment.SetEnvironmentVariable("CBA_SIM_DEVICES", "none");
-            if (Program.g_Logger == null)
-                Program.g_Logger = new ErrorLogger();
-            // Another class's main window may hold the device notifications: a fresh start takes them anew.
-            ConnectEngine.getInstance(Program.Engines, Program.Chargers, Program.CellReaders).Dispose();
-            _main = Program.g_frmMain = new FrmMain();
-            _main.Startup_InitForm();
-            _main.Startup_ReadOptions(null);
-            _main.Startup_InitScreen(null);
+            _main = MainWindow.Start("none");
             Program.g_AppSettings.WarnOnDirectoryChanged = false;
         }
 

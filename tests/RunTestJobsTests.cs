@@ -38,18 +38,7 @@ namespace VELVATIX.Tests
         {
             Directory.CreateDirectory(_dir);
             if (_main == null || _main.IsDisposed || Program.g_frmMain != _main)
-            {
-                // Started as Program.Main does, with one unit plugged in.
-                if (Program.g_Logger == null)
-                    Program.g_Logger = new ErrorLogger();
-                Environment.SetEnvironmentVariable("CBA_SIM_DEVICES", "cba4,charger");
-                // Another class's main window may hold the device notifications: a fresh start takes them anew.
-                ConnectEngine.getInstance(Program.Engines, Program.Chargers, Program.CellReaders).Dispose();
-                _main = Program.g_frmMain = new FrmMain();
-                _main.Startup_InitForm();
-                _main.Startup_ReadOptions(null);
-                _main.Startup_InitScreen(null);
-            }
+                _main = MainWindow.Start("cba4,charger");
             Plug();
             Program.g_AppSettings.WorkingDirectory = _dir;
             Program.g_UserSettings.CheckBatterySpecsWarnDisabled = true;
@@ -177,6 +166,13 @@ namespace VELVATIX.Tests
                 Field<NumericUpDown>(dlg, "udDischargeTestAmps").Value = (decimal)amps;
         }
 
+        // Presses Stop and waits for the test's frmTestComplete.
+        void StopTest()
+        {
+            int before = _completed.Count;
+            Run(() => { Ribbon("rbnbtnStop"); WaitFor(() => _completed.Count > before, 10); });
+        }
+
         static void Press(Control dlg, string button) => Field<Button>(dlg, button).PerformClick();
 
         // The text of a dialog; Mono's MessageBox draws its message rather than holding it in a control.
@@ -232,7 +228,7 @@ namespace VELVATIX.Tests
 
             Ribbon("rbnbtnStart");
             Assert.True(WaitFor(() => test.Samples.Count > held + 1, 5));
-            Run(() => { Ribbon("rbnbtnStop"); WaitFor(() => _completed.Count > 0, 10); });
+            StopTest();
             Assert.Contains("stopped by the user", Assert.Single(_completed));
             Assert.Equal("UserStop", Load(panel.Filename).SelectSingleNode("/CBATest/Tests/Test/StopReason").InnerText);
         }
@@ -381,15 +377,13 @@ namespace VELVATIX.Tests
             TestInfo test = panel.GetTests().Last();
             Assert.Equal(400002u, panel.NullableEngine.SerialNumber);
             Assert.True(WaitFor(() => test.Samples.Count >= 2, 10), "no samples from the chosen unit");
-            Run(() => { Ribbon("rbnbtnStop"); WaitFor(() => _completed.Count > 0, 10); });
+            StopTest();
         }
 
         [Fact]
         public void TwoOlderAnalyzers_WithNoMultiKey_NewTestTakesTheFirstWithoutAsking()
         {
-            Environment.SetEnvironmentVariable("CBA_SIM_DEVICES", "cba3,cba3");
-            var connect = ConnectEngine.getInstance(Program.Engines, Program.Chargers, Program.CellReaders);
-            Assert.True(WaitFor(() => { connect.CheckDevices(true); return Program.Engines.Cast<CBAEngine>().Count(e => e.Started) == 2; }, 20), "units not found");
+            Plug("cba3,cba3");
             var said = new List<string>();
             Run(() => Ribbon("rbnbtnNewTestFile"), (Action<Form>)(dlg => { said.Add(dlg.GetType().Name + " " + TextOf(dlg)); dlg.Close(); }));
             Assert.False(Program.MultiMode());
@@ -422,7 +416,7 @@ namespace VELVATIX.Tests
                 }));
                 TestInfo test = Panel.GetTests().Last();
                 Assert.True(WaitFor(() => test.Samples.Count >= 2, 10), type + " recorded no samples");
-                Run(() => { Ribbon("rbnbtnStop"); WaitFor(() => _completed.Count > 0, 10); });
+                StopTest();
                 _completed.Clear();
                 // 5 s windows of the 1 s rows; equal neighbours merge into one step.
                 if (test.TypeData is TestInfo.MultipleDischargeTestTypeData md)
@@ -452,7 +446,7 @@ namespace VELVATIX.Tests
                 Run(() => Ribbon("rbnbtnNewTestFile"), (Action<Form>)(dlg => { Fill(dlg, type, 1); set(dlg); Press(dlg, "btnStart"); }));
                 TestInfo test = Panel.GetTests().Last();
                 Assert.True(WaitFor(() => test.Samples.Count >= 3, 10), type + " recorded no samples");
-                Run(() => { Ribbon("rbnbtnStop"); WaitFor(() => _completed.Count > 0, 10); });
+                StopTest();
                 _completed.Clear();
                 Assert.Equal(type == TestType.MissionProfile ? TestType.Discharge : type, test.TypeData.Type);
                 Assert.Equal(type == TestType.MissionProfile, (test.TypeData as TestInfo.DischargeTestTypeData)?.IsMissionProfileTest ?? false);
@@ -484,7 +478,7 @@ namespace VELVATIX.Tests
             Field<NumericUpDown>(bar, "nudValue").Value = 0.8m;
             Press(bar, "btnSet");
             Assert.True(Draws(0.8), "Set: " + string.Join(" ", test.Samples.Select(x => x.Current)));
-            Run(() => { Ribbon("rbnbtnStop"); WaitFor(() => _completed.Count > 0, 10); });
+            StopTest();
         }
 
         [Fact]
@@ -495,13 +489,13 @@ namespace VELVATIX.Tests
             FrmCBAPanel panel = Panel;
             TestInfo test = panel.GetTests().Last();
             Assert.True(WaitFor(() => test.Samples.Count >= 3, 10));
-            Run(() => { Ribbon("rbnbtnStop"); WaitFor(() => _completed.Count > 0, 10); });
+            StopTest();
             int held = test.Samples.Count;
             double end = test.Samples.Last().Time, capacity = test.TestedCapacity;
 
             Run(() => Ribbon("rbnbtnTest_ExtendTest"), "OK");
             Assert.True(WaitFor(() => test.Samples.Count >= held + 3, 10), "extend recorded no samples");
-            Run(() => { Ribbon("rbnbtnStop"); WaitFor(() => _completed.Count > 1, 10); });
+            StopTest();
             Assert.Single(panel.GetTests());
             var times = test.Samples.Select(x => x.Time).ToList();
             // The time base follows on from the old last sample rather than restarting at zero.
@@ -519,7 +513,7 @@ namespace VELVATIX.Tests
             TestInfo second = panel.GetTests().Last();
             Assert.NotSame(test, second);
             Assert.True(WaitFor(() => second.Samples.Count >= 2, 10), "appended test recorded no samples");
-            Run(() => { Ribbon("rbnbtnStop"); WaitFor(() => _completed.Count > 2, 10); });
+            StopTest();
             var saved = Load(panel.Filename).SelectNodes("/CBATest/Tests/Test").Cast<XmlElement>().ToList();
             Assert.Equal(new[] { test.Name, "Appended" }, saved.Select(t => t.GetAttribute("Name")));
             Assert.Equal(test.Samples.Count, saved[0].SelectNodes("Samples/S").Count);
@@ -552,7 +546,7 @@ namespace VELVATIX.Tests
                 Press(dlg, "btnOK");
             }));
             Assert.True(panel.TestRunning(), "properties stopped the test");
-            Run(() => { Ribbon("rbnbtnStop"); WaitFor(() => _completed.Count > 0, 10); });
+            StopTest();
             XmlNode saved = Load(panel.Filename).SelectSingleNode("/CBATest/Tests/Test");
             Assert.Equal(("Renamed", "Maker", "kept note"),
                 (((XmlElement)saved).GetAttribute("Name"), saved["BatteryManufacturer"].InnerText, saved["BatteryNotes"].InnerText));
@@ -571,7 +565,7 @@ namespace VELVATIX.Tests
             Assert.Equal((TestType.Dynamic, 0f), (test.TypeData.Type, test.TestCutoffVolts));
             Assert.All(test.Samples, x => Assert.True(Math.Abs(x.Current) < 0.05, x.Current + " A"));
             Assert.True(Field<FormControl_DynamicTrackbar>(panel, "_dynamicTrackbar").Visible, "no load control");
-            Run(() => { Ribbon("rbnbtnStop"); WaitFor(() => _completed.Count > 0, 10); });
+            StopTest();
             Assert.Equal(_dir, Path.GetDirectoryName(panel.Filename));
             Assert.StartsWith(DateTime.Now.ToString("yyMMdd") + "_Dynamic", Path.GetFileName(panel.Filename));
             Assert.Equal("Dynamic", ((XmlElement)Load(panel.Filename).SelectSingleNode("/CBATest/Tests/Test/TestType")).GetAttribute("Name"));

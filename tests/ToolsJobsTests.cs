@@ -27,17 +27,8 @@ namespace VELVATIX.Tests
             {
                 // A settings file of its own, so that resetting it leaves the user's alone.
                 AppSettings.APPDATA_CONFIG_DIR = Path.Combine(Path.GetTempPath(), "toolsjobs-" + Guid.NewGuid().ToString("N"));
-                // Started as Program.Main does, with a CBA IV, a charger and a cell reader plugged in.
-                Environment.SetEnvironmentVariable("CBA_SIM_DEVICES", "cba4,charger,cellreader");
                 Environment.SetEnvironmentVariable("CBA_SIM_AH", "1");
-                if (Program.g_Logger == null)
-                    Program.g_Logger = new ErrorLogger();
-                // Another class's main window may hold the device notifications: a fresh start takes them anew.
-                ConnectEngine.getInstance(Program.Engines, Program.Chargers, Program.CellReaders).Dispose();
-                Form = Program.g_frmMain = new FrmMain();
-                Form.Startup_InitForm();
-                Form.Startup_ReadOptions(null);
-                Form.Startup_InitScreen(null);
+                Form = MainWindow.Start("cba4,charger,cellreader");
                 WaitFor(() => Program.Engines.Count == 1 && Program.Engines[0].AvgVoltage > 10, 5);
             }
 

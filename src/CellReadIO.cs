@@ -220,7 +220,7 @@ namespace IXMENEX {
             try
             {
                 Disconnect();
-                if (ParentPanel.TestRunning())
+                if (ParentPanel != null && ParentPanel.TestRunning())
                 {
                     Program.g_Logger.WriteLine("OnShutdown Disconnected");
                     ParentPanel._StopTest(StopReasons.Disconnected);

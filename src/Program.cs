@@ -76,6 +76,8 @@ namespace IXMENEX
             g_StrFileName = g_OpenFilename ?? "";
 
             Application.EnableVisualStyles();
+            // An exception out of an event handler gets the program's own error box, and the program goes on.
+            Application.ThreadException += (sender, e) => ErrorHandler(e.Exception);
             g_frmMain = new FrmMain();
             g_frmMain.CheckForPreviousInstance(AppText);
 
@@ -195,14 +197,18 @@ namespace IXMENEX
                 Engines.CalcOperatingMode();
         }
 
+        // Every device thread the program started: analyzers, chargers and cell monitors.
         public static void StopAllEngines()
         {
-            if (Engines == null)
-                return;
-            foreach (CBAEngine engine in Engines)
+            foreach (System.Collections.IEnumerable devices in new System.Collections.IEnumerable[] { Engines, Chargers, CellReaders })
             {
-                try { engine.Stop(); }
-                catch (Exception e) { g_Logger.WriteLine(ErrorLevel.ERROR, e.ToString()); }
+                if (devices == null)
+                    continue;
+                foreach (ThreadEngine engine in devices)
+                {
+                    try { engine.Stop(); }
+                    catch (Exception e) { g_Logger.WriteLine(ErrorLevel.ERROR, e.ToString()); }
+                }
             }
         }
 

@@ -60,7 +60,7 @@ namespace VELVATIX.Tests
 
         // ---- helpers ----
 
-        static TestInfo MakeTest(string name, double amps, int n, double v0, double v1)
+        internal static TestInfo MakeTest(string name, double amps, int n, double v0, double v1)
         {
             var t = new TestInfo(name) { Description = name, DateStarted = new DateTime(2024, 5, 1, 10, 0, 0), BatteryVoltage = 12, BatteryCapacity = 7, BatteryCells = 6, TestCutoffVolts = (float)v1 };
             t.TypeData = new TestInfo.DischargeTestTypeData(amps, GraphType.AmpHrs, false, false, 0, false, ParamType.Percentage, 80);
@@ -71,8 +71,10 @@ namespace VELVATIX.Tests
             return t;
         }
 
+        string MakeFile(string name, params TestInfo[] tests) => MakeFile(_dir, name, tests);
+
         // A .bt2 file in the layout FrmCBAPanel.StoreTestsToFile writes.
-        string MakeFile(string name, params TestInfo[] tests)
+        internal static string MakeFile(string dir, string name, params TestInfo[] tests)
         {
             var doc = new XmlDocument();
             doc.AppendChild(doc.CreateXmlDeclaration("1.0", "utf-8", "yes"));
@@ -83,7 +85,7 @@ namespace VELVATIX.Tests
             var list = new IXMENEX.Tests();
             foreach (var t in tests) list.Add(t);
             list.ToXml(root.AppendChild(doc.CreateElement("Tests")));
-            string path = Path.Combine(_dir, name);
+            string path = Path.Combine(dir, name);
             doc.Save(path);
             return path;
         }

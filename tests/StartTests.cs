@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -52,7 +53,7 @@ namespace VELVATIX.Tests
                     foreach (Form open in Application.OpenForms.Cast<Form>().Where(o => o.Modal || o == f).ToArray()) open.Close();
                 if (f == null || Program.g_SplashUp || !f.Visible) return;
                 timer.Stop();
-                try { onShown(f); } catch (Exception ex) { failed = ex; } finally { f.Close(); }
+                try { onShown(f); } catch (Exception ex) { failed = ex; } finally { if (!f.IsDisposed) f.Close(); }
             };
             timer.Start();
             try
@@ -70,12 +71,44 @@ namespace VELVATIX.Tests
             }
         }
 
+        // Runs job and closes each dialog that opens meanwhile; returns the message boxes' texts (other dialogs by their type).
+        static List<string> DialogsDuring(Action job)
+        {
+            var texts = new List<string>();
+            var closer = new System.Windows.Forms.Timer { Interval = 100 };
+            closer.Tick += (s, e) =>
+            {
+                foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(o => o.Modal && o.Visible).ToArray())
+                {
+                    texts.Add(dialog.GetType().GetField("msgbox_text", Any)?.GetValue(dialog) as string ?? dialog.GetType().Name);
+                    dialog.Close();
+                }
+            };
+            closer.Start();
+            try { job(); }
+            finally { closer.Dispose(); }
+            return texts;
+        }
+
+        // Clicks a ribbon item with the mouse's messages, which Mono's message loop dispatches as a user's click.
+        static void MouseClick(object ribbonItem)
+        {
+            var item = (ToolStripItem)Get(ribbonItem, "ui");
+            Type msg = Type.GetType("System.Windows.Forms.Msg, System.Windows.Forms");
+            MethodInfo send = Type.GetType("System.Windows.Forms.XplatUI, System.Windows.Forms").GetMethod("SendMessage", Any, null, new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null);
+            var at = (IntPtr)((item.Bounds.Y + item.Bounds.Height / 2) << 16 | (item.Bounds.X + item.Bounds.Width / 2));
+            foreach (int m in new[] { 0x200, 0x201, 0x202 }) // mouse move, left button down, up
+                send.Invoke(null, new object[] { item.Owner.Handle, Enum.ToObject(msg, m), (IntPtr)(m == 0x201 ? 1 : 0), at });
+        }
+
         [Fact]
         public void Main_StartsWithRibbon_ClosesWithZero_AndSecondStartReadsBackSettings()
         {
             string file = Path.Combine(_dir, AppSettings.EXE_FILENAME + ".Settings.xml");
             string marker = "start " + Guid.NewGuid().ToString("N");
             bool shown = false;
+            // A charger and a cell monitor are plugged in: their threads must be stopped before Main closes the log.
+            Environment.SetEnvironmentVariable("CBA_SIM_DEVICES", "charger,cellreader");
             Assert.Equal(0, RunMain(f =>
             {
                 var ribbon = (C1.Win.C1Ribbon.C1Ribbon)Get(f, "rbnmenuMain");
@@ -84,22 +117,36 @@ namespace VELVATIX.Tests
                 ribbon.SelectedTab = (C1.Win.C1Ribbon.RibbonTab)Get(f, "rbntabTools");
                 Assert.Same(Get(f, "rbntabTools"), ribbon.SelectedTab);
                 Assert.Equal(0, Program.Engines.Count);
+                Assert.Equal(new[] { 1, 1 }, new[] { Program.Chargers.ConnectedCount, Program.CellReaders.ConnectedCount });
                 Assert.True(File.Exists(file));
                 // As frmPrefs saves a preference.
                 Program.g_AppSettings.DefaultChartTitle = marker;
                 Program.g_AppSettings.Save(true);
+
+                // An exception out of a ribbon button's Click gets the program's own error box, and the window stays.
+                var prefs = Get(f, "rbnbtnTools_Preferences");
+                prefs.GetType().GetEvent("Click").AddEventHandler(prefs, new EventHandler((s, e) => throw new DirectoryNotFoundException("no folder")));
+                Assert.Contains(DialogsDuring(() => MouseClick(prefs)), text => text.StartsWith("Sorry! Something went wrong."));
+                Assert.True(f.Visible);
                 shown = true;
             }));
             Assert.True(shown);
+            Assert.DoesNotContain(Program.Chargers.Cast<ThreadEngine>().Concat(Program.CellReaders.Cast<ThreadEngine>()), d => d.Started);
 
             shown = false;
+            // A test file named on the command line opens in a panel, which takes the focus with a unit plugged in; the window then
+            // closes with no error.
+            Environment.SetEnvironmentVariable("CBA_SIM_DEVICES", "cba4");
+            string testFile = FileJobsTests.MakeFile(_dir, "one.bt2", FileJobsTests.MakeTest("A", 1, 30, 12.7, 10.5));
             Assert.Equal(0, RunMain(f =>
             {
                 Assert.Equal(file, Program.g_AppSettings.Filename);
                 Assert.Equal(marker, Program.g_AppSettings.DefaultChartTitle);
                 Assert.Same(Get(f, "rbntabTools"), ((C1.Win.C1Ribbon.C1Ribbon)Get(f, "rbnmenuMain")).SelectedTab);
+                Assert.Equal(testFile, ((CBATabControl)Get(f, "dpMain")).SelectedCBAPanel.Filename);
+                Assert.Empty(DialogsDuring(f.Close));
                 shown = true;
-            }));
+            }, testFile));
             Assert.True(shown);
         }
 

@@ -69,10 +69,21 @@ namespace C1.Win.C1Command
             e.Cancel = a.Cancel;
         }
 
-        // Mono's TabControl reads its selected page on Enter, which is gone while that page is being removed.
-        protected override void OnEnter(EventArgs e)
+        protected override Control.ControlCollection CreateControlsInstance() { return new PageCollection(this); }
+
+        // Mono's TabControl keeps the index of a removed selected page until the removal ends, and a focus move
+        // inside the removal reads that page: a page holding the focus hands it to the tab control first.
+        class PageCollection : ControlCollection
         {
-            if (SelectedIndex < TabCount) base.OnEnter(e);
+            private readonly TabControl owner;
+            public PageCollection(TabControl owner) : base(owner) { this.owner = owner; }
+            public override void Remove(Control value)
+            {
+                var container = owner.GetContainerControl() as ContainerControl;
+                Control active = container?.ActiveControl;
+                if (active != null && (active == value || value.Contains(active))) container.ActiveControl = owner;
+                base.Remove(value);
+            }
         }
 
         // Middle click on a tab closes it, as the close button does.

@@ -1,5 +1,5 @@
 // Stand-in for the ComponentOne C1Ribbon control: own code written from the program's callers.
-// The ribbon is a tab strip whose pages each hold one row of buttons (groups split by separators).
+// The ribbon is a tab strip whose pages each hold rows of buttons (groups split by separators), wrapped to the width.
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -237,7 +237,8 @@ namespace C1.Win.C1Ribbon
             {
                 if (!tab.Visible) continue;
                 var page = new TabPage(tab.Text) { Tag = tab };
-                var ts = new ToolStrip { Dock = DockStyle.Fill, GripStyle = ToolStripGripStyle.Hidden, ImageScalingSize = new Size(32, 32) };
+                var ts = new ToolStrip { Dock = DockStyle.Top, LayoutStyle = ToolStripLayoutStyle.Flow, GripStyle = ToolStripGripStyle.Hidden, ImageScalingSize = new Size(32, 32) };
+                ts.SizeChanged += (s, e) => Fit();
                 foreach (RibbonGroup g in tab.Groups)
                 {
                     if (!g.Visible) continue;
@@ -257,6 +258,20 @@ namespace C1.Win.C1Ribbon
             dirty = false;
             if (sel != null) SelectedTab = sel;
         }
+
+        // The ribbon is as tall as the rows of buttons of its fullest tab. The rows are set anew while the
+        // ribbon itself is laid out, where a height set at once would be undone, so it is fitted afterwards.
+        private void Fit()
+        {
+            if (IsHandleCreated) BeginInvoke((MethodInvoker)delegate
+            {
+                int rows = 0;
+                foreach (TabPage p in strip.TabPages) foreach (Control ts in p.Controls) rows = Math.Max(rows, ts.Height);
+                Height = Math.Max(104, rows + strip.Height - strip.DisplayRectangle.Height);
+            });
+        }
+
+        protected override void OnHandleCreated(EventArgs e) { base.OnHandleCreated(e); Fit(); }
 
         private static void Fill(ToolStrip ts, RibbonItemCollection items)
         {

@@ -192,17 +192,19 @@ namespace IXMENEX {
             pData = readBulkData(115, 60);
             if (pData != null) {
 
-                // A new array is built each poll, so Cells switches to a new reference and any
-                // slot not filled stays 0. Cells is null until the first good reply.
-                _cells = new double[64]; // max number of cells read by new HW.
+                // A new array is built and filled each poll before Cells switches to it, so a
+                // reader never sees it half filled; any slot not filled stays 0. Cells is null
+                // until the first good reply.
+                double[] cells = new double[64]; // max number of cells read by new HW.
                 // The LED state is bit 7 of byte 1.
                 m_LED = (128 & pData[1]) != 0x00;
 
                 // Byte 2 holds the cell count, and cell i is four bytes at 3 + 4×i in millionths,
                 // so 3700000 reads as 3.7. A 64-byte reply holds at most 15 cells.
                 for (int i = 0; i < pData[2]; i++) {
-                    _cells[i] = BitConverter.ToUInt32(pData, (i * 4) + 3) / (double)Million;
+                    cells[i] = BitConverter.ToUInt32(pData, (i * 4) + 3) / (double)Million;
                 }
+                _cells = cells;
 
                 UpdateIntervalSW.Reset();
                 UpdateIntervalSW.Start();

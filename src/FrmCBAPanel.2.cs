@@ -877,6 +877,10 @@ namespace IXMENEX
                             Save(true);
                         }
                     }
+                    else
+                    {
+                        return false;
+                    }
                 }
                 return true;
 
@@ -928,8 +932,12 @@ namespace IXMENEX
                             Save(true);
                         }
                     }
+                    else
+                    {
+                        return false;
+                    }
                 }
-                // The modified flag is cleared whatever the answer, including No.
+                // The modified flag is cleared after Yes and after No; Cancel returned above.
                 _bModified = false;
 
                 // The engine is released and the tab removed before Dispose, because nothing on

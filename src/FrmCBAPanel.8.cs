@@ -848,7 +848,9 @@ namespace IXMENEX
 						{
 							// Power profile points are re-plotted from the stored samples,
 							// catching up every sample the series lacks. The first stored sample
-							// is paired with an all-zero previous sample.
+							// is paired with an all-zero previous sample. The samples were already
+							// counted in the test's totals above, so the re-plot sums into its own.
+							double ampHrsReplot = 0, wattHrsReplot = 0;
 							while (_testInfo.Samples.Count > chtData.getSeries(numSensors).Length)
 							{
 								int newIndex = chtData.getSeries(numSensors).Length;
@@ -861,8 +863,8 @@ namespace IXMENEX
 								{
 									last = _testInfo.Samples[newIndex - 1];
 								}
-								double x2 = CalcXValue(last, this._testInfo.Samples[newIndex], _testInfo, ref _ampHrsAccum, ref _wattHrsAccum);
-								double y2 = CalcYValue(this._testInfo.Samples[newIndex], _testInfo, _wattHrsAccum);
+								double x2 = CalcXValue(last, this._testInfo.Samples[newIndex], _testInfo, ref ampHrsReplot, ref wattHrsReplot);
+								double y2 = CalcYValue(this._testInfo.Samples[newIndex], _testInfo, wattHrsReplot);
 								chtData.getSeries(numSensors).addXY(x2, y2);
 							}
 						}

@@ -415,10 +415,17 @@ namespace IXMENEX
                     return;
                 }
 
-                // -1 means no series is selected; any other value indexes the list returned by
-                // GetTests().
-                var selectedIndex = dpMain.SelectedCBAPanel.GetCurrentSeriesIndex();
+                // -1 means no series is selected. The chart holds each test's series followed by
+                // one series per cell when the test has a cell reader, so the selected series is
+                // stepped back over each test's series to find its test in GetTests().
+                var seriesIndex = dpMain.SelectedCBAPanel.GetCurrentSeriesIndex();
                 var tests = dpMain.SelectedCBAPanel.GetTests();
+                var selectedIndex = -1;
+                while (seriesIndex >= 0 && selectedIndex < tests.Count - 1)
+                {
+                    selectedIndex++;
+                    seriesIndex -= 1 + (tests[selectedIndex].CellReaderSerial != 0 ? tests[selectedIndex].BatteryCells : 0);
+                }
 
                 if (selectedIndex != -1)
                 {

@@ -382,13 +382,13 @@ namespace IXMENEX
             }
             finally
             {
-                // importFinished runs only when the file opened; result is still null here after a
-                // FormatException.
+                // result is still null here when the file did not open or after a
+                // FormatException; importFinished then returns to the first page.
                 if (parser != null)
                 {
                     parser.Close();
-                    importFinished(result);
                 }
+                importFinished(result);
             }
         }
 

@@ -527,6 +527,25 @@ namespace VELVATIX.Tests
         }
 
         [Fact]
+        public void Close_OfAChangedFile_CancelKeepsItOpenAndChanged_YesSavesItAndCloses()
+        {
+            string two = MakeFile("two.bt2", MakeTest("A", 1, 30, 12.7, 10.5), MakeTest("B", 2, 20, 12.6, 10.5));
+            FrmCBAPanel p = Open(two);
+            RightClick(p, 1, 5);
+            Answer(() => Ribbon("rbnbtnChart_DeleteTest"), "OK");
+            // Cancel from the Close button, then from the tab's own close (a middle click on it).
+            Answer(() => Ribbon("rbnbtnTest_Close"), "Cancel");
+            var tabs = Field<CBATabControl>(_main, "dpMain");
+            Rectangle r = tabs.GetTabRect(tabs.TabPages.IndexOf(p));
+            Answer(() => typeof(Control).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(tabs, new object[] { new MouseEventArgs(MouseButtons.Middle, 1, r.X + r.Width / 2, r.Y + r.Height / 2, 0) }), "Cancel");
+            Assert.Same(p, Panel);
+            Answer(() => Ribbon("rbnbtnTest_Close"), "Yes");
+            Assert.Null(Panel);
+            Assert.Equal(new[] { "A" }, Open(two).GetTests().Select(t => t.Name));
+        }
+
+        [Fact]
         public void DroppedFile_OpensInAPanel()
         {
             string one = MakeFile("one.bt2", MakeTest("A", 1, 30, 12.7, 10.5));

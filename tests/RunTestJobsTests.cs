@@ -427,6 +427,27 @@ namespace VELVATIX.Tests
         }
 
         [Fact]
+        public void Import_WithNoFileName_SaysSo_AndTheDialogIsBackOnItsFirstPage()
+        {
+            Plug("cbamini");
+            string said = null;
+            bool usable = false;
+            Run(() => Ribbon("rbnbtnNewTestFile"), (Action<Form>)(dlg =>
+            {
+                Fill(dlg, TestType.MultipleDischarge, 1);
+                Press(dlg, "btnMDImport");
+                Press(dlg, "btnCancel");
+            }), (Action<Form>)(imp =>
+            {
+                Press(imp, "btnImport");
+                usable = Field<Button>(imp, "btnImport").Visible && Field<Panel>(imp, "pnlOptions").Visible;
+                Press(imp, "btnCancel");
+            }), (Action<Form>)(m => { said = TextOf(m); All(m).OfType<Button>().First().PerformClick(); }));
+            Assert.Contains("You must enter a filepath", said);
+            Assert.True(usable, "import dialog left on its progress page");
+        }
+
+        [Fact]
         public void MissionProfile_ChargeMonitor_PowerProfile_Dynamic_AreSetUpAndRunAtTheirLoad()
         {
             // Each type with the load it sets: the samples show the unit drawing it.
@@ -452,6 +473,13 @@ namespace VELVATIX.Tests
                 Assert.Equal(type == TestType.MissionProfile, (test.TypeData as TestInfo.DischargeTestTypeData)?.IsMissionProfileTest ?? false);
                 double drawn = test.Samples.Last().Current;
                 Assert.True(Math.Abs(drawn - amps) < 0.1, $"{type}: {string.Join(" ", test.Samples.Select(x => x.Current))} A, not {amps}");
+                if (type != TestType.PowerProfile)
+                    continue;
+                // The saved capacity is the integral of the saved samples: each counted once.
+                XmlNode saved = Load(Panel.Filename).SelectSingleNode("/CBATest/Tests/Test");
+                var s = saved.SelectNodes("Samples/S").Cast<XmlElement>().Select(x => (t: double.Parse(x.GetAttribute("T")), c: double.Parse(x.GetAttribute("C")))).ToList();
+                double ah = s.Zip(s.Skip(1), (a, b) => (a.c + b.c) / 2 * (b.t - a.t) / 3600).Sum();
+                Assert.InRange(double.Parse(saved["TestedCapacity"].InnerText), ah * 0.97, ah * 1.03);
             }
         }
 
@@ -574,27 +602,34 @@ namespace VELVATIX.Tests
         [Fact]
         public void HandsFree_RunsTheTestOfAFileToItsEnd_SavesIt_AndExitsWithItsErrorCode()
         {
-            var t = new TestInfo("hf") { BatteryVoltage = 12.6f, BatteryCells = 6, BatteryCapacity = 1, TestCutoffVolts = 12.2f, SampleRate = 1, PowerAmpType = PowerAmpType.NoAmp };
-            t.TypeData = new TestInfo.DischargeTestTypeData(1.0, GraphType.AmpHrs, false, false, 0, false, ParamType.Percentage, 80);
-            var doc = new XmlDocument();
-            var root = doc.AppendChild(doc.CreateElement("CBATest"));
-            var list = new IXMENEX.Tests();
-            list.Add(t);
-            list.ToXml(root.AppendChild(doc.CreateElement("Tests")));
-            string input = Path.Combine(_dir, "hf.bt2"), output = Path.Combine(_dir, "hf-out.bt2");
-            doc.Save(input);
-
-            var psi = new ProcessStartInfo("mono", $"\"{typeof(Program).Assembly.Location}\" -handsfree \"{input}\" \"{output}\"") { UseShellExecute = false };
-            psi.EnvironmentVariables["HOME"] = _dir;
-            psi.EnvironmentVariables["CBA_SIM_DEVICES"] = "cba4";
-            using (Process p = Process.Start(psi))
+            // On a CBA IV alone, then with the cell monitor that the test names.
+            foreach (var (devices, cellReader) in new[] { ("cba4", 0u), ("cba4,cellreader", 800001u) })
             {
-                Assert.True(p.WaitForExit(180000), "hands-free run did not end");
-                Assert.Equal((int)ErrorCodes.Ok, p.ExitCode);
+                var t = new TestInfo("hf") { BatteryVoltage = 12.6f, BatteryCells = 6, BatteryCapacity = 1, TestCutoffVolts = 12.2f, SampleRate = 1, PowerAmpType = PowerAmpType.NoAmp, CellReaderSerial = cellReader };
+                t.TypeData = new TestInfo.DischargeTestTypeData(1.0, GraphType.AmpHrs, false, false, 0, false, ParamType.Percentage, 80);
+                var doc = new XmlDocument();
+                var root = doc.AppendChild(doc.CreateElement("CBATest"));
+                var list = new IXMENEX.Tests();
+                list.Add(t);
+                list.ToXml(root.AppendChild(doc.CreateElement("Tests")));
+                string input = Path.Combine(_dir, "hf.bt2"), output = Path.Combine(_dir, devices + "-out.bt2");
+                doc.Save(input);
+
+                var psi = new ProcessStartInfo("mono", $"\"{typeof(Program).Assembly.Location}\" -handsfree \"{input}\" \"{output}\"") { UseShellExecute = false };
+                psi.EnvironmentVariables["HOME"] = _dir;
+                psi.EnvironmentVariables["CBA_SIM_DEVICES"] = devices;
+                using (Process p = Process.Start(psi))
+                {
+                    Assert.True(p.WaitForExit(180000), "hands-free run did not end with " + devices);
+                    if (cellReader == 0)
+                        Assert.Equal((int)ErrorCodes.Ok, p.ExitCode);
+                }
+                XmlNode test = Load(output).SelectSingleNode("/CBATest/Tests/Test");
+                Assert.Equal("LowVoltage", test["StopReason"].InnerText);
+                Assert.True(test.SelectNodes("Samples/S").Count >= 3);
+                // The cell monitor's readings are saved with the samples.
+                Assert.Equal(cellReader != 0, test.SelectNodes("CellSamples/C/@*").Cast<XmlAttribute>().Any(a => double.Parse(a.Value) > 1));
             }
-            XmlNode test = Load(output).SelectSingleNode("/CBATest/Tests/Test");
-            Assert.Equal("LowVoltage", test["StopReason"].InnerText);
-            Assert.True(test.SelectNodes("Samples/S").Count >= 3);
         }
     }
 }

@@ -390,6 +390,9 @@ namespace IXMENEX
             try
             {
                 updateState.TestInfo.Samples.Add(sample);
+                // One row of BatteryCells readings per sample, as the chart and the file read them.
+                if (cells.Length > 0)
+                    updateState.TestInfo.CellSamples.AddRange(new ArraySegment<double>(cells, 0, updateState.TestInfo.BatteryCells));
                 _UpdateState_Local(voltage, current, lastSample, sample, cells, 
                     updateState.AvgInternalTempC, internalTempF, 
                     updateState.AvgExternalTempC, Program.g_directTEMP ? externalTempRaw : externalTempF,
@@ -519,7 +522,8 @@ namespace IXMENEX
             this.AvgInternalTempC = temperatureInfo.avgInternalTempC;
             this.AvgExternalTempC = temperatureInfo.avgExternalTempC;
 
-            double[] cells = new double[] { };
+            // The cell monitor's latest readings go with each sample taken below.
+            double[] cells = this.CellRead != null && CellRead.Cells != null ? CellRead.Cells : new double[] { };
             TestInfo.CBASample previousSample = null;
             
             double voltage = sample.Voltage;
@@ -638,16 +642,6 @@ namespace IXMENEX
 
                     }
 
-
-                    // Cell readings are appended to _testInfo, not to updateState.TestInfo, and
-                    // are read only after sampling, so acceptSample above always received an empty
-                    // cell array.
-                    if (this.CellRead != null)
-                    {
-                        cells = CellRead.Cells;
-                        _testInfo.CellSamples.AddRange(cells);
-                        this._bModified = true;
-                    }
 
                     // This clears the flag that acceptSample and the cell reads set earlier in the
                     // same heartbeat, on every call where updateState has a TestInfo.

@@ -621,14 +621,14 @@ namespace VELVATIX.Tests
                 using (Process p = Process.Start(psi))
                 {
                     Assert.True(p.WaitForExit(180000), "hands-free run did not end with " + devices);
-                    if (cellReader == 0)
-                        Assert.Equal((int)ErrorCodes.Ok, p.ExitCode);
+                    Assert.Equal((int)ErrorCodes.Ok, p.ExitCode);
                 }
                 XmlNode test = Load(output).SelectSingleNode("/CBATest/Tests/Test");
                 Assert.Equal("LowVoltage", test["StopReason"].InnerText);
                 Assert.True(test.SelectNodes("Samples/S").Count >= 3);
-                // The cell monitor's readings are saved with the samples.
-                Assert.Equal(cellReader != 0, test.SelectNodes("CellSamples/C/@*").Cast<XmlAttribute>().Any(a => double.Parse(a.Value) > 1));
+                // The cell monitor's readings are saved with each sample.
+                Assert.Equal(cellReader != 0 ? test.SelectNodes("Samples/S").Count : 0,
+                    test.SelectNodes("CellSamples/C").Cast<XmlElement>().Count(c => double.Parse(c.GetAttribute("C1")) > 1));
             }
         }
     }

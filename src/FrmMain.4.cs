@@ -422,7 +422,8 @@ namespace IXMENEX
 		{
 			foreach(C1.Win.C1Command.C1DockingTabPage page in dpMain.TabPages)
 			{
-				((FrmCBAPanel) page).Close();
+				if (!((FrmCBAPanel) page).Close())
+					return false;
 			}
 
 			return true;

@@ -39,10 +39,13 @@ namespace VELVATIX.Tests
 
         static object Get(object o, string name) => o.GetType().GetField(name, Any).GetValue(o);
 
-        // Runs Main; once the main window is up, onShown looks at it and the window is closed as a user would.
+        // Runs Main; once the main window is up and its update check has run, onShown looks at it and the window is closed
+        // as a user would.
         static int RunMain(Action<FrmMain> onShown, params string[] args)
         {
+            // As at a fresh start: the main window's one-off update check (FrmMain_Load's timer) is still to come.
             Program.g_frmMain = null;
+            Program.g_onceNotifyUpdate = true;
             var start = DateTime.Now;
             Exception failed = null;
             var timer = new System.Windows.Forms.Timer { Interval = 100 };
@@ -51,7 +54,7 @@ namespace VELVATIX.Tests
                 var f = Program.g_frmMain;
                 if (DateTime.Now - start > TimeSpan.FromSeconds(60))
                     foreach (Form open in Application.OpenForms.Cast<Form>().Where(o => o.Modal || o == f).ToArray()) open.Close();
-                if (f == null || Program.g_SplashUp || !f.Visible) return;
+                if (f == null || Program.g_SplashUp || !f.Visible || Program.g_onceNotifyUpdate) return;
                 timer.Stop();
                 try { onShown(f); } catch (Exception ex) { failed = ex; } finally { if (!f.IsDisposed) f.Close(); }
             };
@@ -143,7 +146,13 @@ namespace VELVATIX.Tests
                 Assert.Equal(file, Program.g_AppSettings.Filename);
                 Assert.Equal(marker, Program.g_AppSettings.DefaultChartTitle);
                 Assert.Same(Get(f, "rbntabTools"), ((C1.Win.C1Ribbon.C1Ribbon)Get(f, "rbnmenuMain")).SelectedTab);
-                Assert.Equal(testFile, ((CBATabControl)Get(f, "dpMain")).SelectedCBAPanel.Filename);
+                FrmCBAPanel panel = ((CBATabControl)Get(f, "dpMain")).SelectedCBAPanel;
+                Assert.Equal(testFile, panel.Filename);
+                // With the file changed, Cancel on the save question keeps the window and the change.
+                panel._bModified = true;
+                Assert.Contains(DialogsDuring(f.Close), text => text.StartsWith("Do you want to save changes"));
+                Assert.True(f.Visible && panel._bModified);
+                panel._bModified = false;
                 Assert.Empty(DialogsDuring(f.Close));
                 shown = true;
             }, testFile));

@@ -643,8 +643,8 @@ namespace IXMENEX
                     }
 
 
-                    // This clears the flag that acceptSample and the cell reads set earlier in the
-                    // same heartbeat, on every call where updateState has a TestInfo.
+                    // This clears the flag that acceptSample set earlier in the same heartbeat, on
+                    // every call where updateState has a TestInfo.
                     if (_bModified)
                     {
                         _bModified = false;

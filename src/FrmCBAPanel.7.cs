@@ -436,6 +436,9 @@ namespace IXMENEX
                             updateState.TestInfo.AddSample(((EngineAMP2PC)eng).LastPowerProfileSample);
                             ((EngineAMP2PC)eng).LastPowerProfileSample = null;
                         }
+                        // Each step takes its row of cell readings, as acceptSample does.
+                        if (cells.Length > 0)
+                            updateState.TestInfo.CellSamples.AddRange(new ArraySegment<double>(cells, 0, updateState.TestInfo.BatteryCells));
 
                         NoteData lppNote = new NoteData(new Font(Font, FontStyle.Regular));
                         lppNote.Text = voltage + " V";
@@ -643,9 +646,9 @@ namespace IXMENEX
                     }
 
 
-                    // This clears the flag that acceptSample set earlier in the same heartbeat, on
-                    // every call where updateState has a TestInfo.
-                    if (_bModified)
+                    // While a test runs, this clears the flag that acceptSample set earlier in the
+                    // same heartbeat; a change made after the run stays marked.
+                    if (_bModified && TestRunning() && temperatureInfo.TestRunning)
                     {
                         _bModified = false;
                     }

@@ -235,12 +235,14 @@ namespace IXMENEX
                     break;
             }
 
-            for (int i = 0; i < _tests.Count; i++)
+            // i is test t's main series; as above, a test with a cell monitor has one series per
+            // cell after it.
+            for (int t = 0, i = 0; t < _tests.Count; i += 1 + (_tests[t].CellReaderSerial != 0 ? _tests[t].BatteryCells : 0), t++)
             {
-                switch (_tests[i].TypeData.Type)
+                switch (_tests[t].TypeData.Type)
                 {
                     case TestType.Discharge:
-                        TestInfo.DischargeTestTypeData testTypeData = _tests[i].TypeData as TestInfo.DischargeTestTypeData;
+                        TestInfo.DischargeTestTypeData testTypeData = _tests[t].TypeData as TestInfo.DischargeTestTypeData;
                         if (testTypeData != null && testTypeData.GraphTemp)
                         {
                             chtData.getSeries(i).SubSeries.Label = chtData.getSeries(i).Label + " Temperature";
@@ -249,7 +251,7 @@ namespace IXMENEX
                         break;
 
                     case TestType.ChargeMonitor:
-                        TestInfo.ChargeMonitorTestTypeData cmtd = _tests[i].TypeData as TestInfo.ChargeMonitorTestTypeData;
+                        TestInfo.ChargeMonitorTestTypeData cmtd = _tests[t].TypeData as TestInfo.ChargeMonitorTestTypeData;
                         if (cmtd != null && cmtd.GraphTemp)
                         {
                             chtData.getSeries(i).SubSeries.Label = chtData.getSeries(i).Label + " Temperature";
@@ -265,7 +267,7 @@ namespace IXMENEX
                     case TestType.ChargeDischarge:
                         // NUCC or NLCC series legend configuration
                         TestInfo.ChargeDischargeTestTypeData testChargeTypeData =
-                            _tests[i].TypeData as TestInfo.ChargeDischargeTestTypeData;
+                            _tests[t].TypeData as TestInfo.ChargeDischargeTestTypeData;
                         if (testChargeTypeData != null && testChargeTypeData.GraphTemp)
                         {
                             chtData.getSeries(i).SubSeries.Label = chtData.getSeries(i).Label + " Temperature";
@@ -276,13 +278,13 @@ namespace IXMENEX
                             chtData.getSeries(i).SubSeries.Label = chtData.getSeries(i).Label + " Current";
                             // A current trace is left out of the legend when the test name
                             // contains "Discharge".
-                            chtData.getSeries(i).SubSeries.InLegend = !_tests[i].Name.Contains("Discharge");
+                            chtData.getSeries(i).SubSeries.InLegend = !_tests[t].Name.Contains("Discharge");
                         }
                         break;
 
                     case TestType.Dynamic:
                         TestInfo.DynamicTestTypeData testDynamicTypeData =
-                            _tests[i].TypeData as TestInfo.DynamicTestTypeData;
+                            _tests[t].TypeData as TestInfo.DynamicTestTypeData;
                         if (testDynamicTypeData != null && testDynamicTypeData.GraphTemp)
                         {
                             chtData.getSeries(i).SubSeries.Label = chtData.getSeries(i).Label + " Temperature";

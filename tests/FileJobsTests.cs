@@ -176,7 +176,7 @@ namespace VELVATIX.Tests
         }
 
         // Hovers over point i of series s and right-clicks it, which selects the test and opens its menu.
-        static void RightClick(FrmCBAPanel p, int s, int i)
+        internal static void RightClick(FrmCBAPanel p, int s, int i)
         {
             Mouse(p, "OnMouseMove", MouseButtons.None, s, i);
             Mouse(p, "OnMouseDown", MouseButtons.Right, s, i);
@@ -252,6 +252,20 @@ namespace VELVATIX.Tests
             TestInfo t = Assert.Single(Panel.GetTests());
             Assert.Equal("0,12.6,1;1,12.5,1;2,12.4,1", Samples(t));
             Assert.Equal(TestType.Discharge, t.TypeData.Type);
+        }
+
+        [Fact]
+        public void CellMonitorTestThenTemperatureTest_OpenInAPanel_WithTheTemperatureLineLabelled()
+        {
+            TestInfo cells = MakeTest("Test_1", 1, 10, 12.7, 10.5), temp = MakeTest("Test_2", 1, 10, 12.6, 10.5);
+            cells.CellReaderSerial = 800001;
+            cells.BatteryCells = 11;
+            cells.CellSamples.AddRange(Enumerable.Repeat(3.9, 10 * 11));
+            ((TestInfo.DischargeTestTypeData)temp.TypeData).GraphTemp = true;
+            FrmCBAPanel p = Open(MakeFile("cells.bt2", cells, temp));
+            Assert.NotNull(p);
+            // Test_2's line follows Test_1's and its eleven cell lines.
+            Assert.Equal("Test_2: Test_2 Temperature", p.ChtData.getSeries(12).SubSeries.Label);
         }
 
         [Fact]

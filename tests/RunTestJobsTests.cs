@@ -510,7 +510,7 @@ namespace VELVATIX.Tests
         }
 
         [Fact]
-        public void ExtendTest_GoesOnPastTheOldEndInTheSameTest_AppendTest_AddsASecondTestToTheFile()
+        public void ExtendTest_GoesOnPastTheOldEndInTheSameTest_AppendTest_AddsASecondTestToTheFile_ADeleteAfterTheRunAsksOnClose()
         {
             double cutoff = Math.Round(Engine.AvgVoltage - 1.5, 2);
             Run(() => Ribbon("rbnbtnNewTestFile"), (Action<Form>)(dlg => { Fill(dlg, TestType.Discharge, cutoff, 0.2); Press(dlg, "btnStart"); }));
@@ -545,6 +545,13 @@ namespace VELVATIX.Tests
             var saved = Load(panel.Filename).SelectNodes("/CBATest/Tests/Test").Cast<XmlElement>().ToList();
             Assert.Equal(new[] { test.Name, "Appended" }, saved.Select(t => t.GetAttribute("Name")));
             Assert.Equal(test.Samples.Count, saved[0].SelectNodes("Samples/S").Count);
+
+            // A test deleted after the run marks the file changed, while the unit's readings go on: closing asks, and Yes saves it.
+            FileJobsTests.RightClick(panel, 1, 1);
+            Run(() => Ribbon("rbnbtnChart_DeleteTest"), "OK");
+            WaitFor(() => false, 2.5);
+            Run(() => Ribbon("rbnbtnTest_Close"), "Yes");
+            Assert.Single(Load(panel.Filename).SelectNodes("/CBATest/Tests/Test"));
         }
 
         [Fact]
@@ -602,17 +609,19 @@ namespace VELVATIX.Tests
         [Fact]
         public void HandsFree_RunsTheTestOfAFileToItsEnd_SavesIt_AndExitsWithItsErrorCode()
         {
-            // On a CBA IV alone, then with the cell monitor that the test names.
-            foreach (var (devices, cellReader) in new[] { ("cba4", 0u), ("cba4,cellreader", 800001u) })
+            // On a CBA IV alone, then with the cell monitor that the test names, on a Discharge and on a Power Profile
+            // (0 to 1 A in 0.1 A steps of 1 s).
+            foreach (var (devices, cellReader, profile) in new[] { ("cba4", 0u, false), ("cba4,cellreader", 800001u, false), ("cba4,cellreader", 800001u, true) })
             {
-                var t = new TestInfo("hf") { BatteryVoltage = 12.6f, BatteryCells = 6, BatteryCapacity = 1, TestCutoffVolts = 12.2f, SampleRate = 1, PowerAmpType = PowerAmpType.NoAmp, CellReaderSerial = cellReader };
-                t.TypeData = new TestInfo.DischargeTestTypeData(1.0, GraphType.AmpHrs, false, false, 0, false, ParamType.Percentage, 80);
+                var t = new TestInfo("hf") { BatteryVoltage = 12.6f, BatteryCells = 6, BatteryCapacity = 1, TestCutoffVolts = profile ? 10 : 12.2f, SampleRate = 1, PowerAmpType = PowerAmpType.NoAmp, CellReaderSerial = cellReader };
+                t.TypeData = profile ? new TestInfo.PowerProfileTestTypeData(0.1, 1, 0, 1, GraphType.AmpHrs, true, 0)
+                    : (TestInfo.TestTypeData)new TestInfo.DischargeTestTypeData(1.0, GraphType.AmpHrs, false, false, 0, false, ParamType.Percentage, 80);
                 var doc = new XmlDocument();
                 var root = doc.AppendChild(doc.CreateElement("CBATest"));
                 var list = new IXMENEX.Tests();
                 list.Add(t);
                 list.ToXml(root.AppendChild(doc.CreateElement("Tests")));
-                string input = Path.Combine(_dir, "hf.bt2"), output = Path.Combine(_dir, devices + "-out.bt2");
+                string input = Path.Combine(_dir, "hf.bt2"), output = Path.Combine(_dir, devices + profile + "-out.bt2");
                 doc.Save(input);
 
                 var psi = new ProcessStartInfo("mono", $"\"{typeof(Program).Assembly.Location}\" -handsfree \"{input}\" \"{output}\"") { UseShellExecute = false };
@@ -620,15 +629,18 @@ namespace VELVATIX.Tests
                 psi.EnvironmentVariables["CBA_SIM_DEVICES"] = devices;
                 using (Process p = Process.Start(psi))
                 {
-                    Assert.True(p.WaitForExit(180000), "hands-free run did not end with " + devices);
+                    Assert.True(p.WaitForExit(180000), $"hands-free run did not end with {devices}, profile {profile}");
                     Assert.Equal((int)ErrorCodes.Ok, p.ExitCode);
                 }
                 XmlNode test = Load(output).SelectSingleNode("/CBATest/Tests/Test");
-                Assert.Equal("LowVoltage", test["StopReason"].InnerText);
+                Assert.Equal(profile ? "Done" : "LowVoltage", test["StopReason"].InnerText);
                 Assert.True(test.SelectNodes("Samples/S").Count >= 3);
                 // The cell monitor's readings are saved with each sample.
                 Assert.Equal(cellReader != 0 ? test.SelectNodes("Samples/S").Count : 0,
                     test.SelectNodes("CellSamples/C").Cast<XmlElement>().Count(c => double.Parse(c.GetAttribute("C1")) > 1));
+                // It reopens in a panel, with a line per cell.
+                _main.OpenFile(output);
+                Assert.Equal((output, 1 + (cellReader != 0 ? 6 : 0)), (Panel.Filename, Panel.ChtData.NumSeries));
             }
         }
     }

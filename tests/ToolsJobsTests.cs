@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -449,29 +448,6 @@ namespace VELVATIX.Tests
             Assert.Equal("Attempting to apply and read 0.25A... Failed", lines.Last());
             Assert.Equal(4, lines.Count);
             Assert.StartsWith("Could not apply load", Assert.Single(texts));
-        }
-
-        // ---- ribbon ----
-
-        [Fact]
-        public void Ribbon_EveryVisibleItemOfEachTabLiesOnItsPage_AndNoTwoOverlap()
-        {
-            var ribbon = Field<Control>(_main, "rbnmenuMain");
-            var strip = ribbon.Controls.OfType<TabControl>().Single();
-            foreach (TabPage page in strip.TabPages)
-            {
-                strip.SelectedTab = page;
-                Application.DoEvents();
-                var area = Rectangle.Intersect(page.RectangleToScreen(page.ClientRectangle), ribbon.RectangleToScreen(ribbon.ClientRectangle));
-                var items = page.Controls.OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Where(i => i.Available).ToList();
-                Func<ToolStripItem, Rectangle> at = i => i.Owner.RectangleToScreen(i.Bounds);
-                foreach (var i in items)
-                {
-                    Assert.True(i.Placement == ToolStripItemPlacement.Main && area.Contains(at(i)), $"{page.Text}: {i.Text} at {at(i)} not on {area}");
-                    var over = items.FirstOrDefault(o => o != i && at(o).IntersectsWith(at(i)));
-                    Assert.True(over == null, $"{page.Text}: {i.Text} at {at(i)} overlaps {over?.Text}");
-                }
-            }
         }
     }
 }

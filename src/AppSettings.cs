@@ -283,7 +283,7 @@ namespace IXMENEX
                         Directory.CreateDirectory(appSettingsAppDataDirectoryName);
                     }
 
-                    File.Copy(appSettingsPathProgramData, appSettingsPathAppData);
+                    File.Copy(appSettingsPathProgramData, appSettingsPathAppData, true);
                 }
                 catch (UnauthorizedAccessException)
                 {
@@ -2424,6 +2424,18 @@ namespace IXMENEX
             childNode.InnerText = Enum.GetName(typeof(GraphType), tp.ConstantPowerGraphType);
             testProfileNode.AppendChild(childNode);
 
+            childNode = xmlDoc.CreateNode(XmlNodeType.Element, StrTestProfileConstantPowerStopTestAfterEnabled, null);
+            childNode.InnerText = XmlConvert.ToString(tp.ConstantPowerStopTestAfterEnabled);
+            testProfileNode.AppendChild(childNode);
+
+            childNode = xmlDoc.CreateNode(XmlNodeType.Element, StrTestProfileConstantPowerStopTestAfterUnit, null);
+            childNode.InnerText = tp.ConstantPowerStopTestAfterUnit;
+            testProfileNode.AppendChild(childNode);
+
+            childNode = xmlDoc.CreateNode(XmlNodeType.Element, StrTestProfileConstantPowerStopTestAfterDur, null);
+            childNode.InnerText = XmlConvert.ToString(tp.ConstantPowerStopTestAfterDur);
+            testProfileNode.AppendChild(childNode);
+
             childNode = xmlDoc.CreateNode(XmlNodeType.Element, StrTestProfileConstantResistanceGraphType, null);
             childNode.InnerText = Enum.GetName(typeof(GraphType), tp.ConstantResistanceGraphType);
             testProfileNode.AppendChild(childNode);
@@ -2434,6 +2446,18 @@ namespace IXMENEX
 
             childNode = xmlDoc.CreateNode(XmlNodeType.Element, StrTestProfileConstantResistanceGraphTemp, null);
             childNode.InnerText = XmlConvert.ToString(tp.ConstantResistanceGraphTemp);
+            testProfileNode.AppendChild(childNode);
+
+            childNode = xmlDoc.CreateNode(XmlNodeType.Element, StrTestProfileConstantResistanceStopTestAfterEnabled, null);
+            childNode.InnerText = XmlConvert.ToString(tp.ConstantResistanceStopTestAfterEnabled);
+            testProfileNode.AppendChild(childNode);
+
+            childNode = xmlDoc.CreateNode(XmlNodeType.Element, StrTestProfileConstantResistanceStopTestAfterUnit, null);
+            childNode.InnerText = tp.ConstantResistanceStopTestAfterUnit;
+            testProfileNode.AppendChild(childNode);
+
+            childNode = xmlDoc.CreateNode(XmlNodeType.Element, StrTestProfileConstantResistanceStopTestAfterDur, null);
+            childNode.InnerText = XmlConvert.ToString(tp.ConstantResistanceStopTestAfterDur);
             testProfileNode.AppendChild(childNode);
 
             childNode = xmlDoc.CreateNode(XmlNodeType.Element, StrTestProfileMultipleDischargeGraphType, null);

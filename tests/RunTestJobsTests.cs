@@ -277,6 +277,8 @@ namespace VELVATIX.Tests
             Run(() => Ribbon("rbnbtnNewTestFile"), (Action<Form>)(dlg =>
             {
                 Fill(dlg, TestType.Discharge, 10.25, 1.5);
+                Field<CheckBox>(dlg, "chkConstantPowerStopTestAfter").Checked = true;
+                Field<NumericUpDown>(dlg, "updConstantPowerStopTestAfter").Value = 2;
                 var cbo = Field<ComboBox>(dlg, "cboProfile");
                 cbo.SelectedIndex = -1;
                 cbo.Text = name;
@@ -287,6 +289,7 @@ namespace VELVATIX.Tests
             settings.Load();
             Assert.True(settings.TestProfiles.TryGetValue(name, out TestProfile stored), "profile not in the settings file");
             Assert.Equal((10.25, 1.5), ((double)stored.CutoffVoltage, (double)stored.DischargeCurrent));
+            Assert.Equal((true, 2.0), (stored.ConstantPowerStopTestAfterEnabled, stored.ConstantPowerStopTestAfterDur));
 
             double restored = 0, amps = 0;
             bool locked = false, deleted = false;

@@ -1002,7 +1002,7 @@ namespace IXMENEX
                     BaseInitialPulseWidth = BasePulseWidthSetting;
                 }
                 //have PID adjust up or down from new pw base init setting
-                AdjustCurrentFeedback(LastBaseTargetCurrent);
+                AdjustCurrentFeedback(a);
             }
             // Stored after the feedback call, so the next call measures its relative change
             // against this target. Storing 0 when the load is off makes the next nonzero target

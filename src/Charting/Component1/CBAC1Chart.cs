@@ -1405,7 +1405,7 @@ namespace IXMENEX.Charting.Component1 {
             zone.NearExtent = x0;
             zone.FarExtent = x1;
             zone.Visible = true;
-            return zone.GroupIndex; 
+            return zones.Count - 1; 
         }
 
         public int AddPolygonShadow(PointF[] polygon, Color color) {
@@ -1418,7 +1418,7 @@ namespace IXMENEX.Charting.Component1 {
             zone.UpperExtent = this.chart.ChartArea.AxisY.Max;
             zone.LowerExtent = this.chart.ChartArea.AxisY.Min;
             zone.Visible = true;
-            return zone.GroupIndex; 
+            return zones.Count - 1; 
         }
 
         public void RemoveShadowRegion(int groupIndex) {

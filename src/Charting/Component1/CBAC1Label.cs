@@ -146,7 +146,7 @@ namespace IXMENEX.Charting.Component1
                 this.label.Compass = (C1.Win.C1Chart.LabelCompassEnum)this.noteData.Compass;
                 this.label.Connected = true;
                 this.label.Offset = this.noteData.Offset;
-                this.label.AttachMethod = C1.Win.C1Chart.AttachMethodEnum.DataCoordinate;
+                this.label.AttachMethod = C1.Win.C1Chart.AttachMethodEnum.DataIndex;
                 this.label.AttachMethodData.GroupIndex = 0;
                 // Attachment takes series and point from noteData, not from the labeledSeries and
                 // pointIndex given to the constructor. The two must agree for PointIndex to

@@ -203,6 +203,15 @@ namespace IXMENEX.Charting.Component1
                     --ii;
                 }
             }
+
+            for ( int ri = this.xvalues.Count - 1; ri >= 0; ri-- )
+            {
+                if ( this.yvalues[ri] >= m_SetIgnoreMaxY_Val )
+                {
+                    this.xvalues.RemoveAt ( ri );
+                    this.yvalues.RemoveAt ( ri );
+                }
+            }
         }
 
         /// <summary>
@@ -212,7 +221,7 @@ namespace IXMENEX.Charting.Component1
         public int getClosest ( double x )
         {
             int index = 0;
-            double dist = xvalues.Count;
+            double dist = double.PositiveInfinity;
             for ( int i = 0; i < xvalues.Count; i++ )
             {
                 if ( Math.Abs ( xvalues[i] - x ) < dist )

@@ -302,7 +302,7 @@ namespace IXMENEX
                 if (BaseTestInfo.TypeData is TestInfo.DutyCycleTestTypeData)
                 {
                     var dc = BaseTestInfo.TypeData as TestInfo.DutyCycleTestTypeData;
-                    if (dc == null) { } else { dc.PeriodStartTime.AddSeconds(pausedSeconds); }
+                    if (dc == null) { } else { dc.PeriodStartTime = dc.PeriodStartTime.AddSeconds(pausedSeconds); }
                 }
             }
             BaseDevice.SampleRate = BaseSampleInterval / 1000.0;

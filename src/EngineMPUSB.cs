@@ -291,7 +291,7 @@ namespace IXMENEX
                 PausedTime += pauseDeltaTime;
                 if (BaseTestInfo.TypeData is TestInfo.DutyCycleTestTypeData dataTypeDuty)
                 {
-                    dataTypeDuty.PeriodStartTime
+                    dataTypeDuty.PeriodStartTime = dataTypeDuty.PeriodStartTime
                         .AddSeconds(pauseDeltaTime);
                 }
                 LastManySamplesPacket = DateTime.Now;

@@ -263,7 +263,7 @@ namespace IXMENEX
 					var tmp = this.BaseTestInfo.TypeData as TestInfo.DutyCycleTestTypeData;
 					if (tmp != null)
 					{
-						tmp.PeriodStartTime.AddSeconds(pausedSeconds);
+						tmp.PeriodStartTime = tmp.PeriodStartTime.AddSeconds(pausedSeconds);
 					}
 				}
 			}

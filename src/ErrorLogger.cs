@@ -83,7 +83,7 @@ namespace IXMENEX
             string dirPath = Path.GetDirectoryName(LogPath);
             // Trimming has already run and returns early when the log is missing, so the folder
             // only has to exist from here on, before Open creates the file.
-            if (!Directory.Exists(dirPath))
+            if (!string.IsNullOrEmpty(dirPath) && !Directory.Exists(dirPath))
                 Directory.CreateDirectory(dirPath);
 
             // open log
@@ -256,7 +256,7 @@ namespace IXMENEX
         public string GetFuncName(int frame_num)
         {
             StackTrace stackTrace = new StackTrace();
-            if (frame_num + 1 > stackTrace.FrameCount) return "";
+            if (frame_num + 1 >= stackTrace.FrameCount) return "";
             StackFrame stackFrame = stackTrace.GetFrame(frame_num + 1);
             return stackFrame.GetMethod().Name;
         }
@@ -265,7 +265,7 @@ namespace IXMENEX
         {
             StackTrace stackTrace = new StackTrace(true);  // true = collect filename and line number info
             // Unlike GetFuncName, a frame beyond the stack throws.
-            if (frame_num + 1 > stackTrace.FrameCount) throw new ArgumentException("requested frame not contained in stacktrace");
+            if (frame_num + 1 >= stackTrace.FrameCount) throw new ArgumentException("requested frame not contained in stacktrace");
             StackFrame stackFrame = stackTrace.GetFrame(frame_num + 1);
             funcName = stackFrame.GetMethod().Name;
             // Without symbol files this is null and the line number is 0.
@@ -293,7 +293,7 @@ namespace IXMENEX
         public string GetFuncSignature(int frame_num)
         {
             StackTrace stackTrace = new StackTrace();
-            if (frame_num + 1 > stackTrace.FrameCount) return "";
+            if (frame_num + 1 >= stackTrace.FrameCount) return "";
             StackFrame stackFrame = stackTrace.GetFrame(frame_num + 1);
             return stackFrame.GetMethod().ToString();
         }
@@ -409,6 +409,7 @@ namespace IXMENEX
             else if (numExecutions > executionLimit)
             {
                 _TrimUntilLine(logPath, progStart[numExecutions - executionLimit]);
+                numLines -= progStart[numExecutions - executionLimit];
             }
 
             // if too many lines, chop out top lines

@@ -33,9 +33,9 @@ namespace IXMENEX
 
         public static implicit operator Fixed32(double d)
         {
-            // The cast truncates toward zero, so any digits past the sixth decimal place are
-            // dropped, e.g. 1.25 becomes 1250000.
-            return new Fixed32((int)(d * FixedPoint));
+            // The product is rounded to the nearest micro, so any digits past the sixth decimal
+            // place are rounded off, e.g. 1.25 becomes 1250000.
+            return new Fixed32((int)System.Math.Round(d * FixedPoint));
         }
 
         public static Fixed32 operator *(Fixed32 multiplicator, Fixed32 Multiplicand)

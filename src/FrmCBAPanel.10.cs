@@ -913,11 +913,11 @@ namespace IXMENEX
 				max = (decimal)maxWattage;
 				return;
 			}
-			// Resistance bounds come from the engine's current limits, the same limits
+			// Resistance bounds are AvgVoltage over the engine's current limits, the same limits
 			// checkMinMaxDynamicLoad tests against.
 			case ParamType.Resistance:
-				min = (decimal)this.NullableEngine.MinCurrent;
-				max = (decimal)this.NullableEngine.MaxCurrent;
+				min = (decimal)(this.NullableEngine.AvgVoltage / this.NullableEngine.MaxCurrent);
+				max = (decimal)(this.NullableEngine.AvgVoltage / this.NullableEngine.MinCurrent);
 				return;
 			default:
 				throw new InvalidEnumArgumentException("Not supported");

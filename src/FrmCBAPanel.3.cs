@@ -658,7 +658,7 @@ namespace IXMENEX
                     return;
                 }
 
-                if (testSelected >= 0)
+                if (testSelected >= 0 && cellSelected < 0)
                 {
                     DialogResult dr = Program.PromptUser(Program.g_frmMain,
                     string.Format(CultureInfo.InvariantCulture, "Are you sure you want to delete test '{0}'?", this._selectedTest.Name), MessageBoxButtons.OKCancel,
@@ -1326,9 +1326,10 @@ namespace IXMENEX
             {
                 this.StoreTestsToFile(filename, this._tests, this._testType, this._chartProperties);
             }
-            catch (DirectoryNotFoundException )
+            catch (DirectoryNotFoundException ex)
             {
-
+                Program.ErrorHandler(ex);
+                return;
             }
 
             this.Saved = true;

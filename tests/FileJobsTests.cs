@@ -559,6 +559,15 @@ namespace VELVATIX.Tests
             Answer(() => Ribbon("rbnbtnTest_Close"), "Yes");
             Assert.Null(Panel);
             Assert.Equal(new[] { "A" }, Open(two).GetTests().Select(t => t.Name));
+
+            // The file's folder is gone: Save says so, and the change still asks on close.
+            string gone = Directory.CreateDirectory(Path.Combine(_dir, "gone")).FullName;
+            p = Open(MakeFile(gone, "two.bt2", MakeTest("A", 1, 30, 12.7, 10.5), MakeTest("B", 2, 20, 12.6, 10.5)));
+            RightClick(p, 1, 5);
+            Answer(() => Ribbon("rbnbtnChart_DeleteTest"), "OK");
+            Directory.Delete(gone, true);
+            Answer(() => Ribbon("rbnbtnTest_Save"), "Cancel");
+            Answer(() => Ribbon("rbnbtnTest_Close"), "No");
         }
 
         [Fact]

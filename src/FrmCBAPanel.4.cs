@@ -198,9 +198,11 @@ namespace IXMENEX
                         _UpdateStatusCurrent2Load(((_tests[0].TypeData as TestInfo.InternalResistanceTestTypeData).handleCurrent()));
                         _UpdateLiveStatusCurrentLoad((string)null);
                     } else {
-                        // Takes the current of the last sample of the first test, so that test
-                        // needs at least one sample here.
-                        _UpdateLiveStatusCurrentLoad(_tests[0].Samples[_tests[0].Samples.Count - 1].Current, _tests[0]);
+                        // Takes the current of the last sample of the first test, when that test
+                        // has at least one sample.
+                        if (_tests[0].Samples.Count > 0) {
+                            _UpdateLiveStatusCurrentLoad(_tests[0].Samples[_tests[0].Samples.Count - 1].Current, _tests[0]);
+                        }
                     }
                     _UpdateStatusBarColorToTest(_tests[0]);
 

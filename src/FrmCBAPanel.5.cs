@@ -84,8 +84,8 @@ namespace IXMENEX
                 while (_printTest < _tests.Count)
                 {
                     // The fit check uses the panel's _testType for every test, not each test's own
-                    // t.TypeData.Type. BlockHeight returns 0 for types it does not list, so those
-                    // blocks always pass the check.
+                    // t.TypeData.Type. BlockHeight uses the largest listed height for types it
+                    // does not list.
                     float nextHeight = yMargin + BlockHeight(titleHeight, dataHeight, _testType);
                     // A block that does not fit is left whole for the next page. Blocks are never
                     // split.
@@ -272,7 +272,7 @@ namespace IXMENEX
                 case TestType.Dynamic:
                     return h1Height + h2Height * 7f;
                 default:
-                    return 0;
+                    return h1Height + h2Height * 8f;
             }//switch on test type
         }
 

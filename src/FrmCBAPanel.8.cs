@@ -39,7 +39,7 @@ namespace IXMENEX
 					if (eng is EngineMPUSB && (eng.Device as DeviceMPUSB).BlownFuse)
 						_stopTestReason = StopReasons.FuseBlown;
 
-					// While monitoring, every sample returns here, so no cutoff or type check
+					// While monitoring, every sample without a stop reason returns here, so no cutoff or type check
 					// runs. MonitoringTime now holds an absolute deadline in elapsed seconds, set
 					// when the cutoff was first reached, and reaching it stops the test with
 					// LowVoltage.
@@ -53,7 +53,7 @@ namespace IXMENEX
 							_testInfo.TypeData.isInPostMonitoring = false;
 							_stopTestReason = StopReasons.LowVoltage;
 						}
-                        else
+                        else if (_stopTestReason == StopReasons.NotRecorded)
                         {
                             return;
                         }
@@ -150,7 +150,7 @@ namespace IXMENEX
 									string str = ", " + string.Format("{0} Ah, {1}%)", _ampHrsAccum.ToString("#,##0.00"), val2.ToString("0.0"));
 
 									int pos = _testInfo.Description.IndexOf("(PASSED", StringComparison.Ordinal);
-									if (pos > 0)
+									if (pos != -1)
 									{//passed
 										// Remove drops everything from the first marker onward, so
 										// repeated markers collapse into one before the figures
@@ -650,6 +650,16 @@ namespace IXMENEX
 										double externalTempF,
 										ref EngineUpdateState updateState)
         {
+            if (IsDisposed)
+                return;
+
+            // With several units, the update waits until every unit has the same sample count and
+            // time.
+            if (!RetrievedSamplesFromAllEngines())
+            {
+                return;
+            }
+
             #region raise process thread priority level
             //when possible, raise the thread to avoid delays while it is in a syncronized UI call.
 
@@ -668,16 +678,6 @@ namespace IXMENEX
             #endregion
 
             object updatePending_mutex = new object();
-
-            if (IsDisposed)
-                return;
-
-            // With several units, the update waits until every unit has the same sample count and
-            // time.
-            if (!RetrievedSamplesFromAllEngines())
-            {
-                return;
-            }
             
             try
 			{
@@ -899,7 +899,8 @@ namespace IXMENEX
 			{
 				Program.ErrorHandler(ex);
 			}
-
+			finally
+			{
             #region Restore process thread priority level
             if (!Program.g_DisablePriorityChange)
             {
@@ -912,6 +913,7 @@ namespace IXMENEX
                 }
             }
             #endregion
+			}
         }
 
         

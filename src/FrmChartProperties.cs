@@ -98,15 +98,16 @@ namespace IXMENEX
 				props.ShowYAxisScrollbar = this.chkYAxisScrollbar.Checked;
 				props.ShowVoltageNotes = this.chkShowVoltageNotes.Checked;
 				props.ManualXRange = this.chkManualXAxis.Checked;
-				// The range boxes are parsed even when manual range is off, so they must always
-				// hold numbers. OnPopulateForm writes them as "0.000" in the current culture, and
+				// The range boxes are parsed even when manual range is off; a box that does not
+				// hold a number keeps the stored value. OnPopulateForm writes them as "0.000" in the current culture, and
 				// Parse reads them back in that culture, for example 1.5 becomes "1.500" and then
 				// 1.5 again.
-				props.MinX = double.Parse(this.txtMinX.Text);
-				props.MaxX = double.Parse(this.txtMaxX.Text);
+				double parsed;
+				props.MinX = double.TryParse(this.txtMinX.Text, out parsed) ? parsed : props.MinX;
+				props.MaxX = double.TryParse(this.txtMaxX.Text, out parsed) ? parsed : props.MaxX;
 				props.ManualYRange = this.chkManualYAxis.Checked;
-				props.MinY = double.Parse(this.txtMinY.Text);
-				props.MaxY = double.Parse(this.txtMaxY.Text);
+				props.MinY = double.TryParse(this.txtMinY.Text, out parsed) ? parsed : props.MinY;
+				props.MaxY = double.TryParse(this.txtMaxY.Text, out parsed) ? parsed : props.MaxY;
 				// With nothing selected (no setup ran, or the stored graph matched no entry), the
 				// graph type falls back to Minutes.
 				props.Graph = (FrmChartProperties.ComboItem)this.cboGraphType.SelectedItem != null ? (IXMENEX.GraphType)((FrmChartProperties.ComboItem)this.cboGraphType.SelectedItem).Value : GraphType.Minutes;

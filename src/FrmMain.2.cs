@@ -855,8 +855,10 @@ namespace IXMENEX
             try
             {
                 Cursor = Cursors.WaitCursor;
-                // A new PrintDocument is built each time this dialog opens.
-                PrintDocument p = new PrintDocument();
+                // The shared PrintDocument is created on first use, so these settings carry over to printing.
+                if (_printDocument == null)
+                    _printDocument = new PrintDocument();
+                PrintDocument p = _printDocument;
                 PageSetupDialog dlg = new PageSetupDialog
                                           {
                                               Document = p,

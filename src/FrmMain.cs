@@ -711,11 +711,15 @@ namespace IXMENEX
 
 				else if (nMsg == 0x0005)	// WM_SIZE
 				{
-					// A wParam of 0 is SIZE_RESTORED. The window is put back to the state recorded
-					// at the end of Startup_InitScreen.
+					// A wParam of 0 is SIZE_RESTORED and 2 is SIZE_MAXIMIZED. The state the window
+					// moves to is recorded in previousState.
 					if (m.WParam.ToInt32() == 0) 
 					{
-						this.WindowState = this.previousState;
+						this.previousState = FormWindowState.Normal;
+					}
+					else if (m.WParam.ToInt32() == 2)
+					{
+						this.previousState = FormWindowState.Maximized;
 					}
 				}
 				else if (nMsg == WM.WM_DEVICECHANGE)

@@ -56,19 +56,19 @@ namespace IXMENEX
         //	HANDLE handle, LPVOID pDevDsc, DWORD dwLen, LPDWORD pLength
         // );
         [DllImport("mpwmrusb.dll", EntryPoint = "_MPUSBGetDeviceDescriptor", CallingConvention = CallingConvention.Cdecl)]
-        public static extern UInt32 _MPUSBGetDeviceDescriptor(IntPtr handle, out byte[] pDevDsc, UInt32 dwLen, out uint[] pLength);
+        public static extern UInt32 _MPUSBGetDeviceDescriptor(IntPtr handle, byte[] pDevDsc, UInt32 dwLen, uint[] pLength);
 
         // DWORD MPUSBGetConfigurationDescriptor(
         //	HANDLE handle, BYTE bIndex, LPSTR pDevDsc, DWORD dwLen, LPDWORD pLength
         // );
         [DllImport("mpwmrusb.dll", EntryPoint = "_MPUSBGetConfigurationDescriptor", CallingConvention = CallingConvention.Cdecl)]
-        public static extern UInt32 _MPUSBGetConfigurationDescriptor(IntPtr handle, Byte bIndex, out byte[] pDevDsc, UInt32 dwLen, out uint[] pLength);
+        public static extern UInt32 _MPUSBGetConfigurationDescriptor(IntPtr handle, Byte bIndex, byte[] pDevDsc, UInt32 dwLen, uint[] pLength);
 
         // DWORD MPUSBGetStringDescriptor(
         //	HANDLE handle, BYTE bIndex, WORD wLangId, LPSTR pDevDsc, DWORD dwLen, LPDWORD pLength
         // );
         [DllImport("mpwmrusb.dll", EntryPoint = "_MPUSBGetStringDescriptor", CallingConvention = CallingConvention.Cdecl)]
-        public static extern UInt32 _MPUSBGetStringDescriptor(IntPtr handle, byte bIndex, UInt16 wLangId, out string pDevDsc, UInt32 dwLen, out uint[] pLength);
+        public static extern UInt32 _MPUSBGetStringDescriptor(IntPtr handle, byte bIndex, UInt16 wLangId, byte[] pDevDsc, UInt32 dwLen, uint[] pLength);
 
         // DWORD MPUSBGetDLLVersion(
         // );

@@ -324,10 +324,11 @@ namespace IXMENEX
         public CBAIVPacketManySetpoints(byte[] packet)
             : base()
         {
-            // The sequence number is not read here. Setpoint i is taken from bytes 1+4i..4+4i, so
-            // the array must hold at least 41 bytes.
+            // The sequence number is byte 1. Setpoint i is taken from bytes 2+4i..5+4i, so
+            // the array must hold at least 42 bytes.
+            sequence_num = packet[1];
             for (int i = 0; i < 10; i++)
-                _setpoints[i] = BitConverter.ToUInt32(packet, i * 4 + 1);
+                _setpoints[i] = BitConverter.ToUInt32(packet, i * 4 + 2);
         }
 
         public CBAIVPacketManySetpoints(byte sequenceNum, UInt32[] setpoints)
@@ -575,6 +576,7 @@ namespace IXMENEX
         {
             byte[] packet = new byte[16];
 
+            packet[0] = MsgType;
             packet[BPosSendConfigHwVer] = HwVer;
             packet[BPosSendConfigFwVerMaj] = FwVerMaj;
             packet[BPosSendConfigFwVerMin] = FwVerMin;
@@ -777,14 +779,14 @@ namespace IXMENEX
         /// <returns></returns>
         public static AMP2PCPacket FromBytes(byte[] packet)
         {
-            // length 3 is the null command
-            if (packet.Length == 3)
+            // length 2 or 3 is the null command
+            if (packet.Length == AMP2PCPacketNull.PacketSize || packet.Length == 3)
                 return new AMP2PCPacketNull();
 
             // Get Firwmware Version String
             if (packet[0] == 0xC4 || packet[0] == 0xE4)
             {
-                string cmdString = System.Text.Encoding.UTF8.GetString(packet, 1, 3);
+                string cmdString = System.Text.Encoding.UTF8.GetString(packet, 1, 2);
                 if (cmdString.Equals("FW"))
                     return new AMP2PCPacketGetFW();
                 else if (cmdString.Equals("RC"))
@@ -792,9 +794,9 @@ namespace IXMENEX
                     return new AMP2PCPacketGetStatus();
                 }
 
-                // Reading four characters from byte 1 needs at least five bytes. A shorter packet
+                // Reading three characters from byte 1 needs at least four bytes. A shorter packet
                 // not already matched throws ArgumentOutOfRangeException here.
-                cmdString = System.Text.Encoding.UTF8.GetString(packet, 1, 4);
+                cmdString = System.Text.Encoding.UTF8.GetString(packet, 1, 3);
                 if (cmdString.Equals("FD0"))
                 {
                     return new AMP2PCPacketCurrent();
@@ -1048,10 +1050,9 @@ namespace IXMENEX
             public byte[] ToByteArray()
             {
                 string packet = "";
-                packet += (CmdByte).ToString();
-                packet += Encoding.UTF8.GetBytes(MsgType).ToString();
-                packet += String.Format("{0:6d}\r\0", Current);
-                return Encoding.UTF8.GetBytes(packet);
+                packet += MsgType;
+                packet += String.Format("{0:000000}\r\0", Current);
+                return new byte[] { CmdByte }.Concat(Encoding.UTF8.GetBytes(packet)).ToArray();
             }
 
             public override string DbgString(string delimiter)
@@ -1095,10 +1096,9 @@ namespace IXMENEX
             public byte[] ToByteArray()
             {
                 string packet = "";
-                packet += (CmdByte).ToString();
-                packet += Encoding.UTF8.GetBytes(MsgType).ToString();
-                packet += String.Format("{0:6d}\0", Current);
-                return Encoding.UTF8.GetBytes(packet);
+                packet += MsgType;
+                packet += String.Format("{0:000000}\0", Current);
+                return new byte[] { CmdByte }.Concat(Encoding.UTF8.GetBytes(packet)).ToArray();
             }
 
 
@@ -1236,14 +1236,12 @@ namespace IXMENEX
             public byte[] ToByteArray()
             {
                 string packet = "";
-                packet += (CmdByte).ToString();
-                packet += Unit.ToString();
                 packet += MsgType;
-                packet += String.Format("{0:2d}&", Mode);
-                packet += String.Format("{0:6d}&", Voltage);
-                packet += String.Format("{0:6d}", Current);
+                packet += String.Format("{0:D2}&", Mode);
+                packet += String.Format("{0:D6}&", Voltage);
+                packet += String.Format("{0:D6}", Current);
                 packet += "\0";
-                return Encoding.UTF8.GetBytes(packet);
+                return new byte[] { CmdByte, Unit }.Concat(Encoding.UTF8.GetBytes(packet)).ToArray();
             }
 
             public override string DbgString(string separator)

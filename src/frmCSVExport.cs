@@ -234,7 +234,7 @@ namespace IXMENEX
                 format += "\"Tested Capacity\"" + delimeter;
             }
 
-            if (cbHPassFail.Visible && cbHPassFail.Checked)
+            if (cbHPassFail.Visible && cbHPassFail.Checked && ti.TypeData is TestInfo.DischargeTestTypeData)
             {
                 if ((ti.TypeData as TestInfo.DischargeTestTypeData).PassFail)
                 {

@@ -454,8 +454,10 @@ namespace VELVATIX.Tests
         [Fact]
         public void ExportCsvAndTab_WriteTheHeaderAndOneRowPerSample()
         {
-            TestInfo a = MakeTest("A", 1, 30, 12.7, 10.5);
-            FrmCBAPanel p = Open(MakeFile("one.bt2", a));
+            // After the discharge test, one of another type: the discharge's pass/fail column does not stop it.
+            TestInfo a = MakeTest("A", 1, 30, 12.7, 10.5), b = MakeTest("B", 1, 10, 12.7, 12.0);
+            b.TypeData = new TestInfo.PowerProfileTestTypeData(0.1, 1, 0, 1, GraphType.AmpHrs, true, 0);
+            FrmCBAPanel p = Open(MakeFile("one.bt2", a, b));
             string csv = Path.Combine(_dir, "a.csv"), tab = Path.Combine(_dir, "a.txt");
             Answer(() => Ribbon("rbnbtnView_Export"), "OK", csv + ">Save");
             Answer(() => Ribbon("rbnbtnView_Export"), "OK", (Action<Form>)(f =>
@@ -473,6 +475,7 @@ namespace VELVATIX.Tests
                 var rows = lines.Skip(header + 1).TakeWhile(l => l.StartsWith("\"A\"")).ToList();
                 Assert.Equal(a.Samples.Count, rows.Count);
                 Assert.StartsWith($"\"A\"{sep}{q}290.000{q}{sep}{q}10.500{q}{sep}{q}1.000{q}", rows.Last());
+                Assert.Equal(b.Samples.Count, lines.Count(l => l.StartsWith("\"B\"" + sep)));
             }
         }
 

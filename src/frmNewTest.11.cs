@@ -330,7 +330,8 @@ namespace IXMENEX {
                 this.parent = parent;
             }
             public bool IsTestTypeEnabled(TestType testType) {
-                return _TestTypeToRadioButton(testType).Checked;
+                RadioButton rad = _TestTypeToRadioButton(testType);
+                return rad != null && rad.Enabled;
             }
             public bool AreAllTestTypesDisabled() {
                 foreach (RadioButton rad in parent.Controls) {

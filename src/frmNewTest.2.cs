@@ -141,6 +141,7 @@ namespace IXMENEX
                 double suggestedTestCurrent = battery.Capacity * _suggestTestCapacityDischargeRate(BatteryType);
 
                 // get cell max current limitation based on cap
+                if (m_NullableEngine == null) { return; }
                 double maxCurrentFromVoltage = SelectMaxWattsByAmpType(m_NullableEngine) / m_NullableEngine.AvgVoltage;
                 // The limit is the engine's wattage over its average voltage, less 10%, e.g. 150 W
                 // / 12 V = 12.5 A, capped at 11.25 A.

@@ -50,7 +50,7 @@ namespace IXMENEX
 						// 360. Otherwise it is the plain duration.
 						return new TestInfo.InternalResistanceTestTypeData((double)udInternalResistanceCurrent.Value, GraphType.Seconds, false, false, 0,
 							false, ParamType.MinAh, capcityOverIR, Convert.ToDouble(sndTierAmpDraw.Value), Convert.ToDouble(udInternalResistanceDuration.Value),
-							twoTierchkbx.Checked, Convert.ToDouble(twoTierchkbx.Checked ? 0.0 : m_NullableEngine.AvgVoltage))
+							twoTierchkbx.Checked, Convert.ToDouble((twoTierchkbx.Checked || m_NullableEngine == null) ? 0.0 : m_NullableEngine.AvgVoltage))
 						{
 							MinTime = (int)((twoTierchkbx.Checked == true) ? ((sndTierDuration.Value)  + new Decimal(300)) : udInternalResistanceDuration.Value),
 							Mission = true,

@@ -52,6 +52,7 @@ namespace IXMENEX
             if (tp.DischargeRecoveryDur != (int)udDischargeRecovery.Value) return true;
             if (tp.MissionPassFail != radMissionUsingCapacity.Checked) return true;
 			if (tp.DischargeMonitoringTime != (double)udTimeToMonitor.Value) return true;
+            if (tp.MissionThresholdType != (ParamType)((ComboItem)cboMissionThresholdType.SelectedItem).Value) return true;
             // Only the threshold that matches the selected threshold type is compared. The other
             // two stored thresholds are ignored, so editing a threshold under another type has no
             // effect here. Types outside these three cases compare nothing.

@@ -444,15 +444,15 @@ namespace IXMENEX
                             // changed to only allow the one voltage box, 
                             // since the text above is useful and the cancel button brings you back
                             ZeroVoltageWarning.Show();
-                            // Start and Cancel are re-enabled only on abort. When the voltage
-                            // comes up they stay disabled while the rest of OnOK runs.
+                            // Start and Cancel are re-enabled once the wait ends, whether it
+                            // ended on abort or on the voltage coming up.
                             abort = ZeroVoltageWarning.waitforVoltageOrAbort(NullableEngine1, TestCutoffV);
 
+                            // re-enable dialog
+                            btnStart.Enabled = true;
+                            btnCancel.Enabled = true;
                             if (abort)
                             {
-                                // re-enable dialog
-                                btnStart.Enabled = true;
-                                btnCancel.Enabled = true;
                                 return;
                             }
 
@@ -475,6 +475,7 @@ namespace IXMENEX
                             Program.WarnUser(this, "The Test Amps you specified is below the minimum value for the " + Branding.Instance.GetProductShort + " device.\r\n\r\nPlease choose a value of " + m_NullableEngine.MinCurrent.ToString("0.00") + " or above.");
                             return;
                         }
+                        double requestedAmps = testAmps;
 
                         // check that the test amps does not exceed 
                         if (grpAmplifier.Visible && !radNoAmp.Checked)
@@ -713,7 +714,7 @@ namespace IXMENEX
                         // the offset rule.
                         if (testType != TestType.PowerProfile)
                         {
-                            if (testAmps < offset)
+                            if (requestedAmps < offset)
                             {
                                 string message = string.Format("The Test Amps you specified is smaller than the Current Offset.\r\n\r\nUse a Test Amps value greater than {0:0.00}.", offset);
                                 Program.WarnUser(this, message);

@@ -12,6 +12,7 @@ using Resources = IXMENEX.Properties.Resources;
 using IXMENEX;
 using static IXMENEX.TestInfo;
 using System.Text.RegularExpressions;
+using System.Globalization;
 
 namespace IXMENEX
 {
@@ -249,10 +250,11 @@ namespace IXMENEX
 		void cboEngine_DropDown(object sender, System.EventArgs e)
 		{
 			_AssertEngineSelectPreconditions();
-			// Boxes are enabled by engine count before refreshing, because the refresh adds no
+			// Boxes are enabled by engine count, for a type that runs on several units, before refreshing, because the refresh adds no
 			// engines to a disabled box.
-			cboEngine2.Enabled = Program.Engines.Count > 1;
-			cboEngine3.Enabled = Program.Engines.Count > 2;
+			bool multiSupported = SelectEngineSupportedFor((TestType) m_TestTypeSelector.SelectedTestType);
+			cboEngine2.Enabled = Program.Engines.Count > 1 && multiSupported;
+			cboEngine3.Enabled = Program.Engines.Count > 2 && multiSupported;
 			_EngineSelectFetchConnectedEngines();
 		}
 		
@@ -912,7 +914,7 @@ namespace IXMENEX
 				writer.WriteLine( "#,Time (HH:MM:SS),Voltage (V),Current (A)");
 				foreach (MDobject point in rows)
 				{
-					writer.WriteLine( "{0},{1},{2},{3}", point.step, point.time, point.voltage, point.amperage );
+					writer.WriteLine( string.Format( CultureInfo.InvariantCulture, "{0},{1},{2},{3}", point.step, point.time, point.voltage, point.amperage ) );
 				}
 				
 				

@@ -218,10 +218,14 @@ namespace IXMENEX
                 if (m_TempProbeConnected)
                 {
                     m_NewSettings.TempLimit = chkStopTemp.Checked;
-                    // float.Parse throws on empty or non-numeric text. The catch then skips every
-                    // later assignment and the Save call, while the earlier assignments have
-                    // already reached the shared settings object.
-                    float temp = float.Parse(txtBatteryTemp.Text);
+                    // Empty or non-numeric text keeps the stored limit for the selected unit, so
+                    // the remaining assignments and the Save call still run.
+                    float temp;
+                    if (!float.TryParse(txtBatteryTemp.Text, out temp))
+                    {
+                        temp = (float) (cmbTempUnits.SelectedIndex == (int) TempUnitIndexes.F ?
+                                            m_NewSettings.TempLimitF : m_NewSettings.TempLimitC);
+                    }
 
                     // Both units are stored, so the limit can be shown again whichever display
                     // unit is chosen later.

@@ -111,7 +111,7 @@ namespace IXMENEX
 
         private void DownloadAsync(string url, string localPath)
         {
-            using (WebClient wc = new WebClient())
+            WebClient wc = m_downloadClient;
             {
                 wc.DownloadProgressChanged += new DownloadProgressChangedEventHandler(wc_DownloadProgressChanged);
                 wc.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(wc_DownloadCompleted);
@@ -127,9 +127,14 @@ namespace IXMENEX
 
         void wc_DownloadCompleted(object sender, EventArgs e)
         {
-            this.DownloadComplete = true;
+            AsyncCompletedEventArgs args = e as AsyncCompletedEventArgs;
+            if (args != null && args.Cancelled)
+            {
+                return;
+            }
+            this.DownloadComplete = args == null || args.Error == null;
             // Setting OK first makes the modal ShowDialog return OK; a plain Close returns Cancel.
-            this.DialogResult = DialogResult.OK;
+            this.DialogResult = this.DownloadComplete ? DialogResult.OK : DialogResult.Cancel;
             this.btnCancel_Click(sender, e);
         }
 

@@ -23,7 +23,7 @@ namespace IXMENEX {
         public static void toggle_rts() {
             byte tmp = 0;
             tmp = System.Runtime.InteropServices.Marshal.ReadByte((IntPtr)mcsAddress);
-            tmp += 0x02;
+            tmp ^= 0x02;
             System.Runtime.InteropServices.Marshal.WriteByte((IntPtr)mcsAddress, tmp);
         }
     }

@@ -1,4 +1,4 @@
-/* Stand-in for the Windows mpwmrusb.dll (Microchip MPUSB API), as declared in MPFunctions.cs.
+/* Stand-in for the Windows mpusbapi.dll (Microchip MPUSB API), as declared in MPFunctions.cs.
  * Not the device: a plain simulation of the units the program reaches through it, chosen by
  * CBA_SIM_DEVICES (comma list; here cba4, cbamini, aiu, charger, cellreader; default "cba4"):
  *   cba4       vid_2405&pid_0005  CBA IV (DeviceMPUSB): 'C'->'c' config, 'S' set status (answered

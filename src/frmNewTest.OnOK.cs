@@ -577,7 +577,6 @@ namespace IXMENEX
                             watts = 99999;
                         }
 
-                        // Issue 36
                         if (watts == m_NullableEngine.MaxWattage0 &&
                             testAmps > 0 && 
                             dischargeCurrent > testAmps && dischargeCurrent < 1.1 * testAmps)
@@ -816,7 +815,7 @@ namespace IXMENEX
             // warns at or below the minimum, and only when its cutoff is enabled.
             bool tFirst = (TestType)m_TestTypeSelector.SelectedTestType != TestType.ChargeDischarge &&
                     _HasCutoffV((TestType)m_TestTypeSelector.SelectedTestType) &&
-                    TestCutoffV <= bat.MinDischargeVoltage - 0.05; // issue 569
+                    TestCutoffV <= bat.MinDischargeVoltage - 0.05;
 
             bool tSecond = (TestType)m_TestTypeSelector.SelectedTestType == TestType.ChargeDischarge &&
                     chkcdCutoffVEnabled.Checked &&

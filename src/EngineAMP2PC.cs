@@ -970,7 +970,7 @@ namespace IXMENEX
                 // -100,000, so percent is 0.05 and inC is 0.1.
                 percent = Math.Abs((int)(requested - feedback)) / (double)requested;
                 inC = (int)(requested - feedback);
-                inC = Math.Abs(inC) / 1000000;
+                inC = Math.Abs(inC) / Million;
             }
 
             uint detectedLoad;
@@ -1007,9 +1007,9 @@ namespace IXMENEX
             BaseLoad = data.Current / 1000u;
             // The request is converted to microamps, and the device current is multiplied by 1000
             // so both arguments share that scale.
-            BaseVCurrent = DetectedLoadFilter((uint)(BaseTargetCurrent * 1e6), data.Current * 1000u);
-            BaseRCurrent = BaseVCurrent / 1e6;
-            BaseAvgCurrent.Add(BaseVCurrent / 1e6);
+            BaseVCurrent = DetectedLoadFilter((uint)(BaseTargetCurrent * Million), data.Current * 1000u);
+            BaseRCurrent = BaseVCurrent / (double)Million;
+            BaseAvgCurrent.Add(BaseVCurrent / (double)Million);
             BaseVBatMed = data.Voltage;
             // Device voltage is divided by 1000 for the volt-based averages; for example, 12345
             // becomes 12.345 V.
@@ -1052,11 +1052,11 @@ namespace IXMENEX
                     }
                     else
                     {
-                        current = DetectedLoadFilter(BaseLoad, data.Samples[i + 1]) / 1000000.0;
+                        current = DetectedLoadFilter(BaseLoad, data.Samples[i + 1]) / (double)Million;
                     }
                     // Sample voltage is divided by one million, then the amplifier correction and
                     // the global voltage offset are added.
-                    RecentSamples.add(data.Samples[i] / 1000000.0 + ampGain + Program.g_AppSettings.VoltageOffset, current);
+                    RecentSamples.add(data.Samples[i] / (double)Million + ampGain + Program.g_AppSettings.VoltageOffset, current);
                 }
             }
         }
@@ -1097,7 +1097,7 @@ namespace IXMENEX
             get
             {
                 return
-                    ((DeviceAMP2PC)Device).MaxLoad / 1e6f;
+                    ((DeviceAMP2PC)Device).MaxLoad / (float)Million;
             }
         }
 
@@ -1109,7 +1109,7 @@ namespace IXMENEX
                 if (Program.g_NoMinCurrent == true)
                     return 0;
                 else
-                    return ((DeviceAMP2PC)Device).MinLoad / 1000000.0000000;
+                    return ((DeviceAMP2PC)Device).MinLoad / (double)Million;
             }
         }
 

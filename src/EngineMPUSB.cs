@@ -178,7 +178,7 @@ namespace IXMENEX
 
         private void _SetCurrent(uint loadMicroAmps)
         {
-            double loadAmps = loadMicroAmps / 1000000.0;
+            double loadAmps = loadMicroAmps / (double)Million;
             BaseDevice.SetCurrent(loadMicroAmps);
             BasePulseWidthSetting = 0;
             BaseTargetCurrent = loadAmps;
@@ -194,7 +194,7 @@ namespace IXMENEX
 
             // The offset is added on the way to the device but left out of BaseTargetCurrent. For
             // example, 2.5 A with a CurrentOffset of 10 sends 2510000 µA and stores 2.5.
-            uint iLoadMicroAmps = (uint)((loadAmps + offset) * 1000000);
+            uint iLoadMicroAmps = (uint)((loadAmps + offset) * Million);
             BaseDevice.SetCurrent(iLoadMicroAmps);
             BasePulseWidthSetting = 0;
             BaseTargetCurrent = loadAmps;
@@ -212,7 +212,7 @@ namespace IXMENEX
             uint[] microAmpSetpoints = new uint[10];
             for (int i = 0; i < 10; i++)
             {
-                microAmpSetpoints[i] = (uint)((setpoints[i] + offset) * 1000000);
+                microAmpSetpoints[i] = (uint)((setpoints[i] + offset) * Million);
             }
             BaseDevice.SetManySetpoints(microAmpSetpoints);
 
@@ -1224,7 +1224,7 @@ namespace IXMENEX
                 loadRatio = (double)Math.Abs((int)(requested - feedback)) / (double)requested;
 
                 loadDifference = (int)(requested - feedback);
-                loadDifference = Math.Abs(loadDifference) / 1000000.0;//convert to amps 
+                loadDifference = Math.Abs(loadDifference) / (double)Million;//convert to amps 
             }
 
             uint retVal;
@@ -1275,9 +1275,9 @@ namespace IXMENEX
             BaseAvgExternalTemp.Add(data.ExtTemp);
 
             BaseVCurrent = DetectedLoadFilter(data.Load,data.Detect);
-            BaseAvgCurrent.Add(BaseVCurrent / 1000000.0);
+            BaseAvgCurrent.Add(BaseVCurrent / (double)Million);
 
-            BaseRCurrent = BaseVCurrent / 1000000.0; // amps
+            BaseRCurrent = BaseVCurrent / (double)Million; // amps
             double offset = 0;
             if (Program.DeviceNames.getCBAFromSerial(SerialNumber) != null && BaseTestInfo != null)
             {
@@ -1290,9 +1290,9 @@ namespace IXMENEX
             }
 
             BaseVBatMed = data.Voltage;
-            BaseVBattery = (data.Voltage / 1000000.0) + offset;
+            BaseVBattery = (data.Voltage / (double)Million) + offset;
             // The averaged voltage also includes the global VoltageOffset; BaseVBattery does not.
-            BaseAvgVoltage.Add(data.Voltage / 1000000.0 + offset
+            BaseAvgVoltage.Add(data.Voltage / (double)Million + offset
                 + Program.g_AppSettings.VoltageOffset
                 );
         
@@ -1350,7 +1350,7 @@ namespace IXMENEX
                     }
                     else
                     {
-                        load = DetectedLoadFilter(BaseLoad, data.Samples[i + 1]) / 1000000.0;
+                        load = DetectedLoadFilter(BaseLoad, data.Samples[i + 1]) / (double)Million;
                     }
 
                     if (data == null)
@@ -1363,7 +1363,7 @@ namespace IXMENEX
                     {
                         var newCBASample = new TestInfo.CBASample(
                             Math.Round(manySampleTime, 3),
-                            data.Samples[i] / 1000000.0 + offset
+                            data.Samples[i] / (double)Million + offset
                                 + Program.g_AppSettings.VoltageOffset,
                             load,
                            Program.g_directTEMP ? AvgExternalTempRaw : AvgExternalTempF
@@ -1377,7 +1377,7 @@ namespace IXMENEX
                     {
                         var newCBASample = new TestInfo.CBASample(
                                 Math.Round(manySampleTime, 3),
-                                data.Samples[i] / 1000000.0 + offset + Program.g_AppSettings.VoltageOffset,
+                                data.Samples[i] / (double)Million + offset + Program.g_AppSettings.VoltageOffset,
                                 BaseTestInfo.AddAmplifier(load),
                                 Program.g_directTEMP ? AvgExternalTempRaw : AvgExternalTempF
                                 );
@@ -1446,12 +1446,12 @@ namespace IXMENEX
 
         protected override double CalcCurrent()
         {
-            return ((DeviceMPUSB)BaseDevice).Detect / 1000000.0;
+            return ((DeviceMPUSB)BaseDevice).Detect / (double)Million;
         }
 
         protected override double CalcVoltage()
         {
-            return ((DeviceMPUSB)BaseDevice).Voltage / 1000000.0;
+            return ((DeviceMPUSB)BaseDevice).Voltage / (double)Million;
         }
 
         // fan on/off

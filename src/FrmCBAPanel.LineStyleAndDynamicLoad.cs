@@ -10,25 +10,25 @@ namespace IXMENEX
 	internal partial class FrmCBAPanel : C1DockingTabPage
 	{
 		/// <summary>
-		/// Works out the axis ranges: num and num3 are the X maximum and minimum, num2 and num4 the
-		/// Y maximum and minimum, and num36 and num37 the secondary Y axis range. Manual ranges in
+		/// Works out the axis ranges: xMax and xMin are the X maximum and minimum, yMax and yMin the
+		/// Y maximum and minimum, and y2Min and y2Max the secondary Y axis range. Manual ranges in
 		/// prop skip all automatic sizing, including the power-of-ten rounding.
 		/// </summary>
 		private void CalcChartExtents(TestInfo info, ChartProperties prop)
 		{
-			double num = 0;
-			double num2 = 0;
-			double num3 = 0;
-			double num4 = 0;
-			bool flag = false;
+			double xMax = 0;
+			double yMax = 0;
+			double xMin = 0;
+			double yMin = 0;
+			bool testRunning = false;
 			if (this.NullableEngine != null && this.NullableEngine.TestState != TestState.Stopped)
 			{
-				flag = true;
+				testRunning = true;
 			}
 			if (prop.ManualXRange)
 			{
-				num3 = prop.MinX;
-                num = prop.MaxX;
+				xMin = prop.MinX;
+                xMax = prop.MaxX;
 			}
 			else
 			{
@@ -37,8 +37,8 @@ namespace IXMENEX
 				if (this._expectedShadowState.Enabled && this._expectedShadowState.MaxX != this._expectedShadowState.MinX)
 				{
 					double amphours = info.MeanCurrent();
-					num3 = this._ConvertAmphourX(this._expectedShadowState.MinX, amphours, info.BatteryVoltage, this._chartProperties.Graph);
-					num = this._ConvertAmphourX(this._expectedShadowState.MaxX, amphours, info.BatteryVoltage, this._chartProperties.Graph);
+					xMin = this._ConvertAmphourX(this._expectedShadowState.MinX, amphours, info.BatteryVoltage, this._chartProperties.Graph);
+					xMax = this._ConvertAmphourX(this._expectedShadowState.MaxX, amphours, info.BatteryVoltage, this._chartProperties.Graph);
 				}
 				else
 				{
@@ -50,21 +50,21 @@ namespace IXMENEX
 						case TestType.MissionProfile:
 						case TestType.TimedDischarge:
 						{
-							double num5 = 0;
-							double num6 = 0;
+							double loadCurrent = 0;
+							double passLine = 0;
 							if (info.TypeData.Type == TestType.TimedDischarge)
 							{
 								TestInfo.TimedDischargeTestTypeData timedDischargeTestTypeData = (TestInfo.TimedDischargeTestTypeData)info.TypeData;
-								num5 = timedDischargeTestTypeData.current;
-								num6 = timedDischargeTestTypeData.GetPassLine(info, this._chartProperties.Graph);
+								loadCurrent = timedDischargeTestTypeData.current;
+								passLine = timedDischargeTestTypeData.GetPassLine(info, this._chartProperties.Graph);
 							}
 							else
 							{
 								TestInfo.DischargeTestTypeData dischargeTestTypeData = (TestInfo.DischargeTestTypeData)info.TypeData;
-								num5 = dischargeTestTypeData.Current;
+								loadCurrent = dischargeTestTypeData.Current;
 								if (dischargeTestTypeData.PassFail)
 								{
-									num6 = dischargeTestTypeData.GetPassLine(info, this._chartProperties.Graph);
+									passLine = dischargeTestTypeData.GetPassLine(info, this._chartProperties.Graph);
 								}
 							}
 							// The default view covers three minutes of running at the set current.
@@ -79,33 +79,31 @@ namespace IXMENEX
 									switch (graph)
 									{
 									case GraphType.Minutes:
-								        num = 3;
+								        xMax = 3;
 										break;
 									case GraphType.Seconds:
-								        num = 60 * 3;
+								        xMax = 60 * 3;
 								        break;
 									case GraphType.Ragone:
-								        num = 100;
-								        num3 = 0.001;
+								        xMax = 100;
+								        xMin = 0.001;
 								        break;
 									}
 								}
 								else
 								{
-									double num8;
-									double num7 = num8 = num5;
-									double num9 = info.BatteryVoltage;
+									double current = loadCurrent;
+									double voltage = info.BatteryVoltage;
 									if (info.Samples.Count > 0)
 									{
-										num9 = info.Samples[info.Samples.Count - 1].Voltage;
+										voltage = info.Samples[info.Samples.Count - 1].Voltage;
 									}
-									double num10 = num9;
-									num = num10 * num7 / 60 * 3;
+									xMax = voltage * current / 60 * 3;
 								}
 							}
 							else
 							{
-								num = num5 / 60 * 3;
+								xMax = loadCurrent / 60 * 3;
 							}
 							break;
 						}
@@ -114,7 +112,7 @@ namespace IXMENEX
 							switch (this._chartProperties.Graph)
 							{
 							case GraphType.Minutes:
-						        num = 3;
+						        xMax = 3;
 						        break;
 							case GraphType.AmpHrs:
 						        if (info.TypeData.Type == TestType.MultipleDischarge)
@@ -122,30 +120,30 @@ namespace IXMENEX
 						            TestInfo.MultipleDischargeTestTypeData multipleDischargeTestTypeData = info.TypeData as TestInfo.MultipleDischargeTestTypeData;
 						            // Scales graph amp-hours by 3/(EndTime/60). An EndTime/60 of
 						            // 10 gives a factor of 0.3.
-						            double num11 = 3.0 / (multipleDischargeTestTypeData.EndTime / 60.0);
-						            num = num11*multipleDischargeTestTypeData.getGraphAmpHours();
+						            double ampHourScale = 3.0 / (multipleDischargeTestTypeData.EndTime / 60.0);
+						            xMax = ampHourScale*multipleDischargeTestTypeData.getGraphAmpHours();
 						        }
 						        else
 						        {
-						            num = 3;
+						            xMax = 3;
 						        }
 						        break;
 							case GraphType.Seconds:
-						        num = 60 * 3;
+						        xMax = 60 * 3;
 						        break;
 							default:
-						        num = 3;
+						        xMax = 3;
 						        break;
 							}
 							break;
 						case TestType.DutyCycle:
 						{
 							TestInfo.DutyCycleTestTypeData dutyCycleTestTypeData = (TestInfo.DutyCycleTestTypeData)info.TypeData;
-							double num13 = dutyCycleTestTypeData.Load;
-						    double num14 = info.BatteryVoltage;
+							double current = dutyCycleTestTypeData.Load;
+						    double voltage = info.BatteryVoltage;
 							if (info.Samples.Count > 0)
 							{
-								num14 = info.Samples[info.Samples.Count - 1].Voltage;
+								voltage = info.Samples[info.Samples.Count - 1].Voltage;
 							}
 							// Turns the load setting into a current for the estimate. At 12 V, 4 Ω
 							// gives 3 A, and 36 W also gives 3 A. Any other load type is used as
@@ -153,10 +151,10 @@ namespace IXMENEX
 							switch (dutyCycleTestTypeData.LoadType)
 							{
 							case ParamType.Resistance:
-								num13 = num14 / num13;
+								current = voltage / current;
 								break;
 							case ParamType.Power:
-								num13 /= num14;
+								current /= voltage;
 								break;
 							}
 							GraphType graph = this._chartProperties.Graph;
@@ -167,22 +165,21 @@ namespace IXMENEX
 									switch (graph)
 									{
 									case GraphType.Minutes:
-								        num = 3;
+								        xMax = 3;
 								        break;
 									case GraphType.Seconds:
-								        num = 60 * 3;
+								        xMax = 60 * 3;
 								        break;
 									}
 								}
 								else
 								{
-									double num15 = num13;
-									num = num14 * num15 / 60 * 3;
+									xMax = voltage * current / 60 * 3;
 								}
 							}
 							else
 							{
-								num = num13 / 60 * 3;
+								xMax = current / 60 * 3;
 							}
 							break;
 						}
@@ -196,34 +193,33 @@ namespace IXMENEX
 							    // Until the first sample arrives, current is estimated as power
 							    // over nominal voltage. After that the latest sample's measured
 							    // current is used.
-							    double num16 = constantPowerTestTypeData.Power/info.BatteryVoltage;
+							    double current = constantPowerTestTypeData.Power/info.BatteryVoltage;
 							    if (info.Samples.Count > 0)
 							    {
-							        num16 = info.Samples[info.Samples.Count - 1].Current;
+							        current = info.Samples[info.Samples.Count - 1].Current;
 							    }
-							    num = num16/60*3;
+							    xMax = current/60*3;
 							    break;
 							}
 							case GraphType.Minutes:
-						        num = 3;
+						        xMax = 3;
 						        break;
 							case GraphType.Seconds:
-						        num = 60 * 3;
+						        xMax = 60 * 3;
 						        break;
 							case GraphType.WattHrs:
 							{
-							    double num16 = constantPowerTestTypeData.Power/info.BatteryVoltage;
+							    double current = constantPowerTestTypeData.Power/info.BatteryVoltage;
 							    if (info.Samples.Count > 0)
 							    {
-							        num16 = info.Samples[info.Samples.Count - 1].Current;
+							        current = info.Samples[info.Samples.Count - 1].Current;
 							    }
-							    double num18 = info.BatteryVoltage;
+							    double voltage = info.BatteryVoltage;
 							    if (info.Samples.Count > 0)
 							    {
-							        num18 = info.Samples[info.Samples.Count - 1].Voltage;
+							        voltage = info.Samples[info.Samples.Count - 1].Voltage;
 							    }
-							    double num19 = num18;
-							    num = num19*num16/60*3;
+							    xMax = voltage*current/60*3;
 							    break;
 							}
 							}
@@ -236,34 +232,33 @@ namespace IXMENEX
 							{
 							case GraphType.AmpHrs:
 							{
-							    double num20 = info.BatteryVoltage/constantResistanceTestTypeData.Resistance;
+							    double current = info.BatteryVoltage/constantResistanceTestTypeData.Resistance;
 							    if (info.Samples.Count > 0)
 							    {
-							        num20 = info.Samples[info.Samples.Count - 1].Current;
+							        current = info.Samples[info.Samples.Count - 1].Current;
 							    }
-							    num = num20/60*3;
+							    xMax = current/60*3;
 							    break;
 							}
 							case GraphType.Minutes:
-						        num = 3;
+						        xMax = 3;
 						        break;
 							case GraphType.Seconds:
-						        num = 60 * 3;
+						        xMax = 60 * 3;
 						        break;
 							case GraphType.WattHrs:
 							{
-							    double num20 = info.BatteryVoltage/constantResistanceTestTypeData.Resistance;
+							    double current = info.BatteryVoltage/constantResistanceTestTypeData.Resistance;
 							    if (info.Samples.Count > 0)
 							    {
-							        num20 = info.Samples[info.Samples.Count - 1].Current;
+							        current = info.Samples[info.Samples.Count - 1].Current;
 							    }
-							    double num22 = info.BatteryVoltage;
+							    double voltage = info.BatteryVoltage;
 							    if (info.Samples.Count > 0)
 							    {
-							        num22 = info.Samples[info.Samples.Count - 1].Voltage;
+							        voltage = info.Samples[info.Samples.Count - 1].Voltage;
 							    }
-							    double num23 = num22;
-							    num = num23*num20/60*3;
+							    xMax = voltage*current/60*3;
 							    break;
 							}
 							}
@@ -280,33 +275,31 @@ namespace IXMENEX
 									switch (graph)
 									{
 									case GraphType.Minutes:
-								            num = 3;
+								            xMax = 3;
 								            break;
 									case GraphType.Seconds:
-								            num = 60 * 3;
+								            xMax = 60 * 3;
 								            break;
 									case GraphType.Ragone:
-								            num = 100;
-								            num3 = 0.001;
+								            xMax = 100;
+								            xMin = 0.001;
 								            break;
 									}
 								}
 								else
 								{
-									double num24;
-									double num25 = num24 = chargeDischargeTestTypeData.Current;
-									double num26 = info.BatteryVoltage;
+									double current = chargeDischargeTestTypeData.Current;
+									double voltage = info.BatteryVoltage;
 									if (info.Samples.Count > 0)
 									{
-										num26 = info.Samples[info.Samples.Count - 1].Voltage;
+										voltage = info.Samples[info.Samples.Count - 1].Voltage;
 									}
-									double num27 = num26;
-									num = num27 * num25 / 60 * 3;
+									xMax = voltage * current / 60 * 3;
 								}
 							}
 							else
 							{
-								num = chargeDischargeTestTypeData.Current / 60 * 3;
+								xMax = chargeDischargeTestTypeData.Current / 60 * 3;
 							}
 							break;
 						}
@@ -316,20 +309,19 @@ namespace IXMENEX
 							// Power-profile X is only sized while the engine is running a test. It
 							// uses cutoff current plus 1, times the latest voltage on a Volts
 							// graph, and starts at 0.
-							if (flag)
+							if (testRunning)
 							{
-								num = powerProfileTestTypeData.CutoffCurrent + 1;
+								xMax = powerProfileTestTypeData.CutoffCurrent + 1;
 								if (this._chartProperties.Graph == GraphType.Volts)
 								{
-									double num29 = info.BatteryVoltage;
+									double voltage = info.BatteryVoltage;
 									if (info.Samples.Count > 0)
 									{
-										num29 = info.Samples[info.Samples.Count - 1].Voltage;
+										voltage = info.Samples[info.Samples.Count - 1].Voltage;
 									}
-									double num28 = num29;
-									num *= num28;
+									xMax *= voltage;
 								}
-								num3 = 0;
+								xMin = 0;
 							}
 						    break;
 						}
@@ -344,29 +336,27 @@ namespace IXMENEX
 									switch (graph)
 									{
 									case GraphType.Minutes:
-									    num = 3;
+									    xMax = 3;
 									    break;
 									case GraphType.Seconds:
-								            num = 60 * 3;
+								            xMax = 60 * 3;
 								            break;
 									}
 								}
 								else
 								{
-									double num30;
-									double num31 = num30 = quickTestTypeData.Current;
-									double num32 = info.BatteryVoltage;
+									double current = quickTestTypeData.Current;
+									double voltage = info.BatteryVoltage;
 									if (info.Samples.Count > 0)
 									{
-										num32 = info.Samples[info.Samples.Count - 1].Voltage;
+										voltage = info.Samples[info.Samples.Count - 1].Voltage;
 									}
-									double num33 = num32;
-									num = num33 * num31 / 60 * 3;
+									xMax = voltage * current / 60 * 3;
 								}
 							}
 							else
 							{
-								num = quickTestTypeData.Current / 60 * 3;
+								xMax = quickTestTypeData.Current / 60 * 3;
 							}
 							break;
 						}
@@ -374,18 +364,18 @@ namespace IXMENEX
 						{
 							TestInfo.DynamicTestTypeData dynamicTestTypeData = info.TypeData as TestInfo.DynamicTestTypeData;
 							double currentLoad = dynamicTestTypeData.getCurrentLoad();
-							double num34 = info.BatteryVoltage;
+							double voltage = info.BatteryVoltage;
 							if (info.Samples.Count > 0)
 							{
-								num34 = info.Samples[info.Samples.Count - 1].Voltage;
+								voltage = info.Samples[info.Samples.Count - 1].Voltage;
 							}
 							switch (dynamicTestTypeData.LoadType)
 							{
 							case ParamType.Resistance:
-								currentLoad = num34 / currentLoad;
+								currentLoad = voltage / currentLoad;
 								break;
 							case ParamType.Power:
-								currentLoad /= num34;
+								currentLoad /= voltage;
 								break;
 							}
 							GraphType graph = this._chartProperties.Graph;
@@ -396,22 +386,21 @@ namespace IXMENEX
 									switch (graph)
 									{
 									case GraphType.Minutes:
-								            num = 3;
+								            xMax = 3;
 								            break;
 									case GraphType.Seconds:
-								            num = 60 * 3;
+								            xMax = 60 * 3;
 								            break;
 									}
 								}
 								else
 								{
-									double num35 = currentLoad;
-									num = num34 * num35 / 60 * 3;
+									xMax = voltage * currentLoad / 60 * 3;
 								}
 							}
 							else
 							{
-								num = currentLoad / 60 * 3;
+								xMax = currentLoad / 60 * 3;
 							}
 							break;
 						}
@@ -427,15 +416,15 @@ namespace IXMENEX
 				        if (this.chtData.getSeries(i).Length > 0)
 				        {
 				            double maxX = this.chtData.getSeries(i).MaxX;
-				            if (maxX*1.05 > num || Math.Abs(num - 0) < Epsilon)
+				            if (maxX*1.05 > xMax || Math.Abs(xMax - 0) < Epsilon)
 				            {
-				                if (maxX < num)
+				                if (maxX < xMax)
 				                {
-				                    num = maxX*1.05;
+				                    xMax = maxX*1.05;
 				                }
 				                else
 				                {
-				                    num = maxX;
+				                    xMax = maxX;
 				                }
 				            }
 				        }
@@ -445,20 +434,20 @@ namespace IXMENEX
 				    // 2.54, so 1000, while an exact 100 stays 100.
 				    if (this.chtData.AxisX.IsLogarithmic)
 				    {
-				        num3 = 0.001;
-				        double num58 = Math.Log10(num);
-				        if (num58 - (int) num58 > 0)
+				        xMin = 0.001;
+				        double log10Max = Math.Log10(xMax);
+				        if (log10Max - (int) log10Max > 0)
 				        {
-				            num58 = (int) num58 + 1;
+				            log10Max = (int) log10Max + 1;
 				        }
-				        num = Math.Pow(10, num58);
+				        xMax = Math.Pow(10, log10Max);
 				    }
 				}
 			}
 			if (prop.ManualYRange)
 			{
-				num4 = prop.MinY;
-				num2 = prop.MaxY;
+				yMin = prop.MinY;
+				yMax = prop.MaxY;
 			}
 			else
 			{
@@ -466,7 +455,7 @@ namespace IXMENEX
 				{
 					if (info.TypeData is TestInfo.PowerProfileTestTypeData && ((TestInfo.PowerProfileTestTypeData)info.TypeData).GraphType == GraphType.Watts)
 					{
-						num4 = 0;
+						yMin = 0;
 					}
 					else
 					{
@@ -474,49 +463,49 @@ namespace IXMENEX
 						// 10.5 V cutoff gives 9.5. With a cell reader the floor is 0.
 						if (info.CellReaderSerial == 0U)
 						{
-							num4 = info.TestCutoffVolts - 1;
+							yMin = info.TestCutoffVolts - 1;
 						}
 						else
 						{
-							num4 = 0;
+							yMin = 0;
 						}
 					}
 					// A default that the per-type cases below may overwrite.
-					num2 = Math.Max(this._lastVoltage, info.BatteryVoltage) + 0.5;
+					yMax = Math.Max(this._lastVoltage, info.BatteryVoltage) + 0.5;
 					switch (info.TypeData.Type)
 					{
 					case TestType.Discharge:
 					{
-						TestInfo.DischargeTestTypeData dischargeTestTypeData2 = (TestInfo.DischargeTestTypeData)info.TypeData;
-					    GraphType graphType = dischargeTestTypeData2.GraphType;
+						TestInfo.DischargeTestTypeData dischargeTestTypeData = (TestInfo.DischargeTestTypeData)info.TypeData;
+					    GraphType graphType = dischargeTestTypeData.GraphType;
 					    if (graphType == GraphType.Ragone)
 					    {
-					        num2 = 10;
-					        num4 = 0.001;
+					        yMax = 10;
+					        yMin = 0.001;
 					    }
 					}
 					break;
 					case TestType.ChargeDischarge:
 					{
-						TestInfo.ChargeDischargeTestTypeData chargeDischargeTestTypeData2 = (TestInfo.ChargeDischargeTestTypeData)info.TypeData;
-						GraphType graphType = chargeDischargeTestTypeData2.GraphType;
+						TestInfo.ChargeDischargeTestTypeData chargeDischargeTestTypeData = (TestInfo.ChargeDischargeTestTypeData)info.TypeData;
+						GraphType graphType = chargeDischargeTestTypeData.GraphType;
 					    if (graphType == GraphType.Ragone)
 					    {
-					        num2 = 10;
-					        num4 = 0.001;
+					        yMax = 10;
+					        yMin = 0.001;
 					    }
 					    else
 					    {
-					        num2 = chargeDischargeTestTypeData2.MaxVoltage + 0.5;
+					        yMax = chargeDischargeTestTypeData.MaxVoltage + 0.5;
 					    }
 					    break;
 					}
 					case TestType.ChargeMonitor:
 					{
-						TestInfo.ChargeMonitorTestTypeData chargeMonitorTestTypeData2 = (TestInfo.ChargeMonitorTestTypeData)info.TypeData;
-					    if (chargeMonitorTestTypeData2.AllowCharge && chargeMonitorTestTypeData2.MaxVoltageEnabled)
+						TestInfo.ChargeMonitorTestTypeData chargeMonitorTestTypeData = (TestInfo.ChargeMonitorTestTypeData)info.TypeData;
+					    if (chargeMonitorTestTypeData.AllowCharge && chargeMonitorTestTypeData.MaxVoltageEnabled)
 					    {
-					        num2 = chargeMonitorTestTypeData2.MaxVoltage + 0.5;
+					        yMax = chargeMonitorTestTypeData.MaxVoltage + 0.5;
 					    }
 					    break;
 					}
@@ -526,12 +515,12 @@ namespace IXMENEX
 					    {
 					    case GraphType.Volts:
 					    case GraphType.Amps:
-					        num2 = Math.Max(this._lastVoltage, info.BatteryVoltage) + 0.5;
+					        yMax = Math.Max(this._lastVoltage, info.BatteryVoltage) + 0.5;
 					        break;
 					    case GraphType.Watts:
 					        // Watts maximum is last voltage times cutoff current plus 0.5, so 12 V
 					        // at 5 A gives 60.5.
-					        num2 = this._lastVoltage*((TestInfo.PowerProfileTestTypeData) info.TypeData).CutoffCurrent + 0.5;
+					        yMax = this._lastVoltage*((TestInfo.PowerProfileTestTypeData) info.TypeData).CutoffCurrent + 0.5;
 					        break;
 					    }
 					    break;
@@ -545,13 +534,13 @@ namespace IXMENEX
 				{
 					if (this.chtData.getSeries(j).Length > 0)
 					{
-						if (this.chtData.getSeries(j).MaxY + 0.5 > num2 || Math.Abs(num2 - 0) < Epsilon)
+						if (this.chtData.getSeries(j).MaxY + 0.5 > yMax || Math.Abs(yMax - 0) < Epsilon)
 						{
-							num2 = this.chtData.getSeries(j).MaxY + 0.5;
+							yMax = this.chtData.getSeries(j).MaxY + 0.5;
 						}
-						if (this.chtData.getSeries(j).MinY - 1 < num4 || Math.Abs(num4 - 0) < Epsilon)
+						if (this.chtData.getSeries(j).MinY - 1 < yMin || Math.Abs(yMin - 0) < Epsilon)
 						{
-							num4 = this.chtData.getSeries(j).MinY - 1;
+							yMin = this.chtData.getSeries(j).MinY - 1;
 						}
 					}
 				}
@@ -559,26 +548,26 @@ namespace IXMENEX
                 // is logarithmic.
                 if (chtData.AxisX.IsLogarithmic)
                 {
-                    num4 = 0.001;
-                    double num58 = Math.Log10(num2);
-                    if (num58 - (int)num58 > 0)
+                    yMin = 0.001;
+                    double log10Max = Math.Log10(yMax);
+                    if (log10Max - (int)log10Max > 0)
                     {
-                        num58 = (int)num58 + 1;
+                        log10Max = (int)log10Max + 1;
                     }
-                    num2 = Math.Pow(10, num58);
+                    yMax = Math.Pow(10, log10Max);
                 }
 			}
-			this.chtData.AxisY.setMinMax(num4, num2);
+			this.chtData.AxisY.setMinMax(yMin, yMax);
 			// A zero-width X range is widened by Epsilon so setMinMax never gets equal bounds.
-			if (num - num3 == 0)
+			if (xMax - xMin == 0)
 			{
-                num = num3 + Epsilon;
+                xMax = xMin + Epsilon;
 			}
-			this.chtData.AxisX.setMinMax(num3, num);
+			this.chtData.AxisX.setMinMax(xMin, xMax);
 			// Zero counts as unset here too, so a sub-series bound of exactly zero can be replaced
 			// by the next sub-series.
-			double num36 = 0;
-			double num37 = 0;
+			double y2Min = 0;
+			double y2Max = 0;
 			for (int k = 0; k < this.chtData.NumSeries; k++)
 			{
 				if (this.chtData.getSeries(k).HasSubSeries)
@@ -586,25 +575,25 @@ namespace IXMENEX
 					ICBASeries subSeries = this.chtData.getSeries(k).SubSeries;
 					if (subSeries.Length > 0)
 					{
-						if (subSeries.MaxY + 0.5 > num37 || Math.Abs(num37 - 0) < Epsilon)
+						if (subSeries.MaxY + 0.5 > y2Max || Math.Abs(y2Max - 0) < Epsilon)
 						{
-							num37 = subSeries.MaxY + 0.5;
+							y2Max = subSeries.MaxY + 0.5;
 						}
-						if (subSeries.MinY < num36 || Math.Abs(num36 - 0) < Epsilon)
+						if (subSeries.MinY < y2Min || Math.Abs(y2Min - 0) < Epsilon)
 						{
-							num36 = subSeries.MinY;
+							y2Min = subSeries.MinY;
 						}
 					}
 				}
 			}
 			// With no sub-series data, or only flat data, both bounds are equal, so the secondary
 			// axis falls back to 0 to 5.
-			if (num36 == num37)
+			if (y2Min == y2Max)
 			{
-				num36 = 0;
-				num37 = 5;
+				y2Min = 0;
+				y2Max = 5;
 			}
-			this.chtData.AxisY2.setMinMax(num36, num37);
+			this.chtData.AxisY2.setMinMax(y2Min, y2Max);
 		}
 		/// <summary>
 		/// Converts amp-hours into the units of graphType. Minutes divide by current, so 2 Ah at 10
@@ -670,12 +659,12 @@ namespace IXMENEX
 				{
 					seriesToChange.SubSeries.Color = color;
 				}
-				int num;
-				int num2;
-				this.TestSeriesSelection(out num, out num2);
-				if (num != -1)
+				int testIndex;
+				int cellIndex;
+				this.TestSeriesSelection(out testIndex, out cellIndex);
+				if (testIndex != -1)
 				{
-					this._tests[num].LineColor = seriesToChange.Color;
+					this._tests[testIndex].LineColor = seriesToChange.Color;
 				}
 			}
 		}
@@ -729,9 +718,9 @@ namespace IXMENEX
 			{
 				ICBASeries seriesToChange = this.chtData.SelectedSeries;
 				seriesToChange.Pattern = pattern;
-				int num;
-				int num2;
-				this.TestSeriesSelection(out num, out num2);
+				int testIndex;
+				int cellIndex;
+				this.TestSeriesSelection(out testIndex, out cellIndex);
 				if (this._selectedTest != null)
 				{
 					this._selectedTest.LinePattern = seriesToChange.Pattern;
@@ -774,9 +763,9 @@ namespace IXMENEX
 		/// This appends the unit to lblDynamic's text, so _SetDynamicTrackbarTitle must reset the
 		/// label first or units pile up.
 		/// </summary>
-		private void _SetDynamicTrackbarUnit(string val)
+		private void _SetDynamicTrackbarUnit(string unit)
 		{
-			switch (val)
+			switch (unit)
 			{
 			case "A":
 				_dynamicTrackbar.Line2 = "Current";
@@ -788,8 +777,8 @@ namespace IXMENEX
 				_dynamicTrackbar.Line2 = "Resistance";
 				break;
 			}
-			lblDynamic.Text += val;
-			_dynamicTrackbar.Unit = val;
+			lblDynamic.Text += unit;
+			_dynamicTrackbar.Unit = unit;
 		}
 		private void _SetDynamicTrackbarTitle()
 		{
@@ -943,8 +932,8 @@ namespace IXMENEX
 			case ParamType.Resistance:
 				if (newLoad > 0.0)
 				{
-					double num = this.NullableEngine.AvgVoltage / newLoad;
-					result = (num >= this.NullableEngine.MinCurrent && num <= this.NullableEngine.MaxCurrent);
+					double current = this.NullableEngine.AvgVoltage / newLoad;
+					result = (current >= this.NullableEngine.MinCurrent && current <= this.NullableEngine.MaxCurrent);
 				}
 				break;
 			}
@@ -1049,9 +1038,9 @@ namespace IXMENEX
 		{
 			// The check mark follows the result of ModelExpectedRangeAndShadow rather than the
 			// click, and the main window is kept in sync.
-			bool flag = this.ModelExpectedRangeAndShadow();
-			Program.g_frmMain.SetExpectedResultsChecked(flag);
-			this.cmExpectedResults.Checked = flag;
+			bool shadowShown = this.ModelExpectedRangeAndShadow();
+			Program.g_frmMain.SetExpectedResultsChecked(shadowShown);
+			this.cmExpectedResults.Checked = shadowShown;
 		}
 		private void cmSeriesName_TextChanged(object sender, EventArgs e)
 		{

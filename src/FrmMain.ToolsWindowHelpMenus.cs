@@ -328,8 +328,8 @@ namespace IXMENEX
                 CBAEngine engine;
                 // A panel without an engine is bound to one before appending. If none is found,
                 // nothing is appended.
-                bool flag = this._FindEngineByPromptOrFirstAvailable(out engine);
-                if (!flag)
+                bool engineFound = this._FindEngineByPromptOrFirstAvailable(out engine);
+                if (!engineFound)
                 {
                     return;
                 }
@@ -352,13 +352,13 @@ namespace IXMENEX
                     return;
                 }
                 CBAEngine engine = null;
-                // flag is inverted: the test is built only when both the make-only-available
+                // aborted is set when a step fails: the test is built only when both the make-only-available
                 // prompt and the engine search return true.
-                bool flag = !this._PromptMakeOnlyEngineAvailable(ref engine);
-                if (!flag)
+                bool aborted = !this._PromptMakeOnlyEngineAvailable(ref engine);
+                if (!aborted)
                 {
-                    flag = !this._FindEngineByPromptOrFirstAvailable(out engine);
-                    if (!flag)
+                    aborted = !this._FindEngineByPromptOrFirstAvailable(out engine);
+                    if (!aborted)
                     {
                         Program.g_Logger.Assert(engine != null, "Could not find a unit to connect to");
                         this._SelectPanelFor(engine);
@@ -415,43 +415,43 @@ namespace IXMENEX
         }
         private void rbnbtnOpenWorkingDirectory_Click(object sender, EventArgs e)
         {
-            OperatingSystem oSVersion = Environment.OSVersion;
-            string text = Program.g_AppSettings.WorkingDirectory;
+            OperatingSystem osVersion = Environment.OSVersion;
+            string workingDirectory = Program.g_AppSettings.WorkingDirectory;
             // A missing folder is reported through ErrorHandler and nothing is opened.
-            if (!Directory.Exists(text))
+            if (!Directory.Exists(workingDirectory))
             {
-                Program.ErrorHandler(new IOException(string.Format("Config folder {0} does not exist", text)));
+                Program.ErrorHandler(new IOException(string.Format("Config folder {0} does not exist", workingDirectory)));
                 return;
             }
             // Windows opens Explorer and MacOSX opens Finder. Any other platform value gets the
             // not-implemented notice.
-            if (oSVersion.Platform == PlatformID.Win32NT)
+            if (osVersion.Platform == PlatformID.Win32NT)
             {
-                Process.Start("explorer.exe", text);
+                Process.Start("explorer.exe", workingDirectory);
                 return;
             }
-            if (oSVersion.Platform == PlatformID.MacOSX)
+            if (osVersion.Platform == PlatformID.MacOSX)
             {
-                Process.Start("/System/Library/CoreServices/Finder.app", text);
+                Process.Start("/System/Library/CoreServices/Finder.app", workingDirectory);
                 return;
             }
             this.NotifyUnimplemented();
         }
         private void rbnbtnOpenDataFolder_Click(object sender, EventArgs e)
         {
-            OperatingSystem oSVersion = Environment.OSVersion;
+            OperatingSystem osVersion = Environment.OSVersion;
             // Same flow as the working-directory button, but for the logger's config folder.
             if (!Directory.Exists(ErrorLogger.PROJ_CONFIG_FOLDER))
             {
                 Program.ErrorHandler(new IOException(string.Format("Config folder {0} does not exist", ErrorLogger.PROJ_CONFIG_FOLDER)));
                 return;
             }
-            if (oSVersion.Platform == PlatformID.Win32NT)
+            if (osVersion.Platform == PlatformID.Win32NT)
             {
                 Process.Start("explorer.exe", ErrorLogger.PROJ_CONFIG_FOLDER);
                 return;
             }
-            if (oSVersion.Platform == PlatformID.MacOSX)
+            if (osVersion.Platform == PlatformID.MacOSX)
             {
                 Process.Start("/System/Library/CoreServices/Finder.app", ErrorLogger.PROJ_CONFIG_FOLDER);
                 return;
@@ -461,51 +461,51 @@ namespace IXMENEX
 
         private void rbnbtnViewAll_Click(object sender, EventArgs e)
         {
-            frmViewAllTests frmViewAllTests = new frmViewAllTests();
-            frmViewAllTests.Show(this);
+            frmViewAllTests viewAllTestsForm = new frmViewAllTests();
+            viewAllTestsForm.Show(this);
         }
         private void rbnbtnUnitTest_Click(object sender, EventArgs e)
         {
-            CBAEngine cBAEngine = null;
+            CBAEngine engine = null;
             if (this.dpMain.SelectedCBAPanel != null && this.dpMain.SelectedCBAPanel.TestRunning())
             {
                 MessageBox.Show("Please stop the current test before running a unit test.");
             }
             if (this.dpMain.SelectedCBAPanel != null && this.dpMain.SelectedCBAPanel.NullableEngine != null)
             {
-                cBAEngine = this.dpMain.SelectedCBAPanel.NullableEngine;
+                engine = this.dpMain.SelectedCBAPanel.NullableEngine;
             }
             else if (Program.Engines.Count == 1)
             {
                 // With Count == 1 this index is 0, the only engine.
-                cBAEngine = Program.Engines[Program.Engines.Count - 1];
+                engine = Program.Engines[Program.Engines.Count - 1];
             }
             else
             {
-                cBAEngine = this._TrySelectEngineOrPrompt();
+                engine = this._TrySelectEngineOrPrompt();
             }
-            if (cBAEngine != null)
+            if (engine != null)
             {
                 // An engine without a panel gets a temporary FrmCBAPanel only while the unit-test
                 // window is built and shown. It is reset to null before returning, so the engine
                 // ends with no panel, as before.
-                if (cBAEngine.ParentPanel == null)
+                if (engine.ParentPanel == null)
                 {
-                    cBAEngine.ParentPanel = new FrmCBAPanel();
+                    engine.ParentPanel = new FrmCBAPanel();
                     // The unit test opens only when the engine is in the none test state.
                     // Otherwise the click does nothing further.
-                    if (cBAEngine.TestState == TestState.Stopped)
+                    if (engine.TestState == TestState.Stopped)
                     {
-                        frmUnitTest frmUnitTest = new frmUnitTest(this, cBAEngine);
-                        frmUnitTest.Show(this);
+                        frmUnitTest unitTestForm = new frmUnitTest(this, engine);
+                        unitTestForm.Show(this);
                     }
-                    cBAEngine.ParentPanel = null;
+                    engine.ParentPanel = null;
                     return;
                 }
-                else if (cBAEngine.TestState == TestState.Stopped)
+                else if (engine.TestState == TestState.Stopped)
                 {
-                    frmUnitTest frmUnitTest2 = new frmUnitTest(this, cBAEngine);
-                    frmUnitTest2.Show(this);
+                    frmUnitTest unitTestForm = new frmUnitTest(this, engine);
+                    unitTestForm.Show(this);
                 }
             }
         }
@@ -549,13 +549,13 @@ namespace IXMENEX
                     // The first panel with an engine wins. Failing that, it is the first panel not
                     // titled "New Document", else null. For example, tabs [New Document, A, B with
                     // engine] give B; [New Document, A, C] give A.
-                    bool flag = result == null && frmCBAPanel.Text != "New Document";
-                    if (flag)
+                    bool isFirstNamedPanel = result == null && frmCBAPanel.Text != "New Document";
+                    if (isFirstNamedPanel)
                     {
                         result = frmCBAPanel;
                     }
-                    bool flag2 = frmCBAPanel.NullableEngine != null;
-                    if (flag2)
+                    bool hasEngine = frmCBAPanel.NullableEngine != null;
+                    if (hasEngine)
                     {
                         result = frmCBAPanel;
                         break;
@@ -566,8 +566,8 @@ namespace IXMENEX
         }
         private void _CloseAnyDisconnectedPanelsOfSameFilename(FrmCBAPanel targetPanel)
         {
-            bool flag = targetPanel == null;
-            if (!flag)
+            bool targetMissing = targetPanel == null;
+            if (!targetMissing)
             {
                 // Each close changes TabPages, so the scan restarts after every close until a pass
                 // finds no match.
@@ -580,8 +580,8 @@ namespace IXMENEX
         {
             foreach (C1DockingTabPage c1DockingTabPage in this.dpMain.TabPages)
             {
-                bool flag = c1DockingTabPage.GetType() != typeof(FrmCBAPanel);
-                if (flag)
+                bool isNotPanel = c1DockingTabPage.GetType() != typeof(FrmCBAPanel);
+                if (isNotPanel)
                 {
                     Program.g_Logger.WriteLine(ErrorLevel.WARNING, "Unexpected state reached");
                 }
@@ -590,8 +590,8 @@ namespace IXMENEX
                     FrmCBAPanel frmCBAPanel = (FrmCBAPanel)c1DockingTabPage;
                     // Matching is on the tab title. The target itself and connected panels are
                     // never closed.
-                    bool flag2 = frmCBAPanel != targetPanel && frmCBAPanel.Text == targetPanel.Text && frmCBAPanel.NullableEngine == null;
-                    if (flag2)
+                    bool shouldClose = frmCBAPanel != targetPanel && frmCBAPanel.Text == targetPanel.Text && frmCBAPanel.NullableEngine == null;
+                    if (shouldClose)
                     {
                         frmCBAPanel.Close();
                         return true;
@@ -602,9 +602,9 @@ namespace IXMENEX
         }
         private bool _DeletePanelIfEmpty(FrmCBAPanel panel)
         {
-            bool flag = panel == null;
+            bool panelMissing = panel == null;
             bool result;
-            if (flag)
+            if (panelMissing)
             {
                 result = false;
             }
@@ -612,8 +612,8 @@ namespace IXMENEX
             {
                 // Here empty means titled "New Document", unlike _IsEmptyPanel, which checks
                 // ContainsTests.
-                bool flag2 = panel.Text == "New Document";
-                if (flag2)
+                bool isNewDocument = panel.Text == "New Document";
+                if (isNewDocument)
                 {
                     panel.Close();
                     result = true;
@@ -634,27 +634,27 @@ namespace IXMENEX
         {
             // Panels are collected first and closed afterwards, so TabPages is not changed while
             // it is enumerated.
-            List<C1DockingTabPage> list = new List<C1DockingTabPage>();
+            List<C1DockingTabPage> emptyPanels = new List<C1DockingTabPage>();
             foreach (C1DockingTabPage c1DockingTabPage in this.dpMain.TabPages)
             {
-                bool flag = c1DockingTabPage.GetType() != typeof(FrmCBAPanel);
-                if (flag)
+                bool isNotPanel = c1DockingTabPage.GetType() != typeof(FrmCBAPanel);
+                if (isNotPanel)
                 {
                     // Unlike the other scans, which log and skip, a non-panel page here throws.
                     Program.g_Logger.Assert(false, "unexpected state");
                     throw new InvalidProgramException("unreachable");
                 }
                 FrmCBAPanel frmCBAPanel = (FrmCBAPanel)c1DockingTabPage;
-                bool flag2 = this._IsEmptyPanel(frmCBAPanel);
-                if (flag2)
+                bool isEmpty = this._IsEmptyPanel(frmCBAPanel);
+                if (isEmpty)
                 {
-                    list.Add(frmCBAPanel);
+                    emptyPanels.Add(frmCBAPanel);
                 }
             }
-            foreach (C1DockingTabPage c1DockingTabPage2 in list)
+            foreach (C1DockingTabPage emptyPage in emptyPanels)
             {
-                FrmCBAPanel frmCBAPanel2 = (FrmCBAPanel)c1DockingTabPage2;
-                frmCBAPanel2.Close();
+                FrmCBAPanel emptyPanel = (FrmCBAPanel)emptyPage;
+                emptyPanel.Close();
             }
         }
         private void tsbtnOpen_Click(object sender, EventArgs e)
@@ -814,8 +814,8 @@ namespace IXMENEX
             // synchronous Invoke, while the other setters assume the UI thread.
             if (base.InvokeRequired)
             {
-                FrmMain.startButtonTextInvoker method = new FrmMain.startButtonTextInvoker(this.SetStartButtonText);
-                base.Invoke(method, new object[]{ text });
+                FrmMain.startButtonTextInvoker invoker = new FrmMain.startButtonTextInvoker(this.SetStartButtonText);
+                base.Invoke(invoker, new object[]{ text });
             }
             else
             {
@@ -874,8 +874,8 @@ namespace IXMENEX
         }
         private void tsbtnZoomIn_Click(object sender, EventArgs e)
         {
-            bool flag = this.dpMain.SelectedCBAPanel == null;
-            if (!flag)
+            bool noPanel = this.dpMain.SelectedCBAPanel == null;
+            if (!noPanel)
             {
                 this.dpMain.SelectedCBAPanel.ChtData.zoomIn();
             }
@@ -887,8 +887,8 @@ namespace IXMENEX
         }
         private void tsbtnZoomOut_Click(object sender, EventArgs e)
         {
-            bool flag = this.dpMain.SelectedCBAPanel == null;
-            if (!flag)
+            bool noPanel = this.dpMain.SelectedCBAPanel == null;
+            if (!noPanel)
             {
                 this.dpMain.SelectedCBAPanel.ChtData.zoomOut();
             }
@@ -932,9 +932,9 @@ namespace IXMENEX
         /// </summary>
         public bool toggleSelectPan()
         {
-            bool flag = this.dpMain.SelectedCBAPanel == null;
+            bool noPanel = this.dpMain.SelectedCBAPanel == null;
             bool result;
-            if (flag)
+            if (noPanel)
             {
                 result = false;
             }
@@ -965,13 +965,13 @@ namespace IXMENEX
         }
         private void resetPanZoom()
         {
-            bool flag = this.dpMain.SelectedCBAPanel == null;
-            if (!flag)
+            bool noPanel = this.dpMain.SelectedCBAPanel == null;
+            if (!noPanel)
             {
                 // Data is refreshed before the view is reset, and only while the reset button is
                 // enabled.
-                bool flag2 = this.ResetPanZoomEnabled();
-                if (flag2)
+                bool resetEnabled = this.ResetPanZoomEnabled();
+                if (resetEnabled)
                 {
                     this.dpMain.SelectedCBAPanel.RefreshTestData();
                     this.dpMain.SelectedCBAPanel.resetPanZoom();
@@ -1012,8 +1012,8 @@ namespace IXMENEX
         {
             // The ribbon checkbox is the source of truth, and the toolbar copy is resynced to it
             // on every read.
-            bool flag = this.tsNotesVisible.Checked != this.rbnbtnView_NotesVisible.Checked;
-            if (flag)
+            bool outOfSync = this.tsNotesVisible.Checked != this.rbnbtnView_NotesVisible.Checked;
+            if (outOfSync)
             {
                 this.tsNotesVisible.Checked = this.rbnbtnView_NotesVisible.Checked;
             }
@@ -1021,8 +1021,8 @@ namespace IXMENEX
         }
         private void tsNotesVisible_Click(object sender, EventArgs e)
         {
-            bool flag = this.dpMain.SelectedCBAPanel != null;
-            if (flag)
+            bool hasPanel = this.dpMain.SelectedCBAPanel != null;
+            if (hasPanel)
             {
                 // After the first call syncs the toolbar, the second call returns the same value.
                 this.dpMain.SelectedCBAPanel.ChtData.AllLabelsVisible = this.GetNotesVisibleChecked();
@@ -1033,8 +1033,8 @@ namespace IXMENEX
         {
             // Only changes of key state count, so repeated key-down reports are ignored. Each
             // change flips the mode, so pressing shift switches it and releasing switches it back.
-            bool flag = this.dpMain.SelectedCBAPanel != null && isDown != this.shiftKeyWasDown;
-            if (flag)
+            bool keyStateChanged = this.dpMain.SelectedCBAPanel != null && isDown != this.shiftKeyWasDown;
+            if (keyStateChanged)
             {
                 this.shiftKeyWasDown = isDown;
                 this._selectPanMode = !this._selectPanMode;

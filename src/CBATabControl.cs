@@ -87,8 +87,7 @@ namespace IXMENEX
         private void TabClosing(object sender, C1.Win.C1Command.TabPageCancelEventArgs e)
         {
             this.ScrollToSelectedTab();
-            bool flag = ((FrmCBAPanel)this.SelectedTab).shouldClose();
-            if (!flag)
+            if (!((FrmCBAPanel)this.SelectedTab).shouldClose())
             {
                 e.Cancel = true;
             }
@@ -124,8 +123,7 @@ namespace IXMENEX
         /// </summary>
         private void cmTab_Opening(object sender, CancelEventArgs e)
         {
-            bool flag = true;
-            cmTabHorizontal.Enabled = flag;
+            cmTabHorizontal.Enabled = true;
             this.ScrollToSelectedTab();
         }
 

@@ -243,9 +243,9 @@ namespace IXMENEX
                 }else if (_tests[0].Description.Contains("(FAIL")) {
                     _SetSecondaryStatus("FAIL");
                 } else {
-                    String tmp;
-                    if(_CheckGetStopReasonSecondaryStatusMsg(_tests[0], out tmp)) {
-                        _SetSecondaryStatus(tmp);
+                    String stopReasonMsg;
+                    if(_CheckGetStopReasonSecondaryStatusMsg(_tests[0], out stopReasonMsg)) {
+                        _SetSecondaryStatus(stopReasonMsg);
                     }
                 }
             }
@@ -254,10 +254,6 @@ namespace IXMENEX
         public void RefreshCBAName()
         {
             this.SetTabText();
-            if (this.pnlStatus.Visible)
-            {
-                CBAEngine currentEngine = this.NullableEngine;
-            }
         }
 
         public void SetTabText()

@@ -33,16 +33,16 @@ namespace IXMENEX
             {
                 s++;
                 string data = oldString.Remove(0, s);
-                int num;
+                int number;
                 // Negative numbers parse too ("Run -1" -> "Run 0"); a number too large for int
                 // fails and gets " 2" appended instead.
-                bool isInt = int.TryParse(data, out num);
+                bool isInt = int.TryParse(data, out number);
                 if (isInt)
                 {
-                    num++;
+                    number++;
                     // Remove(s) keeps the space, so only the number is replaced.
                     newString = oldString.Remove(s);
-                    newString += num.ToString(CultureInfo.InvariantCulture);
+                    newString += number.ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {

@@ -26,9 +26,9 @@ namespace IXMENEX
         private void CheckStopTest(TestInfo ti, CBAEngine eng, TestInfo.CBASample sample, SecondaryData temperature)
 		{
 			bool belowCutoffVolt;
-			TestInfo.ChargeDischargeTestTypeData data2;
-			TestInfo.DischargeTestTypeData data3;
-			int num;
+			TestInfo.ChargeDischargeTestTypeData chargeDischargeData;
+			TestInfo.DischargeTestTypeData dischargeData;
+			int recoverySeconds;
 			switch (eng.TestState)
 			{
 				case TestState.Started:
@@ -144,10 +144,10 @@ namespace IXMENEX
 								// otherwise by Fail.
 								if (dtd.PassFail && _stopTestReason != StopReasons.NotRecorded)
 								{
-									double val2 = (_ampHrsAccum / _testInfo.BatteryCapacity) * 100.0;
+									double capacityPercent = (_ampHrsAccum / _testInfo.BatteryCapacity) * 100.0;
 									// For example, 8.5 Ah on a 10 Ah battery gives ", 8.50 Ah,
 									// 85.0%)".
-									string str = ", " + string.Format("{0} Ah, {1}%)", _ampHrsAccum.ToString("#,##0.00"), val2.ToString("0.0"));
+									string str = ", " + string.Format("{0} Ah, {1}%)", _ampHrsAccum.ToString("#,##0.00"), capacityPercent.ToString("0.0"));
 
 									int pos = _testInfo.Description.IndexOf("(PASSED", StringComparison.Ordinal);
 									if (pos != -1)
@@ -560,24 +560,24 @@ namespace IXMENEX
 					// The recovery length is in seconds. A test that is not ChargeDischarge uses
 					// the discharge RecoveryDur. ChargeDischarge picks the setting for the phase
 					// that just ended.
-					data2 = _testInfo.TypeData as TestInfo.ChargeDischargeTestTypeData;
-					data3 = _testInfo.TypeData as TestInfo.DischargeTestTypeData;
-					num = 0;
-					if (data2 == null)
+					chargeDischargeData = _testInfo.TypeData as TestInfo.ChargeDischargeTestTypeData;
+					dischargeData = _testInfo.TypeData as TestInfo.DischargeTestTypeData;
+					recoverySeconds = 0;
+					if (chargeDischargeData == null)
 					{ // discharge
-						num = data3.RecoveryDur;
+						recoverySeconds = dischargeData.RecoveryDur;
 
 					}
-					else if (data2.CurrentPhase == TestInfo.ChargeDischargeTestTypeData.Phase.Discharge)
+					else if (chargeDischargeData.CurrentPhase == TestInfo.ChargeDischargeTestTypeData.Phase.Discharge)
 					{
-						num = data2.RecoveryAfterDischarge;
+						recoverySeconds = chargeDischargeData.RecoveryAfterDischarge;
 					}
 					else
 					{
-						num = data2.RecoveryAfterCharge;
+						recoverySeconds = chargeDischargeData.RecoveryAfterCharge;
 					}
                     
-                    if (DateTime.Now >= _recoveryStartTime.AddSeconds(num))
+                    if (DateTime.Now >= _recoveryStartTime.AddSeconds(recoverySeconds))
 					{
                         //Reset Cutoff counter in the case the test is stopped by user, charger, maxZeroCounter or Disconnection
                         //so that we don't bleed over into the next test.
@@ -589,9 +589,9 @@ namespace IXMENEX
 						// starts the next cycle.
 						_StopTest(_stopTestReason);
 
-						if (data2 != null)
+						if (chargeDischargeData != null)
 						{
-							if (data2.CurrentCycles <= 0)
+							if (chargeDischargeData.CurrentCycles <= 0)
 							{
                                 sampleUnderZeroCount = 0;
                                 sampleUnderCutoffCount = 0;

@@ -233,12 +233,12 @@ namespace IXMENEX
 		{
 			try
 			{
-				Process p = new Process();
-				p.StartInfo.UseShellExecute = true;
-				p.StartInfo.FileName = url;
+				Process browserProcess = new Process();
+				browserProcess.StartInfo.UseShellExecute = true;
+				browserProcess.StartInfo.FileName = url;
 				// With UseShellExecute the url opens in the default browser; any failure to start
 				// is ignored and the dialog stays open.
-				p.Start();
+				browserProcess.Start();
 			}
 			catch (Exception)
 			{

@@ -8,9 +8,9 @@ namespace IXMENEX
 	{
 		/// <summary>
 		/// Both arrays are reallocated to the step count, so any arrays the caller preallocated are
-		/// replaced. num comes from the step spin control, not from the table's step count.
+		/// replaced. steps comes from the step spin control, not from the table's step count.
 		/// </summary>
-		private void _MultipleDischargeUDFieldsToArray(ref int num, ref double[] durations, ref double[] draws)
+		private void _MultipleDischargeUDFieldsToArray(ref int steps, ref double[] durations, ref double[] draws)
 		{
 			int i = MdtGuiGetNumSteps();
 
@@ -22,7 +22,7 @@ namespace IXMENEX
 			for (int k = 0; k < i; k++)
 				draws[k] = MdtGuiGetPower(k);
 
-			num = udMDSP_getValue();
+			steps = udMDSP_getValue();
 		}
 		/// <summary>
 		/// Casts the combo index straight to Phase, so the item order must match the enum order. An
@@ -112,12 +112,12 @@ namespace IXMENEX
 
 				case TestType.MultipleDischarge:
                     // The 5-element arrays are placeholders that the helper replaces.
-                    int num = 0;
+                    int steps = 0;
                     var durations = new double[5];
                     var draws = new double[5];
-                    _MultipleDischargeUDFieldsToArray(ref num, ref durations, ref draws);
+                    _MultipleDischargeUDFieldsToArray(ref steps, ref durations, ref draws);
                     return new TestInfo.MultipleDischargeTestTypeData(
-                        num,
+                        steps,
                         durations,
                         draws,
                         chkMDLoop.Checked,

@@ -411,9 +411,9 @@ namespace IXMENEX
             string escapedName = (driverName ?? "").Replace("\\", "\\\\").Replace("'", "\\'");
             SelectQuery query = new SelectQuery("Win32_SystemDriver", "Name = '" + escapedName + "'");
 
-            ManagementObjectSearcher obj = new ManagementObjectSearcher(query);
+            ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
 
-            ManagementObjectCollection collection = obj.Get();
+            ManagementObjectCollection collection = searcher.Get();
             // The driver counts as installed if WMI returns at least one Win32_SystemDriver with
             // that exact name.
             return (collection.Count > 0);

@@ -990,7 +990,7 @@ namespace IXMENEX
             _basicSettings.Add("AntiAliasGraphics", false);
             _basicSettings.Add("ToneWhenDone", true);
             _basicSettings.Add("ToneRepeat", true);
-            _basicSettings.Add("ToneRepeatPeriod", (int)3);
+            _basicSettings.Add("ToneRepeatPeriod", 3);
             // The title is built when the object is constructed, and a PrintTitle setting in the
             // file replaces it.
             _basicSettings.Add("PrintTitle", Branding.Instance.GetCompanyName+" - "+Branding.Instance.GetProductShort );

@@ -23,7 +23,7 @@ namespace IXMENEX.Charting.Component1
         {
             this.axis = axis;
             // Spacing starts automatic. Every real change to Min or Max later goes through
-            // udpateFracDigits, which assigns UnitMajor directly.
+            // updateFracDigits, which assigns UnitMajor directly.
             axis.AutoMajor = true;
             axis.AutoMinor = true;
             axis.NoAnnoOverlap = true;
@@ -47,7 +47,7 @@ namespace IXMENEX.Charting.Component1
         /// 10, 8, 4, 2 or 1. Example: a span of 37 gives d = 10, span/d = 3.7, step 5, about 7
         /// intervals. Without a positive, finite span (setMinMax sets Min before Max) the step is kept.
         /// </summary>
-        private void udpateFracDigits()
+        private void updateFracDigits()
         {
             if (!(axis.Max - axis.Min > 0) || double.IsInfinity(axis.Max - axis.Min))
                 return;
@@ -123,7 +123,7 @@ namespace IXMENEX.Charting.Component1
                 bool change = axis.Max != value;
                 axis.Max = value;
                 if (change)
-                    udpateFracDigits();
+                    updateFracDigits();
             }
         }
         /// <summary>
@@ -140,7 +140,7 @@ namespace IXMENEX.Charting.Component1
                 bool change = axis.Min != value;
                 axis.Min = value;
                 if (change)
-                    udpateFracDigits();
+                    updateFracDigits();
             }
         }
 

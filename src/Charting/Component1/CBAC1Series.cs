@@ -183,8 +183,9 @@ namespace IXMENEX.Charting.Component1
         double m_SetIgnoreMaxY_Val = 0;
 
         /// <summary>
-        /// Sets a y cut-off. Plotted points with Y at or above v are removed now, and later addXY
-        /// calls drop such points before storing them.
+        /// Sets a y cut-off. Plotted and stored points with Y at or above v are removed now, so a
+        /// later re-thinning cannot bring them back, and later addXY calls drop such points before
+        /// storing them.
         /// </summary>
         public void SetIgnoreMaxY ( double v )
         {

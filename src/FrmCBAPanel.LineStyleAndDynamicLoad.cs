@@ -92,13 +92,12 @@ namespace IXMENEX
 								}
 								else
 								{
-									double current = loadCurrent;
 									double voltage = info.BatteryVoltage;
 									if (info.Samples.Count > 0)
 									{
 										voltage = info.Samples[info.Samples.Count - 1].Voltage;
 									}
-									xMax = voltage * current / 60 * 3;
+									xMax = voltage * loadCurrent / 60 * 3;
 								}
 							}
 							else

@@ -1023,8 +1023,9 @@ namespace IXMENEX
                 return SaveAs();
             }
 
+            // ToFile clears the modified flag only once the file is written.
             ToFile(this.Filename, settteststate);
-            return true;
+            return !this._bModified;
         }
 
         /// <summary>

@@ -867,14 +867,14 @@ namespace IXMENEX
                     }
                     DialogResult result = Program.PromptUser(Program.g_frmMain, msg, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
 
-                    // Both Yes and No return true. Only Cancel, or an exception, keeps the panel
-                    // open.
+                    // No, and Yes once the save went through, return true. Cancel, a save that
+                    // failed or was cancelled, or an exception keeps the panel open.
                     if (result != DialogResult.Cancel)
                     {
                         // unless they hit cancel, save the file regardless
-                        if (result == DialogResult.Yes)
+                        if (result == DialogResult.Yes && !Save(true))
                         {
-                            Save(true);
+                            return false;
                         }
                     }
                     else
@@ -927,9 +927,9 @@ namespace IXMENEX
                     if (result != DialogResult.Cancel)
                     {
                         // unless they hit cancel, save the file regardless
-                        if (result == DialogResult.Yes)
+                        if (result == DialogResult.Yes && !Save(true))
                         {
-                            Save(true);
+                            return false;
                         }
                     }
                     else
@@ -937,7 +937,7 @@ namespace IXMENEX
                         return false;
                     }
                 }
-                // The modified flag is cleared after Yes and after No; Cancel returned above.
+                // The modified flag is cleared after Yes and after No; Cancel and a failed save returned above.
                 _bModified = false;
 
                 // The engine is released and the tab removed before Dispose, because nothing on
@@ -1158,35 +1158,35 @@ namespace IXMENEX
                     case "Current":
                         {
                             _UpdateLiveStatusCurrentLoad(typeData.GetCurrent(test));
-                            statSet.TryUpdate("Current", true, true);
+                            statSet.TryUpdate("Current", true, false);
                         }
                         break;
 
                     case "Current2":
                         {
                             _UpdateStatusCurrent2Load(typeData.GetCurrent2(test));
-                            statSet.TryUpdate("Current2", true, true);
+                            statSet.TryUpdate("Current2", true, false);
                         }
                         break;
 
                     case "Power":
                         {
                             _UpdateLiveStatusPowerLoad(typeData.GetPower(test));
-                            statSet.TryUpdate("Power", true, true);
+                            statSet.TryUpdate("Power", true, false);
                         }
                         break;
 
                     case "MaxPower":
                         {
                             _UpdateMaxPowerStatus(typeData.GetMaxPower(test));
-                            statSet.TryUpdate("MaxPower", true, true);
+                            statSet.TryUpdate("MaxPower", true, false);
                         }
                         break;
 
                     case "AmpsAtMaxPower":
                         {
                             _UpdateAmpsAtMaxPowerStatus(typeData.GetAmpsAtMaxPower(test));
-                            statSet.TryUpdate("AmpsAtMaxPower", true, true);
+                            statSet.TryUpdate("AmpsAtMaxPower", true, false);
                         }
                         break;
 
@@ -1202,11 +1202,11 @@ namespace IXMENEX
             foreach (KeyValuePair<string, bool> kvp in statSet)
             {
                 bool value = true;
-                statSet.TryGetValue(kvp.ToString(), out value);
+                statSet.TryGetValue(kvp.Key, out value);
 
                 if (value == false)
                 {
-                    switch (kvp.ToString())
+                    switch (kvp.Key)
                     {
                         case "Current":
                             _UpdateLiveStatusCurrentLoad(null);

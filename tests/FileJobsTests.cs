@@ -563,14 +563,34 @@ namespace VELVATIX.Tests
             Assert.Null(Panel);
             Assert.Equal(new[] { "A" }, Open(two).GetTests().Select(t => t.Name));
 
-            // The file's folder is gone: Save says so, and the change still asks on close.
+            // The file's folder is gone: Save says so, a Yes on close that can't save keeps the panel open, and the
+            // change still asks on close.
             string gone = Directory.CreateDirectory(Path.Combine(_dir, "gone")).FullName;
             p = Open(MakeFile(gone, "two.bt2", MakeTest("A", 1, 30, 12.7, 10.5), MakeTest("B", 2, 20, 12.6, 10.5)));
             RightClick(p, 1, 5);
             Answer(() => Ribbon("rbnbtnChart_DeleteTest"), "OK");
             Directory.Delete(gone, true);
             Answer(() => Ribbon("rbnbtnTest_Save"), "Cancel");
+            Answer(() => Ribbon("rbnbtnTest_Close"), "Yes", "Cancel");
+            Assert.Same(p, Panel);
             Answer(() => Ribbon("rbnbtnTest_Close"), "No");
+        }
+
+        [Fact]
+        public void PowerProfileFile_SelectingATest_ShowsItsStatistics_AndHidesTheOtherTests()
+        {
+            TestInfo Pp(string name, GraphType graph)
+            {
+                TestInfo t = MakeTest(name, 1, 30, 12.6, 12);
+                t.TypeData = new TestInfo.PowerProfileTestTypeData(0.5, 5, 0.5, 10, graph, true, 0);
+                return t;
+            }
+            // The file opens on its last test, B, whose volts graph shows the current alone; A's watts graph shows the power.
+            FrmCBAPanel p = Open(MakeFile("pp.bt2", Pp("A", GraphType.Watts), Pp("B", GraphType.Volts)));
+            object shown = Field<object>(p, "m_fieldsVisible");
+            Assert.Equal((true, false), (Field<bool>(shown, "current2Visible"), Field<bool>(shown, "maxWattageVisible")));
+            RightClick(p, 0, 5);
+            Assert.Equal((false, true), (Field<bool>(shown, "current2Visible"), Field<bool>(shown, "maxWattageVisible")));
         }
 
         [Fact]

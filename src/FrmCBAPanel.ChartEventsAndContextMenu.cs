@@ -461,8 +461,9 @@ namespace IXMENEX
                 DialogResult dr = this._frmNoteProperties.ShowDialog(Program.g_frmMain, nd);
                 if (dr == DialogResult.OK)
                 {
-                    this.chtData.addLabel(nd, series, point);
-                    nd.SeriesIndex = series;
+                    // series is the test's index; the label goes on the chart series that was clicked.
+                    this.chtData.addLabel(nd, this.chtData.SelectedSeriesIndex, point);
+                    nd.SeriesIndex = this.chtData.SelectedSeriesIndex;
                     nd.PointIndex = point;
                     // The note's series and point indices are set before ConfigureLabel runs.
                     nd.ConfigureLabel(this._chartProperties.ShowVoltageNotes);
@@ -541,8 +542,8 @@ namespace IXMENEX
                 }
                 nd.Text += CBAC1Chart.GetSampleToolTip(_selectedTest, point, chtData.AxisX, chtData.AxisY).Trim();
 
-                this.chtData.addLabel(nd, series, point);
-                nd.SeriesIndex = series;
+                this.chtData.addLabel(nd, this.chtData.SelectedSeriesIndex, point);
+                nd.SeriesIndex = this.chtData.SelectedSeriesIndex;
                 nd.PointIndex = point;
                 nd.ConfigureLabel(this._chartProperties.ShowVoltageNotes);
                 nd.ChartLabel.IsVisible = true;

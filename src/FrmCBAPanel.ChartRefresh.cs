@@ -312,8 +312,6 @@ namespace IXMENEX
                 chtData.clearLabels();
                 bool anyTempGraphed = false;
                 bool anyCurrentGraphed = false;
-                bool graphTemp = false;
-                bool graphCurrent = false;
                 chtData.AxisY.clearMarkers();
                 chtData.AxisX.clearMarkers();
                 chtData.AxisY2.clearMarkers();
@@ -324,6 +322,9 @@ namespace IXMENEX
                 for (int t = 0; t < _tests.Count; t++)
                 {
                     TestInfo testItem = _tests[t];
+                    // Each test decides its own sub-series; a type that sets neither graphs none.
+                    bool graphTemp = false;
+                    bool graphCurrent = false;
                     TestInfo.DischargeTestTypeData testTypeData = null;
                     TestInfo.ChargeDischargeTestTypeData testChargeTypeData = null;
                     TestInfo.DynamicTestTypeData testDynamicTypeData = null;
@@ -543,19 +544,20 @@ namespace IXMENEX
                 // the OverlapDiscoveryEngine can examine all of the rendering data.
                 // Because new labels have been added last, they should
                 // be drawn on top of the previously added labels.
-                for (int t = 0; t < _tests.Count; t++)
+                // i is test t's main series, stepping over cell series as ConfigureLegend does.
+                for (int t = 0, i = 0; t < _tests.Count; i += 1 + (_tests[t].CellReaderSerial != 0 ? _tests[t].BatteryCells : 0), t++)
                 {
                     foreach (NoteData note in _tests[t].Notes)
                     {
                         // A PointIndex of -1 marks a free-standing note. Any other value anchors
-                        // the note to a point in series t.
+                        // the note to a point in test t's series.
                         if (note.PointIndex == -1)
                         {
                             chtData.addLabel(note);
                         }
                         else
                         {
-                            note.SeriesIndex = t;
+                            note.SeriesIndex = i;
                             chtData.addLabel(note, note.SeriesIndex, note.PointIndex);
                         }
 

@@ -1838,7 +1838,7 @@ namespace IXMENEX
                 double total = 0;
                 for (int i = 0; i < _ptsDuration.Length; i++)
                 {
-                    total += _ptsDuration[i] * _ptsAmps[i];
+                    total += _ptsSeconds[i] * _ptsAmps[i];
                 }
                 return total / 3600;
             }
@@ -2044,7 +2044,7 @@ namespace IXMENEX
                         }
                         else if (node.Name.Equals(StrMaxDischargeTime, StringComparison.OrdinalIgnoreCase))
                         {
-                            MaxDischargeTime = XmlConvert.ToInt32(node.InnerText);
+                            MaxDischargeTime = XmlConvert.ToDouble(node.InnerText);
                         }
                         else if (node.Name.Equals(StrMaxChargeUnitsInAmpHrs, StringComparison.OrdinalIgnoreCase))
                         {

@@ -31,6 +31,10 @@ namespace VELVATIX.Tests
                 t.AddSample(new TestInfo.CBASample(1.5, 12.4, 1.999, 25.5));
                 t.AddSample(new TestInfo.CBASample(3.25, name.Length, 2, 26));
             }
+            // A charge/discharge test whose max discharge time is 4.1 minutes, in seconds as the dialog gives it (245.99999999999997).
+            var cd = new TestInfo.ChargeDischargeTestTypeData(2.0, GraphType.AmpHrs, TestInfo.ChargeDischargeTestTypeData.Phase.Charge, 0, 0, 3, 14.4,
+                false, false, false, false, false, 0, maxDischargeTimeEnabled: true, maxDischargeTime: (double)4.1m * 60);
+            tests[1].TypeData = cd;
             // Same layout as FrmCBAPanel.StoreTestsToFile and ParseTestsAndChartPropertiesFromXml.
             var doc = new XmlDocument();
             doc.AppendChild(doc.CreateXmlDeclaration("1.0", "utf-8", "yes"));
@@ -51,6 +55,8 @@ namespace VELVATIX.Tests
             for (int i = 0; i < 2; i++)
                 Assert.Equal(Samples(tests[i]), Samples(back[i]));
             Assert.IsType<TestInfo.DischargeTestTypeData>(back[0].TypeData);
+            var cdBack = Assert.IsType<TestInfo.ChargeDischargeTestTypeData>(back[1].TypeData);
+            Assert.Equal((cd.MaxDischargeTime, cd.CurrentPhase), (cdBack.MaxDischargeTime, cdBack.CurrentPhase));
             Assert.Equal(Color.Red.ToArgb(), back[0].LineColor.ToArgb());
 
             var overlay = new IXMENEX.Tests();

@@ -373,7 +373,7 @@ namespace IXMENEX
                     result = new double[][] { values.GetSeconds(), values.GetDraws() };
                 }
             }
-            catch (FormatException e)
+            catch (Exception e) when (e is FormatException || e is MalformedLineException)
             {
                 this.Invoke(new MethodInvoker(() =>
                 {
@@ -383,7 +383,7 @@ namespace IXMENEX
             finally
             {
                 // result is still null here when the file did not open or after a
-                // FormatException; importFinished then returns to the first page.
+                // FormatException or MalformedLineException; importFinished then returns to the first page.
                 if (parser != null)
                 {
                     parser.Close();

@@ -430,9 +430,11 @@ namespace VELVATIX.Tests
         }
 
         [Fact]
-        public void Import_WithNoFileName_SaysSo_AndTheDialogIsBackOnItsFirstPage()
+        public void Import_WithNoFileNameOrAnUnbalancedQuote_SaysSo_AndTheDialogIsBackOnItsFirstPage()
         {
             Plug("cbamini");
+            string bad = Path.Combine(_dir, "bad.csv");
+            File.WriteAllLines(bad, new[] { "Num,Time,Voltage,Current", "0,00:00:00,12.5,0.5", "1,\"00:00:01,12.5,0.5", "2,00:00:02,12.5,0.5" });
             string said = null;
             bool usable = false;
             Run(() => Ribbon("rbnbtnNewTestFile"), (Action<Form>)(dlg =>
@@ -444,9 +446,14 @@ namespace VELVATIX.Tests
             {
                 Press(imp, "btnImport");
                 usable = Field<Button>(imp, "btnImport").Visible && Field<Panel>(imp, "pnlOptions").Visible;
+                Field<TextBox>(imp, "tbFilename").Text = bad;
+                Press(imp, "btnImport");
+                usable &= Field<Button>(imp, "btnImport").Visible && Field<Panel>(imp, "pnlOptions").Visible;
                 Press(imp, "btnCancel");
-            }), (Action<Form>)(m => { said = TextOf(m); All(m).OfType<Button>().First().PerformClick(); }));
+            }), (Action<Form>)(m => { said = TextOf(m); All(m).OfType<Button>().First().PerformClick(); }),
+                (Action<Form>)(m => { said += TextOf(m); All(m).OfType<Button>().First().PerformClick(); }));
             Assert.Contains("You must enter a filepath", said);
+            Assert.Contains("problem reading the contents of the file", said);
             Assert.True(usable, "import dialog left on its progress page");
         }
 

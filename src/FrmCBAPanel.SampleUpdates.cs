@@ -109,6 +109,11 @@ namespace IXMENEX
                         {
                             bChanged = true;
                             theirTypeData.GraphTemp = myTypeData.GraphTemp;
+                        }
+
+                        if (theirTypeData.AllowCharge != myTypeData.AllowCharge)
+                        {
+                            bChanged = true;
                             theirTypeData.AllowCharge = myTypeData.AllowCharge;
                         }
 

@@ -461,7 +461,6 @@ namespace IXMENEX
                                         discharge = dataTypeDynamic.getCurrentLoad() / AvgVoltage;
                                         break;
                                 }
-                                discharge /= TestInfo.GetAmplifierGain(BaseTestInfo.PowerAmpType);
                             }
                             break;
 

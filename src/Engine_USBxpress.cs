@@ -383,7 +383,6 @@ namespace IXMENEX
 										discharge_current = DTTD.getCurrentLoad() / AvgVoltage;
 										break;
 								}
-								discharge_current /= TestInfo.GetAmplifierGain(this.BaseTestInfo.PowerAmpType);
 							}
 							break;
 					}
@@ -487,14 +486,14 @@ namespace IXMENEX
         {
 			// The offset is stored in thousandths. The pulse width is (I - intercept) / gain. For
 			// example, with intercept 0.05 and gain 0.01, 2.05 A gives 200. Zero or negative
-			// current gives a pulse width of 0.
+			// current, or current below the intercept, gives a pulse width of 0.
 			double offset = Program.DeviceNames.getCBAFromSerial(SerialNumber).CurrentOffset / 1000.0f;
 			current = current + offset;
 
 			double pulseWidth;
 			if (current > 0)
 			{
-				pulseWidth = (current - BaseCalLoIIntercept) / BaseCalLoIGain;
+				pulseWidth = Math.Max(0, (current - BaseCalLoIIntercept) / BaseCalLoIGain);
 			}
 			else
 			{

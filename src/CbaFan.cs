@@ -57,8 +57,7 @@ namespace IXMENEX {
             get { return m_Interval; }
             set {
                 m_Interval = value;
-                // Re-enters the FanRunning setter; if no timer exists yet, the one created there
-                // takes this interval.
+                // Re-enters the FanRunning setter, which gives the timer this interval.
                 if ( m_FanRunning ) {
                     FanRunning = true;
                 }
@@ -85,8 +84,8 @@ namespace IXMENEX {
                         if( m_Timer == null ) {
                             m_Timer = new System.Windows.Forms.Timer();
                             m_Timer.Tick += new System.EventHandler( m_Timer_Tick );
-                            m_Timer.Interval = m_Interval;
                         }
+                        m_Timer.Interval = m_Interval;
                         m_Timer.Enabled = true;
                     }
                 }

@@ -476,7 +476,7 @@ namespace IXMENEX {
             byte[] recvBytes = ReadBulkData(0xF3, numReads);
 
             if (recvBytes != null) {
-                for (var b = 0; b < recvBytes.Length; b++) {
+                for (var b = 0; b < recvBytes.Length && b < _latestStatus.Length; b++) {
                     _latestStatus[b] = recvBytes[b];
                 }
                 // The cast throws if the parsed packet is not a status packet.

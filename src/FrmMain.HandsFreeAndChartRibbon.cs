@@ -372,6 +372,8 @@ namespace IXMENEX
         private void rbndropChart_SelectSeries_DropDown(object sender, EventArgs e)
         {
             var showMy = (RibbonMenu)sender;
+            if (dpMain.SelectedCBAPanel == null)
+                return;
             var tests = dpMain.SelectedCBAPanel.GetTests();
 
             showMy.Items.Clear();

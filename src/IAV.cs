@@ -44,7 +44,7 @@ namespace IXMENEX
 
     /// <summary>
     /// Layout (16 bytes): type at 0, flags at 1-2, load at 3-6, fan at 7, LED1 at 8, LED2 at 9,
-    /// IOTRIS at 10, IOPORT at 11, Vstop at 12-15.
+    /// IOTRIS at 10, IOPORT at 11, Vstop at 12-15; 18 bytes when a sample rate is given, at 16-17.
     /// </summary>
     internal class CBAIVPacketSetStatus : CBAIVPacket
     {
@@ -120,6 +120,8 @@ namespace IXMENEX
 
         public uint Vstop { get; private set; }
 
+        public ushort SampleRate { get; private set; }
+
         public CBAIVPacketSetStatus(ushort flags, uint load, FanLEDControl fan, FanLEDControl led1, FanLEDControl led2, byte iotris, byte ioport, uint vstop)
         {
             Flags = flags;
@@ -142,11 +144,13 @@ namespace IXMENEX
             IOTRIS = iotris;
             IOPORT = ioport;
             Vstop = vstop;
+            SampleRate = sampleRate;
         }
 
         public byte[] ToByteArray()
         {
-            var packet = new byte[PacketSize];
+            // A sample rate, when one was given, follows Vstop at bytes 16-17.
+            var packet = new byte[SampleRate != 0 ? BPosSetStatusSampleRate + sizeof(ushort) : PacketSize];
             packet[0] = MsgType;
             // Load fills bytes 3-6 and flags fill bytes 1-2. The regions do not overlap, so the
             // write order does not matter.
@@ -183,6 +187,16 @@ namespace IXMENEX
             for (int i = 0; i < loadBytesArray.Length; i++)
             {
                 packet[BPosSetStatusVstop + i] = loadBytesArray[i];
+            }
+
+            //sample rate
+            if (SampleRate != 0)
+            {
+                loadBytesArray = BitConverter.GetBytes(SampleRate);
+                for (int i = 0; i < loadBytesArray.Length; i++)
+                {
+                    packet[BPosSetStatusSampleRate + i] = loadBytesArray[i];
+                }
             }
 
             return packet;

@@ -917,8 +917,9 @@ namespace IXMENEX
             }
 
             // Constructor used for packet to be received in uC
-            public AMP2PCPacketSendFW(ushort hwVer, ushort fwVerMaj, ushort fwVerMin, UInt32 serialNumber)
+            public AMP2PCPacketSendFW(byte unit, ushort hwVer, ushort fwVerMaj, ushort fwVerMin, UInt32 serialNumber)
             {
+                 Unit = unit;
                  HwVer = hwVer;
                  FwVerMaj = fwVerMaj;
                  FwVerMin = fwVerMin;
@@ -928,12 +929,13 @@ namespace IXMENEX
 
             public byte[] ToByteArray()
             {
+                // The layout the parsing constructor reads: command byte, unit, "FW", then
+                // "hh|MM.mm|SN" and seven serial digits from byte 15.
                 string packet = MsgType;
-                packet += (0xE4).ToString();
-                packet += String.Format("{0}|", HwVer);
-                packet += String.Format("{0}.{1}|", FwVerMaj, FwVerMin);
-                packet += String.Format("{0}\r\n\0", SerialNumber);
-                return Encoding.UTF8.GetBytes(packet);
+                packet += String.Format("{0:D2}|", HwVer);
+                packet += String.Format("{0:D2}.{1:D2}|", FwVerMaj, FwVerMin);
+                packet += String.Format("SN{0:D7}\r\n\0", SerialNumber);
+                return new byte[] { CmdByte, Unit }.Concat(Encoding.UTF8.GetBytes(packet)).ToArray();
             }
 
             public override string DbgString(string separator)

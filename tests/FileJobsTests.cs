@@ -255,17 +255,22 @@ namespace VELVATIX.Tests
         }
 
         [Fact]
-        public void CellMonitorTestThenTemperatureTest_OpenInAPanel_WithTheTemperatureLineLabelled()
+        public void CellMonitorTestThenTemperatureTest_OpenInAPanel_WithTheTemperatureLineLabelled_AndItsNoteOnItsLine()
         {
-            TestInfo cells = MakeTest("Test_1", 1, 10, 12.7, 10.5), temp = MakeTest("Test_2", 1, 10, 12.6, 10.5);
+            TestInfo cells = MakeTest("Test_1", 1, 10, 12.7, 10.5), temp = MakeTest("Test_2", 1, 10, 12.6, 10.5), profile = MakeTest("Test_3", 1, 10, 12.5, 10.5);
             cells.CellReaderSerial = 800001;
             cells.BatteryCells = 11;
             cells.CellSamples.AddRange(Enumerable.Repeat(3.9, 10 * 11));
             ((TestInfo.DischargeTestTypeData)temp.TypeData).GraphTemp = true;
-            FrmCBAPanel p = Open(MakeFile("cells.bt2", cells, temp));
+            temp.Notes.Add(new NoteData(SystemFonts.DefaultFont) { PointIndex = 3, Text = "on Test_2" });
+            // A power profile graphs no temperature of its own.
+            profile.TypeData = new TestInfo.PowerProfileTestTypeData(0.5, 5, 0.5, 10, GraphType.Volts, true, 0);
+            FrmCBAPanel p = Open(MakeFile("cells.bt2", cells, temp, profile));
             Assert.NotNull(p);
             // Test_2's line follows Test_1's and its eleven cell lines.
             Assert.Equal("Test_2: Test_2 Temperature", p.ChtData.getSeries(12).SubSeries.Label);
+            Assert.Equal(12, Assert.Single(p.GetTests()[1].Notes).SeriesIndex);
+            Assert.False(p.ChtData.getSeries(13).HasSubSeries, "Test_3 has a temperature line");
         }
 
         [Fact]
@@ -410,6 +415,12 @@ namespace VELVATIX.Tests
             Assert.False(p.ChtData.AxisX.MajorIsVisible);
             Assert.Equal((1.0, 3.0), (p.ChtData.AxisX.Min, p.ChtData.AxisX.Max));
             Assert.Equal(29 * 10 / 60.0, p.ChtData.getSeries(0).MaxX, 6);
+
+            // With no range set, a multiple-discharge test's amp-hour axis spans 3 minutes of its steps: 10 s at
+            // 0.5 A, then 10 s at 1.5 A.
+            TestInfo md = MakeTest("MD", 1, 2, 12.7, 12.5);
+            md.TypeData = new TestInfo.MultipleDischargeTestTypeData(2, new[] { 10.0, 10.0 }, new[] { 0.5, 1.5 }, false, GraphType.AmpHrs);
+            Assert.Equal(3 / (20 / 60.0) * (10 * 0.5 + 10 * 1.5) / 3600, Open(MakeFile("md.bt2", md)).ChtData.AxisX.Max, 6);
         }
 
         [Fact]

@@ -115,6 +115,8 @@ namespace VELVATIX.Tests
                 Serial = engine.SerialNumber,
                 SampleRate = engine.SampleInterval / 1000.0,
             };
+            // The unit has reported, as it has once the New Test dialog has read the battery.
+            Assert.True(WaitFor(() => engine.AvgVoltage > 0, 5), family + " reports nothing");
             var start = DateTime.Now;
             engine.TestStart(ti);
 

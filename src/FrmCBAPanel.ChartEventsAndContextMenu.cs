@@ -1024,9 +1024,7 @@ namespace IXMENEX
                 return SaveAs();
             }
 
-            // ToFile clears the modified flag only once the file is written.
-            ToFile(this.Filename, settteststate);
-            return !this._bModified;
+            return ToFile(this.Filename, settteststate);
         }
 
         /// <summary>
@@ -1310,12 +1308,13 @@ namespace IXMENEX
         /// Save as
         /// Called when user clicks SaveAs dialog
         /// </summary>
-        private void ToFile(string filename, bool setteststate)
+        /// <returns> True once the file is written, else false. </returns>
+        private bool ToFile(string filename, bool setteststate)
         {
             // A null filename leaves the panel's saved state and modified flag unchanged.
             if (filename == null)
             {
-                return;
+                return false;
             }
 
             // The XML document is replaced with a new one on every save.
@@ -1331,7 +1330,7 @@ namespace IXMENEX
             catch (DirectoryNotFoundException ex)
             {
                 Program.ErrorHandler(ex);
-                return;
+                return false;
             }
 
             this.Saved = true;
@@ -1342,6 +1341,7 @@ namespace IXMENEX
             {
                 this.SetTestState();
             }
+            return true;
         }
     }
 }
